@@ -1,0 +1,13 @@
+namespace AssemblyCSharp {
+
+
+	/// <summary>
+	/// Only an empty constructor.
+	/// </summary>
+	public class UpgradeClass {
+	
+		public UpgradeClass() {
+
+		}
+	}
+}

@@ -1,0 +1,9 @@
+using System.Linq.Expressions;
+using Photon;
+using Pathfinding.Serialization.JsonFx;
+using Chat.Message;
+using Chat;
+
+namespace Chat
+{
+}

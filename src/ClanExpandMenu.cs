@@ -1,0 +1,81 @@
+using UnityEngine;
+
+/// <summary>
+/// Lets an officer buy one more clan place, paid from the clan treasury.
+/// </summary>
+public class ClanExpandMenu : UIMenu
+{
+	public UILabel labelCurrentMaxCountMembers;
+
+	public UILabel labelMaxExpandMembersCount;
+
+	public UILabel labelPrice;
+
+	private Clan clan;
+
+	private ClanMember[] clanMembers;
+
+	private System.Action<int> onExpand;
+
+	public static void Show(Clan clan, ClanMember[] clanMembers, System.Action<int> onExpand)
+	{
+		GameObject gameObject = UIMenu.Create<UIRoot, ClanExpandMenu>("GUI/popups/clan/ClanExpandMenu");
+		ClanExpandMenu component = gameObject.GetComponent<ClanExpandMenu>();
+		component.onExpand = onExpand;
+		component.clan = clan;
+		component.clanMembers = clanMembers;
+		component.Init(component.SetData);
+	}
+
+	private void SetData()
+	{
+		labelCurrentMaxCountMembers.text = string.Format(Localization.Get("clanExpandMenu.labelCurrentMaxCountMembers"), clan.places);
+		labelMaxExpandMembersCount.text = string.Format(Localization.Get("clanExpandMenu.labelMaxExpandCountmembers"), clan.places + 1);
+		labelPrice.text = string.Empty + GetPrice(clan);
+	}
+
+	public void OnBtnClickClose()
+	{
+		Debug.Log((object)"OnBtnClickClose!");
+		Close();
+	}
+
+	public void OnBtnClickExpand()
+	{
+		Debug.Log((object)"OnBtnClickExpand!");
+		ActionScreen.Show(Localization.Get("WAIT"));
+		ClanService.Instance.BuyClanPlace(null, delegate
+		{
+			// The local clan is updated by hand after the server confirms. The price is computed
+			// after places is incremented, but from the clan passed to Show; if that is the same
+			// object as Query.instance.clan, the deducted amount uses the new place count.
+			Query.instance.clan.places++;
+			Query.instance.clan.treasury -= GetPrice(clan);
+			Query.instance.MoneyChanged();
+			ActionScreen.Hide();
+			if (onExpand != null)
+			{
+				onExpand(Query.instance.clan.places);
+			}
+			FastPopup.Show(Localization.Get("clanExpandMenu.expandClanSuccessfully"), string.Empty, null, null, null, 0.5f);
+			Close();
+		}, delegate(RequestResult error)
+		{
+			ActionScreen.Hide();
+			WarningMenu.Show(Localization.Get(error.ErrorKey), string.Empty, "Ok");
+		}, null);
+	}
+
+	private int GetPrice(Clan clan)
+	{
+		// The price is the static price, plus the dynamic price for each place beyond 10. For
+		// example, with static 100, dynamic 20 and 12 places, the price is 100 + 2*20 = 140. The
+		// result is truncated to an int.
+		double num = Settings.Get<JSONObject>(Def.ClanBuyPlaceStaticPrice).n;
+		if (clan.places > 10)
+		{
+			num += ((double)clan.places - 10.0) * Settings.Get<JSONObject>(Def.ClanBuyPlaceDynamicPrice).n;
+		}
+		return (int)num;
+	}
+}

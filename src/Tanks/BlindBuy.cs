@@ -1,0 +1,73 @@
+using Pathfinding.Serialization.JsonFx;
+using Tanks.Utility;
+using UnityEngine;
+
+namespace Tanks
+{
+    public class BlindBuyAttempts
+    {
+		[JsonName("c1")]
+		public int totalAttemptsByMoneyForCrew;
+
+		[JsonName("ct1")]
+		public int todayAttemptsByMoneyForCrew;
+
+		[JsonName("cp1")]
+		public double crewBuyByMoneyStamp;
+		
+		/// <summary>
+		/// Every money purchase adds to the total count. The daily count grows only when bit 16 of
+		/// the mask is clear, and it restarts when the stamp falls on an earlier day.
+		/// </summary>
+		public void UpdateTotalAttempts(BlindBuy crewBlindBuy, int crewByMoney)  
+		{
+			totalAttemptsByMoneyForCrew += crewByMoney > 0 ? 1 : 0;
+			if (crewByMoney > 0 && (crewBlindBuy.mask & 16) == 0)
+			{
+				if (TimeUtility.IsNewDay(crewBuyByMoneyStamp))
+				{
+					todayAttemptsByMoneyForCrew = 0;
+					// The day stamp is kept in server time, so IsNewDay compares against the
+					// server day.
+					crewBuyByMoneyStamp         = Query.LocalTimeToServer(TimeUtility.GetMs());
+				}
+				
+				todayAttemptsByMoneyForCrew++;
+			}
+		}
+    }
+	
+    public class BlindBuyItem
+    {
+        public int tank;
+
+        public float weight;
+
+        public int[] upgrades;
+				
+		public BlindBuyItem()
+        {
+        }
+		
+        public BlindBuyItem(int tank, float weight, int[] upgrades)
+        {
+            this.tank     = tank;
+            this.weight   = weight;
+            this.upgrades = upgrades;
+        }
+		
+		/// <summary>
+		/// Sums the values in upgrades. An empty array gives 0.
+		/// </summary>
+		public int GetUpgradesTotalCount()
+		{
+			int item = 0;
+			foreach (int num in this.upgrades)
+			{
+				item += num;
+			}
+			
+			return item;
+		}
+    }
+}
