@@ -517,10 +517,11 @@ namespace UnityEngine
 			}
 		}
 
-		/// <summary>A click as NGUI delivers it: OnClick sent to the object.</summary>
+		/// <summary>A click as NGUI delivers it: OnClick sent to the object, unless its collider is off.</summary>
 		public static void Click(GameObject go)
 		{
-			if (go != null && go.activeInHierarchy)
+			Collider collider = go == null ? null : go.GetComponent<Collider>();
+			if (go != null && go.activeInHierarchy && (collider == null || collider.enabled))
 			{
 				go.SendMessage("OnClick", null, SendMessageOptions.DontRequireReceiver);
 			}

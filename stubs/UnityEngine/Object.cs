@@ -161,7 +161,7 @@ namespace UnityEngine
 				}
 				foreach (Component c in go.components)
 				{
-					if (type.IsInstanceOfType(c) && !(c is Behaviour && !((Behaviour)c).enabled))
+					if (type.IsInstanceOfType(c) && !c.destroyed)
 					{
 						found.Add(c);
 					}

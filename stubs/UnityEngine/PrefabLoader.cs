@@ -253,7 +253,7 @@ namespace UnityEngine
 			return asset == null ? null : AsFieldValue(asset, type);
 		}
 
-		/// <summary>Adds a call of the named method of the prefab's script to the onClick list of the first listed component that has one.</summary>
+		/// <summary>Adds a call of the named method of the prefab's script to the onClick (else onChange) list of the first listed component that has one.</summary>
 		private static void Bind(List<Component> components, GameObject go, string method)
 		{
 			if (method == null)
@@ -265,7 +265,7 @@ namespace UnityEngine
 				.FirstOrDefault(m => m.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic) != null);
 			foreach (Component c in components)
 			{
-				FieldInfo onClick = c.GetType().GetField("onClick", BindingFlags.Instance | BindingFlags.Public);
+				FieldInfo onClick = c.GetType().GetField("onClick", BindingFlags.Instance | BindingFlags.Public) ?? c.GetType().GetField("onChange", BindingFlags.Instance | BindingFlags.Public);
 				if (onClick != null && target != null)
 				{
 					IList list = (IList)onClick.GetValue(c);
