@@ -1,10 +1,215 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Linq.Expressions;
+using System.Reflection;
+using System.Text.RegularExpressions;
 using UnityEngine;
 
-// The host's part: the objects of the first scene, then the frame loop.
+// The host's part: the objects of the first scene, then the frame loop driven by typed lines:
+//   show <Screen> [args...]   the screen's static Show (TopMenu: the scene's bar); callbacks print when they run
+//   hide <Screen>             the screen's static Hide (Message, ActionScreen)
+//   click <Handler>           a public handler of the top screen, as its bound button would call it
+//                             (else the button of that name or caption, clicked)
+//   frames <n>, seconds <t>   run the loop
+//   print                     the active user interface as text
+//   login <url>               loads the player from the game server
+//   quit
 public static class Program
 {
 	public static void Main(string[] args)
 	{
-		Host.Frames(1);
+		GameObject manager = new GameObject("ApplicationManager");
+		manager.AddComponent<ApplicationManager>();
+		GameObject root = new GameObject("UI Root");
+		root.AddComponent<UIRoot>();
+		new GameObject("Camera", typeof(Camera)).transform.parent = root.transform;
+		UIMenu.Create<UIRoot, TopMenu>("GUI/TopMenu");
+		Host.Frame();
+
+		string line;
+		while ((line = Console.ReadLine()) != null)
+		{
+			List<string> words = Regex.Matches(line, "\"([^\"]*)\"|(\\S+)").Cast<Match>()
+				.Select(m => m.Groups[1].Success ? m.Groups[1].Value : m.Groups[2].Value).ToList();
+			if (words.Count == 0 || words[0].StartsWith("#"))
+			{
+				continue;
+			}
+			Console.WriteLine("> " + line.Trim());
+			try
+			{
+				if (!Run(words[0], words.Skip(1).ToList()))
+				{
+					return;
+				}
+			}
+			catch (Exception e)
+			{
+				Console.WriteLine(e.GetType().Name + ": " + e.Message);
+			}
+		}
+	}
+
+	private static bool Run(string command, List<string> args)
+	{
+		switch (command)
+		{
+			case "show":
+				Show(args[0], args.Skip(1).ToList());
+				Host.Frame();
+				break;
+			case "hide":
+				typeof(UIMenu).Assembly.GetType(args[0]).GetMethod("Hide", BindingFlags.Public | BindingFlags.Static).Invoke(null, null);
+				Host.Frame();
+				break;
+			case "click":
+				Click(args[0]);
+				Host.Frame();
+				break;
+			case "frames":
+				Host.Frames(int.Parse(args[0]));
+				break;
+			case "seconds":
+				Host.Seconds(float.Parse(args[0], CultureInfo.InvariantCulture));
+				break;
+			case "print":
+				string shown = UIPrinter.Print();
+				Console.Write(shown.Length > 0 ? shown : "(nothing shown)\n");
+				break;
+			case "login":
+				Login.Run(args[0]);
+				break;
+			case "quit":
+				Application.Quit();
+				return false;
+			default:
+				Console.WriteLine("unknown command " + command);
+				break;
+		}
+		return true;
+	}
+
+	/// <summary>
+	/// The words fill the parameters that are not callbacks, in order; callbacks print their call.
+	/// </summary>
+	private static void Show(string screen, List<string> words)
+	{
+		Type type = typeof(UIMenu).Assembly.GetType(screen);
+		if (type == null)
+		{
+			Console.WriteLine("no screen " + screen);
+			return;
+		}
+		BindingFlags flags = BindingFlags.Public | BindingFlags.Static;
+		object target = null;
+		if (type.GetMethods(flags).All(m => m.Name != "Show"))
+		{
+			flags = BindingFlags.Public | BindingFlags.Instance;
+			target = UnityEngine.Object.FindObjectOfType(type);
+		}
+		MethodInfo show = type.GetMethods(flags).Where(m => m.Name == "Show").FirstOrDefault(m =>
+		{
+			ParameterInfo[] values = m.GetParameters().Where(p => !IsCallback(p.ParameterType)).ToArray();
+			return words.Count <= values.Length && words.Count >= values.Count(p => !p.HasDefaultValue);
+		});
+		if (show == null)
+		{
+			Console.WriteLine("no " + screen + ".Show for " + words.Count + " arguments");
+			return;
+		}
+		List<object> values = new List<object>();
+		int next = 0;
+		foreach (ParameterInfo p in show.GetParameters())
+		{
+			if (IsCallback(p.ParameterType))
+			{
+				values.Add(Callback(p.ParameterType, p.Name));
+			}
+			else if (next < words.Count)
+			{
+				values.Add(Convert(words[next++], p.ParameterType));
+			}
+			else
+			{
+				values.Add(p.DefaultValue);
+			}
+		}
+		show.Invoke(target, values.ToArray());
+	}
+
+	private static bool IsCallback(Type type)
+	{
+		return typeof(Delegate).IsAssignableFrom(type);
+	}
+
+	private static object Convert(string word, Type type)
+	{
+		type = Nullable.GetUnderlyingType(type) ?? type;
+		if (type == typeof(string))
+		{
+			return word;
+		}
+		if (type == typeof(bool))
+		{
+			return word == "1" || word.ToLowerInvariant() == "true";
+		}
+		if (type.IsEnum)
+		{
+			return Enum.Parse(type, word, true);
+		}
+		if (type == typeof(GameObject))
+		{
+			return GameObject.Find(word);
+		}
+		if (typeof(Component).IsAssignableFrom(type))
+		{
+			GameObject go = GameObject.Find(word);
+			return go == null ? null : go.GetComponent(type);
+		}
+		if (type.IsPrimitive)
+		{
+			return System.Convert.ChangeType(word, type, CultureInfo.InvariantCulture);
+		}
+		return null;
+	}
+
+	/// <summary>A delegate of the type that prints its name and arguments when called.</summary>
+	private static Delegate Callback(Type type, string name)
+	{
+		MethodInfo invoke = type.GetMethod("Invoke");
+		ParameterExpression[] parameters = invoke.GetParameters().Select(p => Expression.Parameter(p.ParameterType, p.Name)).ToArray();
+		Expression call = Expression.Call(typeof(Program).GetMethod("Called", BindingFlags.NonPublic | BindingFlags.Static), Expression.Constant(name),
+			Expression.NewArrayInit(typeof(object), parameters.Select(p => Expression.Convert(p, typeof(object)))));
+		Expression body = invoke.ReturnType == typeof(void) ? call : Expression.Block(call, Expression.Default(invoke.ReturnType));
+		return Expression.Lambda(type, body, parameters).Compile();
+	}
+
+	private static void Called(string name, object[] args)
+	{
+		Console.WriteLine("callback " + name + "(" + string.Join(", ", args.Select(a => a == null ? "null" : a.ToString())) + ")");
+	}
+
+	/// <summary>
+	/// The latest active screen with the handler; without one, the button of that name or caption.
+	/// </summary>
+	private static void Click(string handler)
+	{
+		UIMenu screen = UnityEngine.Object.FindObjectsOfType<UIRoot>()
+			.SelectMany(r => r.GetComponentsInChildren<UIMenu>())
+			.LastOrDefault(m => m.GetType().GetMethods().Any(h => h.Name == handler && h.GetParameters().Length == 0));
+		if (screen != null)
+		{
+			Host.Invoke(screen, handler);
+			return;
+		}
+		GameObject button = UIPrinter.FindButton(handler);
+		if (button == null)
+		{
+			Console.WriteLine("no handler or button " + handler);
+			return;
+		}
+		Host.Click(button);
 	}
 }

@@ -7,15 +7,15 @@ public abstract class AbstractService
 	/// <summary>
 	/// One entry per type; adding the same type again replaces the older value and expiry.
 	/// </summary>
-	private readonly Dictionary<Type, DataHolder<object, double>> Cache = 
-		new Dictionary<Type, DataHolder<object, double>>();
+	private readonly Dictionary<Type, PairValue<object, double>> Cache = 
+		new Dictionary<Type, PairValue<object, double>>();
 
 	protected AbstractService(){
 	}
 
 	public T GetCache<T>()
 	{
-		DataHolder<object, double> cachedValue;
+		PairValue<object, double> cachedValue;
 		if(!Cache.TryGetValue(typeof(T), out cachedValue)){
 			return default(T);
 		}
@@ -43,7 +43,7 @@ public abstract class AbstractService
 	/// </summary>
 	public void AddCache(Type type, object data, double keepAliveMinutes = -1d)
 	{
-		Cache[type] = new DataHolder<object, double>(data,
+		Cache[type] = new PairValue<object, double>(data,
 		                                             keepAliveMinutes >= 0d
 		                                             ? Utility.TimeUtility.GetMs() + (keepAliveMinutes) * 1000d * 60d
 		                                             : -1d);

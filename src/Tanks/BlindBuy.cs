@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using Pathfinding.Serialization.JsonFx;
 using Tanks.Utility;
 using UnityEngine;
@@ -69,5 +70,35 @@ namespace Tanks
 			
 			return item;
 		}
+    }
+
+    /// <summary>
+    /// A reinforcement (blind buy) of the catalogue: a tank drawn from items by weight, or a crew.
+    /// </summary>
+    public class BlindBuy
+    {
+		/// <summary>
+		/// What a purchase gave; either part may be null.
+		/// </summary>
+		public class Result
+		{
+			public UserUnit tank;
+			public UserCrew crew;
+
+			public Result(UserUnit tank, UserCrew crew)
+			{
+				this.tank = tank;
+				this.crew = crew;
+			}
+		}
+
+		public int id;
+		public string ident;
+		public int tier;
+		public int gold;
+		public int money;
+		public int mask;
+		public float weight;
+		public List<BlindBuyItem> items;
     }
 }

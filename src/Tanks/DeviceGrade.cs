@@ -23,8 +23,7 @@ namespace Tanks
 		public float range;
 		
 		/// <summary>
-		/// The int armor, HP and range arguments widen to floats. The grade argument is never
-		/// assigned, so the field stays 0.
+		/// The int armor, HP and range arguments widen to floats.
 		/// </summary>
 		public DeviceGrade(int id, int power, int grade, int frontArmor, int backArmor, int sideArmor, int maxHP, float speed, 
 			float turnSpeed, float aimingTime, float reloadTime, float piercing, float minAccuracy, float maxAccuracy, float visibilityRadius, 
@@ -35,6 +34,7 @@ namespace Tanks
 		{
 			this.id = id;
 			this.power = power;
+			this.grade = grade;
 			this.frontArmor = frontArmor;
 			this.rearArmor = backArmor;
 			this.sideArmor = sideArmor;

@@ -62,15 +62,15 @@ namespace Tanks
             foreach (var i in Query.instance.GetUserBuildingsByZone(0))
             {
                 UserBuilding building = (UserBuilding)i;
-                if (building == null || building.type < 1 || !building.IsUnderConstruction()) continue;
+                if (building == null || (int)building.type < 1 || !building.IsUnderConstruction()) continue;
 
-                int sec = building.SecondsLeftToNextLevel();
+                int sec = (int)building.SecondsLeftToNextLevel();
                 // Only buildings finishing within SECONDS_TO_NOTIFY (35000 s, about 9.7 h)
                 // qualify.
                 if (sec > Push.SECONDS_TO_NOTIFY) continue;
 
-                // The time is now plus SECONDS_TO_NOTIFY, whatever sec is.
-                var notifyTime = DateTime.Now.AddSeconds(SECONDS_TO_NOTIFY);
+                // The time is when the construction finishes.
+                var notifyTime = DateTime.Now.AddSeconds(sec);
                 
                 // 22:00 or later moves to 09:00 the next day; before 09:00 moves to 09:00 the same
                 // day.

@@ -28,7 +28,8 @@ namespace UnityEngine
 			return type;
 		}
 
-		/// <summary>Builds the prefab asset: the first line lists the root's components, each other line sets a field (see DESIGN.md).</summary>
+		/// <summary>Builds the prefab asset: the first line lists the root's components, each other line sets a field (see DESIGN.md);
+		/// `a.b = ...` sets field b of child a, `a/b = ...` sets field b but places its child object under child a.</summary>
 		public static GameObject Load(string path, string[] lines)
 		{
 			string name = path.Substring(path.LastIndexOf('/') + 1);
@@ -68,7 +69,21 @@ namespace UnityEngine
 					Debug.LogError("Prefab " + path + ": no child for " + key);
 					continue;
 				}
-				Assign(path, target, parts[parts.Length - 1], line.Substring(eq + 1).Trim(), assigned);
+				string fieldName = parts[parts.Length - 1];
+				GameObject place = target;
+				int slash = fieldName.LastIndexOf('/');
+				if (slash >= 0)
+				{
+					Transform under = target.transform.Find(fieldName.Substring(0, slash));
+					fieldName = fieldName.Substring(slash + 1);
+					place = under == null ? null : under.gameObject;
+				}
+				if (place == null)
+				{
+					Debug.LogError("Prefab " + path + ": no child for " + key);
+					continue;
+				}
+				Assign(path, target, place, fieldName, line.Substring(eq + 1).Trim(), assigned);
 			}
 			AutoFill(root, 0, new List<Type>(), assigned);
 			return root;
@@ -145,7 +160,7 @@ namespace UnityEngine
 			return list;
 		}
 
-		private static void Assign(string path, GameObject go, string fieldName, string text, HashSet<string> assigned)
+		private static void Assign(string path, GameObject go, GameObject place, string fieldName, string text, HashSet<string> assigned)
 		{
 			string bind = null;
 			int arrow = text.IndexOf("->", StringComparison.Ordinal);
@@ -182,7 +197,7 @@ namespace UnityEngine
 					Debug.LogError("Prefab " + path + ": no field " + fieldName);
 					return;
 				}
-				Bind(AddComponents(AddChild(go, fieldName), text), go, bind);
+				Bind(AddComponents(AddChild(place, fieldName), text), go, bind);
 				return;
 			}
 			assigned.Add(owner.GetInstanceID() + ":" + fieldName);
@@ -210,7 +225,7 @@ namespace UnityEngine
 					int count = many.Success ? int.Parse(many.Groups[2].Value) : 1;
 					for (int i = 0; i < count; i++)
 					{
-						GameObject child = AddChild(go, fieldName + i);
+						GameObject child = AddChild(place, fieldName + i);
 						Bind(AddComponents(child, components), go, bind);
 						items.Add(AsFieldValue(child, element));
 					}
@@ -219,8 +234,8 @@ namespace UnityEngine
 			}
 			else if (IsObjectType(type))
 			{
-				Transform existing = go.transform.Find(fieldName);
-				GameObject child = existing != null ? existing.gameObject : AddChild(go, fieldName);
+				Transform existing = place.transform.Find(fieldName);
+				GameObject child = existing != null ? existing.gameObject : AddChild(place, fieldName);
 				List<Component> added = AddComponents(child, text);
 				value = AsFieldValue(child, type);
 				if (value is Component && !added.Contains((Component)value))

@@ -18,5 +18,23 @@ namespace Tanks.Utility
 			double now = Query.LocalTimeToServer(GetMs());
 			return Epoch.AddMilliseconds(serverStamp).Date < Epoch.AddMilliseconds(now).Date;
 		}
+
+		/// <summary>A duration in its largest whole unit: 90 seconds is "1m", 7200 is "2h".</summary>
+		public static string FormatSingleTime(float seconds)
+		{
+			if (seconds >= 86400f)
+			{
+				return (int)(seconds / 86400f) + "d";
+			}
+			if (seconds >= 3600f)
+			{
+				return (int)(seconds / 3600f) + "h";
+			}
+			if (seconds >= 60f)
+			{
+				return (int)(seconds / 60f) + "m";
+			}
+			return (int)seconds + "s";
+		}
 	}
 }

@@ -1,0 +1,24 @@
+// Stand-in for the analytics service: the events are recorded here and logged instead of being sent.
+using System.Collections.Generic;
+using UnityEngine;
+
+public static class AnaliticsManager
+{
+	public static readonly List<string> events = new List<string>();
+
+	public static void StartSession()
+	{
+		Record("StartSession");
+	}
+
+	public static void StopSession()
+	{
+		Record("StopSession");
+	}
+
+	private static void Record(string name)
+	{
+		events.Add(name);
+		Debug.Log("Analytics: " + name);
+	}
+}

@@ -1,0 +1,9 @@
+namespace Tanks
+{
+	/// <summary>
+	/// The server's mission difficulty codes.
+	/// </summary>
+	public enum Difficulty
+	{
+	}
+}

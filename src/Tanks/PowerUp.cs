@@ -1,0 +1,17 @@
+namespace Tanks
+{
+	/// <summary>
+	/// A power-up of the catalogue.
+	/// </summary>
+	public class PowerUp
+	{
+		public int id;
+		public string name;
+		public PowerUpType type;
+		public string category;
+		public int clas;
+		public float gold;
+		public int money;
+		public bool forSale;
+	}
+}

@@ -1,0 +1,7 @@
+namespace Tanks
+{
+	public enum PowerUpType
+	{
+		None = 0
+	}
+}

@@ -1,0 +1,12 @@
+namespace Tanks
+{
+	/// <summary>
+	/// A zone of the map, open from a player level, with the catalogue buildings it allows.
+	/// </summary>
+	public class Zone
+	{
+		public int id;
+		public int forLevel;
+		public int[] buildingIds;
+	}
+}

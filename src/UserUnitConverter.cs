@@ -1,0 +1,26 @@
+using System;
+using System.Collections.Generic;
+using Tanks;
+
+public class UserUnitConverter : AbstractJsonConverter
+{
+	public override bool CanConvert(Type type)
+	{
+		return type == typeof(UserUnit);
+	}
+
+	/// <summary>
+	/// "u" is the catalogue tank, "up" the upgrade levels, "c" the crew in it (0 for none).
+	/// </summary>
+	public override object ReadJson(Type type, Dictionary<string, object> values)
+	{
+		var result = new UserUnit();
+		result.id       = (int)SafeCastInt(values, "i", 0);
+		result.unit     = (int)SafeCastInt(values, "u", 0);
+		result.name     = SafeCastString(values, "n", string.Empty);
+		result.upgrades = SafeCasObject<int[]>(values, "up", new int[0]);
+		result.power    = (int)SafeCastInt(values, "p", 0);
+		result.crew     = (int)SafeCastInt(values, "c", 0);
+		return result;
+	}
+}

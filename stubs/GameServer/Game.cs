@@ -1,0 +1,172 @@
+// Stand-in for the game server's logic: the state in memory and the methods the client calls, each answering from the request and the state.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+
+namespace GameServer
+{
+	public class Game
+	{
+		public const int CHANNEL_GLOBAL = 0;
+		public const int CHANNEL_CLAN = 1;
+
+		private readonly JObject catalogue;
+		private readonly JObject player;
+		private readonly List<JObject> chat = new List<JObject>();
+		private readonly Dictionary<string, Func<JObject, Reply>> methods;
+		private long lastStamp;
+
+		public class Reply
+		{
+			public string ErrorKey;
+			public string Data;
+
+			public static Reply Ok(object data)
+			{
+				return new Reply { ErrorKey = "OK", Data = data as string ?? JsonConvert.SerializeObject(data) };
+			}
+
+			public static Reply Error(string key)
+			{
+				return new Reply { ErrorKey = key };
+			}
+		}
+
+		/// <summary>Times in the seed are relative to the start: a building's "seconds" of construction left, an action's or event's "hours" to run.</summary>
+		public Game(string seedJson)
+		{
+			JObject seed = JObject.Parse(seedJson);
+			catalogue = (JObject)seed["catalogue"];
+			player = (JObject)seed["player"];
+			long now = Now();
+			foreach (JObject b in player["buildings"])
+			{
+				long seconds = (long)b["seconds"];
+				b["endTime"] = seconds > 0 ? now + seconds * 1000 : 0;
+				b["collectTime"] = now;
+			}
+			foreach (JObject a in player["actions"])
+			{
+				a["startTime"] = now;
+				a["endTime"] = now + (long)((double)a["hours"] * 3600000);
+			}
+			foreach (JObject e in player["events"])
+			{
+				e["endTime"] = now + (long)((double)e["hours"] * 3600000);
+			}
+			methods = new Dictionary<string, Func<JObject, Reply>>
+			{
+				{ "LoadClient", LoadClient },
+				{ "LoadUser", LoadUser },
+				{ "GetServerTime", GetServerTime },
+				{ "PostChatMessage", PostChatMessage },
+				{ "ListChatMessages", ListChatMessages },
+			};
+		}
+
+		public static long Now()
+		{
+			return DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
+		}
+
+		public Reply Call(string method, string body)
+		{
+			Func<JObject, Reply> handler;
+			if (!methods.TryGetValue(method, out handler))
+			{
+				return Reply.Error("ERRMETHOD");
+			}
+			JObject request;
+			try
+			{
+				request = string.IsNullOrWhiteSpace(body) ? new JObject() : JObject.Parse(body);
+			}
+			catch (JsonReaderException)
+			{
+				return Reply.Error("ERRREQUEST");
+			}
+			lock (this)
+			{
+				return handler(request);
+			}
+		}
+
+		/// <summary>The catalogue and the settings, with the server's time to set the client's clock by.</summary>
+		private Reply LoadClient(JObject request)
+		{
+			JObject data = (JObject)catalogue.DeepClone();
+			data["time"] = Now();
+			return Reply.Ok(data);
+		}
+
+		/// <summary>The player and what they own; offers and events that have ended are left out.</summary>
+		private Reply LoadUser(JObject request)
+		{
+			long now = Now();
+			JObject data = (JObject)player.DeepClone();
+			data["actions"] = new JArray(player["actions"].Where(a => (long)a["startTime"] <= now && (long)a["endTime"] > now));
+			data["events"] = new JArray(player["events"].Where(e => (long)e["endTime"] > now));
+			return Reply.Ok(data);
+		}
+
+		private Reply GetServerTime(JObject request)
+		{
+			return Reply.Ok(Now().ToString());
+		}
+
+		/// <summary>"t" the channel, "s" the text. The clan channel is the poster's clan; the reply is the message's stamp.</summary>
+		private Reply PostChatMessage(JObject request)
+		{
+			int channel;
+			if (!int.TryParse((string)request["t"], out channel) || (channel != CHANNEL_GLOBAL && channel != CHANNEL_CLAN))
+			{
+				return Reply.Error("ERRCHANNEL");
+			}
+			string text = ((string)request["s"] ?? string.Empty).Trim();
+			if (text.Length == 0)
+			{
+				return Reply.Error("ERRMESSAGE");
+			}
+			JObject user = (JObject)player["user"];
+			int clanId = (int)user["clan_id"];
+			if (channel == CHANNEL_CLAN && clanId == 0)
+			{
+				return Reply.Error("ERRCLAN");
+			}
+			// Stamps are kept distinct so that "after this stamp" never drops a message.
+			lastStamp = Math.Max(Now(), lastStamp + 1);
+			JObject message = new JObject
+			{
+				{ "s", lastStamp },
+				{ "u", user["id"] },
+				{ "n", user["name"] },
+				{ "m", text },
+				{ "l", user["level"] },
+				{ "c", channel },
+			};
+			if (clanId != 0)
+			{
+				message["ci"] = clanId;
+				message["cn"] = player["clan"]["n"];
+			}
+			chat.Add(message);
+			return Reply.Ok(lastStamp.ToString());
+		}
+
+		/// <summary>"s" a stamp: the messages after it that the player may read, the global channel and their clan's, oldest first.</summary>
+		private Reply ListChatMessages(JObject request)
+		{
+			long since;
+			if (!long.TryParse((string)request["s"], out since))
+			{
+				return Reply.Error("ERRREQUEST");
+			}
+			int clanId = (int)player["user"]["clan_id"];
+			JArray messages = new JArray(chat.Where(m => (long)m["s"] > since
+				&& ((int)m["c"] == CHANNEL_GLOBAL || (clanId != 0 && (int?)m["ci"] == clanId))));
+			return Reply.Ok(messages);
+		}
+	}
+}
