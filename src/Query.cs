@@ -9,7 +9,7 @@ using Tanks.Utility;
 /// Times from the server are server time in ms; ServerTimeToLocal and LocalTimeToServer convert
 /// by the clock difference measured at the load.
 /// </summary>
-public class Query
+public partial class Query
 {
 	private class ClientData
 	{

@@ -7,7 +7,7 @@ using Newtonsoft.Json.Linq;
 
 namespace GameServer
 {
-	public class Game
+	public partial class Game
 	{
 		public const int CHANNEL_GLOBAL = 0;
 		public const int CHANNEL_CLAN = 1;
@@ -56,14 +56,16 @@ namespace GameServer
 			{
 				e["endTime"] = now + (long)((double)e["hours"] * 3600000);
 			}
-			methods = new Dictionary<string, Func<JObject, Reply>>
+			// Every method of the form Reply Name(JObject request), in any part of this class, answers the client's method of that name.
+			methods = new Dictionary<string, Func<JObject, Reply>>();
+			foreach (System.Reflection.MethodInfo m in GetType().GetMethods(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public))
 			{
-				{ "LoadClient", LoadClient },
-				{ "LoadUser", LoadUser },
-				{ "GetServerTime", GetServerTime },
-				{ "PostChatMessage", PostChatMessage },
-				{ "ListChatMessages", ListChatMessages },
-			};
+				System.Reflection.ParameterInfo[] parameters = m.GetParameters();
+				if (m.ReturnType == typeof(Reply) && parameters.Length == 1 && parameters[0].ParameterType == typeof(JObject))
+				{
+					methods[m.Name] = (Func<JObject, Reply>)Delegate.CreateDelegate(typeof(Func<JObject, Reply>), this, m);
+				}
+			}
 		}
 
 		public static long Now()
