@@ -15,6 +15,7 @@ using UnityEngine;
 //   frames <n>, seconds <t>   run the loop
 //   print                     the active user interface as text
 //   login <url>               loads the player from the game server
+//   layer <id> <objects...>   a screen's tutorial layer, as its prefab carries it, shown under the UI Root
 //   quit
 public static class Program
 {
@@ -80,6 +81,16 @@ public static class Program
 				break;
 			case "login":
 				Login.Run(args[0]);
+				break;
+			case "layer":
+				GameObject layer = new GameObject("UITutorialLayer");
+				layer.SetActive(false);
+				layer.transform.parent = GameObject.Find("UI Root").transform;
+				UITutorialLayer tutorial = layer.AddComponent<UITutorialLayer>();
+				tutorial.id = args[0];
+				tutorial.objects = args.Skip(1).Select(GameObject.Find).ToList();
+				layer.SetActive(true);
+				Host.Frame();
 				break;
 			case "quit":
 				Application.Quit();

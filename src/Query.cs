@@ -27,6 +27,7 @@ public partial class Query
 		public List<BlindBuy> blindBuys;
 		public List<Offer> offers;
 		public List<SlotPrice> slotPrices;
+		public List<ItemParameters> items;
 		public Dictionary<string, object> settings;
 	}
 
@@ -133,6 +134,7 @@ public partial class Query
 		QuestWaitingTime = data.QuestWaitingTime;
 		Quest4GoldPercent = data.Quest4GoldPercent;
 		Settings.values = data.settings;
+		ItemService.Instance.items = data.items;
 		ClientLoaded = true;
 	}
 

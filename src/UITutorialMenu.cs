@@ -86,7 +86,7 @@ public class UITutorialMenu : UIMenu
         }
     }
 
-    private void ReturnTarget()
+    public void ReturnTarget()
     {
         if (target != null)
         {

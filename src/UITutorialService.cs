@@ -49,6 +49,7 @@ public class UITutorialService
     {
         if (tutorialPopup != null)
         {
+            tutorialPopup.ReturnTarget();
             tutorialPopup.Close();
         }
         // Steps are zero-based internally; the list must hold at least one object.
@@ -89,7 +90,7 @@ public class UITutorialService
     private static string GetCurrentStepLocalization()
     {
         // Keys read like "tutorial.<id>.step0", with zero-based step numbers.
-        return Localization.Get("tutorial." + currentTutorialId + ".step" + currentTutorialStep);
+        return "tutorial." + currentTutorialId + ".step" + currentTutorialStep;
     }
 
     private static bool CanStartGlobalMapUITutorial()

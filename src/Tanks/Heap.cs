@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 
 namespace Tanks
@@ -18,5 +19,10 @@ namespace Tanks
 		/// The player's choice of notices, 1 = on: tournament, resources, daily, event, buildings.
 		/// </summary>
 		public static int[] pushSettings = { 1, 1, 1, 1, 1 };
+
+		/// <summary>
+		/// The power-ups the player takes into the battle; null before a choice.
+		/// </summary>
+		public static List<UserItem> selectedPowerUps;
 	}
 }

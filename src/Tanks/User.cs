@@ -15,6 +15,8 @@ namespace Tanks
 		public double VIPsubscription;
 		/// <summary>The gold prices of the VIP options, in the order of VIPdata.</summary>
 		public int[] vip;
+		/// <summary>The campaign missions finished in each zone, zone 1 first.</summary>
+		public int[] campaign;
 
 		public int[] GetVIPData()
 		{

@@ -8,5 +8,7 @@ namespace Tanks
 		public int id;
 		public int forLevel;
 		public int[] buildingIds;
+		/// <summary>The missions of the zone's campaign.</summary>
+		public int missions;
 	}
 }

@@ -35,6 +35,11 @@ public static class NGUITools
 		}
 	}
 
+	public static bool GetActive(this GameObject go)
+	{
+		return go && go.activeInHierarchy;
+	}
+
 	/// <summary>Widgets find their panel again after a panel was added or removed above them; nothing here caches it.</summary>
 	public static void MarkParentAsChanged(GameObject go)
 	{

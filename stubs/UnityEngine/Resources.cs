@@ -65,6 +65,7 @@ namespace UnityEngine
 		public void SetTexture(string name, Texture value) { properties[name] = value; }
 		public Texture GetTexture(string name) { object v; return properties.TryGetValue(name, out v) ? (Texture)v : null; }
 		public void SetTextureOffset(string name, Vector2 value) { properties[name + "_offset"] = value; }
+		public Vector2 GetTextureOffset(string name) { object v; return properties.TryGetValue(name + "_offset", out v) ? (Vector2)v : Vector2.zero; }
 		public void SetFloat(string name, float value) { properties[name] = value; }
 	}
 
@@ -110,9 +111,30 @@ namespace UnityEngine
 		}
 	}
 
+	public class AnimationState
+	{
+		public float speed = 1f;
+	}
+
 	public partial class Animation : Behaviour
 	{
+		private readonly Dictionary<string, AnimationState> states = new Dictionary<string, AnimationState>();
+
 		public string playing;
+
+		/// <summary>The state of the clip of that name; the clips are the asset's, so any name has one.</summary>
+		public AnimationState this[string name]
+		{
+			get
+			{
+				AnimationState state;
+				if (!states.TryGetValue(name, out state))
+				{
+					states[name] = state = new AnimationState();
+				}
+				return state;
+			}
+		}
 
 		public bool Play() { playing = "default"; return true; }
 		public bool Play(string name) { playing = name; return true; }
