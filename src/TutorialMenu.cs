@@ -2,8 +2,9 @@ using BehaviorDesigner.Runtime;
 using UnityEngine;
 
 /// <summary>
-/// The narrator window over the behaviour-tree tutorial. The tree's steps wait for its "Continue"
-/// variable, which the next button sets, and a click on a blocked element as well.
+/// The narrator window over the behaviour-tree tutorial. A click on the background, or on an
+/// element whose clicks are blocked, continues: it sets the tree's "Continue" variable, which the
+/// tree's steps wait for.
 /// </summary>
 public class TutorialMenu : MonoBehaviour
 {
