@@ -69,7 +69,7 @@ public class RatingMenuDefendersContainer : MonoBehaviour
 	
 	public void OnLogClick()
 	{
-		var battleRequestResult = FightService.Instance.GetCache<BattleRequestResult>(typeof(BattleRequestResult));
+		var battleRequestResult = FightService.Instance.GetCache<BattleRequestResult>();
 		// Clears the unread count both in the global heap and in the cached fight reply, so a
 		// later rebuild does not show the badge again.
 		Tanks.Heap.newLogsCount = battleRequestResult.newLogs = 0;

@@ -12,5 +12,11 @@ namespace Tanks
 		public int money;
 		public int gold;
 		public int min_level;
+
+		/// <summary>The name of the tank's picture under Textures/Tanks.</summary>
+		public string GetIcon()
+		{
+			return "tank" + id;
+		}
 	}
 }

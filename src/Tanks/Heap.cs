@@ -18,5 +18,15 @@ namespace Tanks
 		/// The player's choice of notices, 1 = on: tournament, resources, daily, event, buildings.
 		/// </summary>
 		public static int[] pushSettings = { 1, 1, 1, 1, 1 };
+
+		/// <summary>
+		/// The arena's battle log entries not yet seen.
+		/// </summary>
+		public static int newLogsCount;
+
+		/// <summary>
+		/// Tiers as roman numbers, indexed by tier.
+		/// </summary>
+		public static string[] romanTierSymbols = { "", "I", "II", "III", "IV", "V", "VI", "VII", "VIII", "IX", "X" };
 	}
 }

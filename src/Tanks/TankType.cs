@@ -6,4 +6,13 @@ namespace Tanks
 	public enum TankType
 	{
 	}
+
+	public static class TankTypeExtensions
+	{
+		/// <summary>The class's localised name, key "tankType" and its code.</summary>
+		public static string GetLabel(this TankType type)
+		{
+			return Localization.Get("tankType" + (int)type);
+		}
+	}
 }

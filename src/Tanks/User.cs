@@ -15,6 +15,16 @@ namespace Tanks
 		public double VIPsubscription;
 		/// <summary>The gold prices of the VIP options, in the order of VIPdata.</summary>
 		public int[] vip;
+		/// <summary>The arena: battles and rescans of the day, the last battle, the last purchase of
+		/// attempts and the last daily reward (server time in ms), the reward of a new best place and
+		/// the defenders' tank ids.</summary>
+		public int battlesCount;
+		public int battlesScan;
+		public double battleTime;
+		public double battlesLastTime;
+		public double battleDailyRewardTime;
+		public int battleBestReward;
+		public System.Collections.Generic.List<int> battleSquad;
 
 		public int[] GetVIPData()
 		{

@@ -11,5 +11,11 @@ namespace Tanks
 		public int[] upgrades;
 		public int power;
 		public int crew;
+
+		/// <summary>The level that all of the tank's upgrades have reached.</summary>
+		public int GetUpgradesSet()
+		{
+			return upgrades.Length == 0 ? 0 : System.Linq.Enumerable.Min(upgrades);
+		}
 	}
 }

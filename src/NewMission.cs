@@ -1,0 +1,7 @@
+/// <summary>
+/// The mission a battle is fought on.
+/// </summary>
+public class NewMission
+{
+	public string name;
+}
