@@ -13,6 +13,7 @@ using UnityEngine;
 //   click <Handler>           a public handler of the top screen, as its bound button would call it
 //                             (else the button of that name or caption, clicked)
 //   frames <n>, seconds <t>   run the loop
+//   wait <t>                  run the loop for t seconds of real time, as the server's answers need
 //   print                     the active user interface as text
 //   login <url>               loads the player from the game server
 //   quit
@@ -26,6 +27,7 @@ public static class Program
 		root.AddComponent<UIRoot>();
 		new GameObject("Camera", typeof(Camera)).transform.parent = root.transform;
 		UIMenu.Create<UIRoot, TopMenu>("GUI/TopMenu");
+		new GameObject("MainScreen", typeof(MainScreen)).transform.parent = root.transform;
 		Host.Frame();
 
 		string line;
@@ -73,6 +75,9 @@ public static class Program
 				break;
 			case "seconds":
 				Host.Seconds(float.Parse(args[0], CultureInfo.InvariantCulture));
+				break;
+			case "wait":
+				Host.Until(() => false, float.Parse(args[0], CultureInfo.InvariantCulture));
 				break;
 			case "print":
 				string shown = UIPrinter.Print();

@@ -34,7 +34,7 @@ namespace GameServer
 			}
 		}
 
-		/// <summary>Times in the seed are relative to the start: a building's "seconds" of construction left, an action's or event's "hours" to run.</summary>
+		/// <summary>Times in the seed are relative to the start: a building's "seconds" of construction left, an action's or event's "hours" to run, the last arena battle's "battleMinutes" and a battle log's "hours" ago.</summary>
 		public Game(string seedJson)
 		{
 			JObject seed = JObject.Parse(seedJson);
@@ -55,6 +55,11 @@ namespace GameServer
 			foreach (JObject e in player["events"])
 			{
 				e["endTime"] = now + (long)((double)e["hours"] * 3600000);
+			}
+			player["user"]["battleTime"] = now - (long)player["user"]["battleMinutes"] * 60000;
+			foreach (JObject l in player["arena"]["logs"])
+			{
+				l["time"] = now - (long)((double)l["hours"] * 3600000);
 			}
 			// Every method of the form Reply Name(JObject request), in any part of this class, answers the client's method of that name.
 			methods = new Dictionary<string, Func<JObject, Reply>>();
