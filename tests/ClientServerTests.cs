@@ -79,7 +79,7 @@ public class ClientServerTests : IDisposable
 		Assert.Equal("Tiger", Query.instance.Units.Single(u => u.id == 2).unit.name);
 		Assert.Equal("Ivanov", Query.instance.Units.Single(u => u.id == 1).crew.name);
 		Assert.Equal(5, (int)Settings.Get<JSONObject>(Def.PVPDailyCount).n);
-		Assert.Equal("Iron Five", Query.instance.clan.name);
+		Assert.Equal("Steel Wolves", Query.instance.clan.name);
 		Assert.Same(Query.instance.quests.Single(q => q.id == 1), Query.instance.userQuests.Single().quest);
 	}
 
@@ -110,7 +110,7 @@ public class ClientServerTests : IDisposable
 		Assert.Equal("Commander", message.userName);
 		Assert.Equal(1001, message.userId);
 		Assert.Equal(7, message.clanId);
-		Assert.Equal("Iron Five", message.clanName);
+		Assert.Equal("Steel Wolves", message.clanName);
 		Assert.True(message.stamp > first);
 	}
 
@@ -160,7 +160,7 @@ public class ClientServerTests : IDisposable
 	public void ConvertersReadTheShortKeys()
 	{
 		ChatMessage[] messages = JsonHelper.JsonTo<ChatMessage[]>("[{\"s\":1700000000123,\"u\":5,\"n\":\"Ann\",\"m\":\"hi\",\"l\":3,\"c\":0}]");
-		UserProfile profile = JsonHelper.JsonTo<UserProfile>("{\"i\":9,\"n\":\"Bob\",\"l\":4,\"cp\":1,\"cl\":{\"i\":7,\"n\":\"Iron Five\",\"l\":3,\"p\":12,\"t\":50.5}}");
+		UserProfile profile = JsonHelper.JsonTo<UserProfile>("{\"i\":9,\"n\":\"Bob\",\"l\":4,\"cp\":1,\"cl\":{\"i\":7,\"n\":\"Steel Wolves\",\"l\":3,\"p\":12,\"t\":50.5}}");
 
 		Assert.Equal(1700000000123L, messages[0].stamp);
 		Assert.Equal("Ann", messages[0].userName);

@@ -24,5 +24,13 @@ namespace Tanks
 		/// The power-ups the player takes into the battle; null before a choice.
 		/// </summary>
 		public static List<UserItem> selectedPowerUps;
+		/// The arena's battle log entries not yet seen.
+		/// </summary>
+		public static int newLogsCount;
+
+		/// <summary>
+		/// Tiers as roman numbers, indexed by tier.
+		/// </summary>
+		public static string[] romanTierSymbols = { "", "I", "II", "III", "IV", "V", "VI", "VII", "VIII", "IX", "X" };
 	}
 }
