@@ -16,6 +16,21 @@ public static class AnaliticsManager
 		Record("StopSession");
 	}
 
+	public static void GetPvPQuest(int level, int questId, int count)
+	{
+		Record("GetPvPQuest " + questId);
+	}
+
+	public static void CompletePvPQuest(int level, int questId, int count)
+	{
+		Record("CompletePvPQuest " + questId);
+	}
+
+	public static void CancelPvPQuest(int level, int questId, int count)
+	{
+		Record("CancelPvPQuest " + questId);
+	}
+
 	private static void Record(string name)
 	{
 		events.Add(name);

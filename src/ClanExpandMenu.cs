@@ -46,11 +46,10 @@ public class ClanExpandMenu : UIMenu
 		ActionScreen.Show(Localization.Get("WAIT"));
 		ClanService.Instance.BuyClanPlace(null, delegate
 		{
-			// The local clan is updated by hand after the server confirms. The price is computed
-			// after places is incremented, but from the clan passed to Show; if that is the same
-			// object as Query.instance.clan, the deducted amount uses the new place count.
-			Query.instance.clan.places++;
+			// The local clan is updated by hand after the server confirms. The price is taken
+			// before places is incremented, so the treasury pays for the place just bought.
 			Query.instance.clan.treasury -= GetPrice(clan);
+			Query.instance.clan.places++;
 			Query.instance.MoneyChanged();
 			ActionScreen.Hide();
 			if (onExpand != null)

@@ -64,7 +64,7 @@ public class DailyMissionsMenu : UIMenu
 	{
 		// Subscribing here happens on every SetData call, with no matching unsubscribe for
 		// onIndexUpdate.
-		this.dailyUIGrid.GetComponent<ItemTable>().onIndexUpdate += OnIndexUpdateInItemTable;
+		this.dailyUIGrid.GetComponent<UICenterOnChildExt>().onIndexUpdate += OnIndexUpdateInItemTable;
 		Query.onLevelChanged += LevelChanged;
 		LevelChanged();
 		ShowPvPQuests();
@@ -124,11 +124,11 @@ public class DailyMissionsMenu : UIMenu
 	/// <summary>
 	/// The arrows show only when there is an item before or after the index.
 	/// </summary>
-	private void OnIndexUpdateInItemTable(int index)
+	private void OnIndexUpdateInItemTable(int index, int count)
 	{
 		this.selectedIndex = index;
 		this.leftArrow.gameObject.SetActive(index > 0);
-		this.rightArrow.gameObject.SetActive(index < this.dailyUIGrid.GetComponent<ItemTable>().items.Length - 1);
+		this.rightArrow.gameObject.SetActive(index < count - 1);
 	}
 
 	/// <summary>

@@ -80,7 +80,7 @@ public class ClientServerTests : IDisposable
 		Assert.Equal("Ivanov", Query.instance.Units.Single(u => u.id == 1).crew.name);
 		Assert.Equal(5, (int)Settings.Get<JSONObject>(Def.PVPDailyCount).n);
 		Assert.Equal("Iron Five", Query.instance.clan.name);
-		Assert.Same(Query.instance.quests.Single(q => q.id == 1), Query.instance.userQuests.Single().quest);
+		Assert.Same(Query.instance.quests.Single(q => q.id == 1), Query.instance.userQuests.Single(q => q.id == 1).quest);
 	}
 
 	[Fact]

@@ -20,5 +20,15 @@ namespace Tanks
 		{
 			return vip;
 		}
+
+		public bool FlagIsSet(Flags flag)
+		{
+			return (flags & (int)flag) != 0;
+		}
+
+		public void SpendMoney(int amount)
+		{
+			money -= amount;
+		}
 	}
 }

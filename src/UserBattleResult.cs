@@ -1,0 +1,6 @@
+/// <summary>
+/// A player's result of a multiplayer battle.
+/// </summary>
+public class UserBattleResult
+{
+}
