@@ -5,5 +5,8 @@ namespace Tanks
 	/// </summary>
 	public enum Difficulty
 	{
+		Easy = 0,
+		Normal = 1,
+		Hard = 2
 	}
 }

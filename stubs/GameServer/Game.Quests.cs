@@ -77,7 +77,7 @@ namespace GameServer
 			return Reply.Ok(new JArray(InSlot(slot)));
 		}
 
-		/// <summary>New quests for the slot, chosen at random among the catalogue's quests of that slot.</summary>
+		/// <summary>count different quests for the slot, chosen at random among the catalogue's quests of that slot.</summary>
 		private Reply NewQuests(JObject request, int count, bool forGold)
 		{
 			int slot = Int(request, "slot");
@@ -90,7 +90,7 @@ namespace GameServer
 				return Reply.Error("ERRQUESTSLOTBUSY");
 			}
 			List<JToken> templates = catalogue["quests"].Where(q => Int(q, "slot") == slot).OrderBy(q => random.Next()).Take(count).ToList();
-			if (templates.Count == 0)
+			if (templates.Count < count)
 			{
 				return Reply.Error("ERRNOQUESTS");
 			}

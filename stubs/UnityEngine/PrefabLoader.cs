@@ -268,7 +268,8 @@ namespace UnityEngine
 			return asset == null ? null : AsFieldValue(asset, type);
 		}
 
-		/// <summary>Adds a call of the named method of the prefab's script to the onClick (else onChange) list of the first listed component that has one.</summary>
+		/// <summary>Adds a call of the named method of the prefab's script to the onClick (else onChange) list of the first listed component that has one;
+		/// the script is the nearest one up from the object whose field is set, else any in the prefab.</summary>
 		private static void Bind(List<Component> components, GameObject go, string method)
 		{
 			if (method == null)
@@ -276,7 +277,7 @@ namespace UnityEngine
 				return;
 			}
 			GameObject root = go.transform.root.gameObject;
-			MonoBehaviour target = root.GetComponentsInChildren<MonoBehaviour>(true)
+			MonoBehaviour target = go.GetComponentsInParent<MonoBehaviour>(true).Concat(root.GetComponentsInChildren<MonoBehaviour>(true))
 				.FirstOrDefault(m => m.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic) != null);
 			foreach (Component c in components)
 			{
