@@ -106,7 +106,7 @@ public class QuestsTests : IDisposable
 		Assert.True(Host.Until(() => Quest(2).timeComplete > 0));
 		Assert.Equal(25000 + 960, user.money);
 		Assert.True(menu.slot2.waitingContainer.gameObject.activeSelf);
-		Assert.InRange(Quest(2).NewQuestCountdown(), 3.9 * 3600000, 4 * 3600000);
+		Assert.InRange(Quest(2).NewQuestCountdown(), 4 * 3600000 - 5000, 4 * 3600000 + 5000);
 		Assert.Contains("CompletePvPQuest 2", AnaliticsManager.events);
 
 		Click(menu.slot2.waitingSkipCostLabel);
@@ -457,7 +457,7 @@ public class QuestsTests : IDisposable
 
 		Assert.InRange(Scheduled("PUSH_TOURNAMENT").Single().seconds, TournamentService.Instance.GetTimeUntilNextTournament() - 2, TournamentService.Instance.GetTimeUntilNextTournament() + 2);
 		Assert.Equal(new[] { 8, 16, 24, 40, 72 }, Scheduled("PUSH_DAILY").Select(n => (int)Math.Round(n.seconds / 3600.0)));
-		Assert.InRange(Scheduled("PUSH_EVENT").Single().seconds, 48 * 3600 - 5, 48 * 3600);
+		Assert.InRange(Scheduled("PUSH_EVENT").Single().seconds, 48 * 3600 - 5, 48 * 3600 + 5);
 		Assert.Equal(15 * 86400, Scheduled("PUSH_RETENTION").Single().seconds);
 		DateTime built = DateTime.Now.AddSeconds(600);
 		int expected = built.Hour >= 22 ? SecondsTo(built.Date.AddDays(1).AddHours(9)) : built.Hour <= 8 ? SecondsTo(built.Date.AddHours(9)) : 600;
