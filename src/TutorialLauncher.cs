@@ -13,7 +13,7 @@ public class TutorialLauncher : MonoBehaviour
 	/// </summary>
 	public BehaviorTree[] tutorials = new BehaviorTree[0];
 
-	private bool paused = true;
+	public bool launchPaused = true;
 
 	private static TutorialLauncher instance;
 
@@ -41,7 +41,7 @@ public class TutorialLauncher : MonoBehaviour
 			TutorialManager.SaveTutorialStatus(current.name, TutorialManager.TutorialStatus.DONE);
 		}
 		TutorialService.Instance.CurrentTutorialTree = null;
-		if (paused)
+		if (launchPaused)
 		{
 			return;
 		}
@@ -58,9 +58,9 @@ public class TutorialLauncher : MonoBehaviour
 
 	public void UnpauseTutorialLaunch()
 	{
-		if (paused)
+		if (launchPaused)
 		{
-			paused = false;
+			launchPaused = false;
 			TryLoadNextTutorial();
 		}
 	}

@@ -32,5 +32,15 @@ namespace Tanks
 		{
 			return vip;
 		}
+
+		public bool FlagIsSet(Flags flag)
+		{
+			return (flags & (int)flag) != 0;
+		}
+
+		public void SpendMoney(int amount)
+		{
+			money -= amount;
+		}
 	}
 }

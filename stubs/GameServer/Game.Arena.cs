@@ -16,11 +16,6 @@ namespace GameServer
 			get { return (JObject)player["arena"]; }
 		}
 
-		private double Setting(string key)
-		{
-			return (double)catalogue["settings"][key];
-		}
-
 		private static bool IsNewDay(double stamp)
 		{
 			return DateTimeOffset.FromUnixTimeMilliseconds((long)stamp).UtcDateTime.Date < DateTime.UtcNow.Date;

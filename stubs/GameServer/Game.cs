@@ -73,6 +73,12 @@ namespace GameServer
 			}
 		}
 
+		/// <summary>A number from the catalogue's settings.</summary>
+		private double Setting(string key)
+		{
+			return (double)catalogue["settings"][key];
+		}
+
 		public static long Now()
 		{
 			return DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
