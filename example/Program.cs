@@ -172,7 +172,31 @@ public static class Program
 		{
 			return System.Convert.ChangeType(word, type, CultureInfo.InvariantCulture);
 		}
-		return null;
+		return Find(word, type);
+	}
+
+	/// <summary>
+	/// Objects of the player or the catalogue by id (a list: ids with commas), from the first list of
+	/// Query that holds their type: "show BuildingUpgradePopup 2" takes the player's building 2.
+	/// </summary>
+	private static object Find(string word, Type type)
+	{
+		bool many = type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>);
+		Type element = many ? type.GetGenericArguments()[0] : type;
+		FieldInfo source = typeof(Query).GetFields().FirstOrDefault(f => typeof(IEnumerable<>).MakeGenericType(element).IsAssignableFrom(f.FieldType));
+		if (source == null)
+		{
+			return null;
+		}
+		IEnumerable<object> items = ((System.Collections.IEnumerable)source.GetValue(Query.instance)).Cast<object>();
+		List<object> found = word.Split(',').Select(id => items.FirstOrDefault(i => element.GetField("id").GetValue(i).ToString() == id)).ToList();
+		if (!many)
+		{
+			return found[0];
+		}
+		System.Collections.IList list = (System.Collections.IList)Activator.CreateInstance(type);
+		found.ForEach(i => list.Add(i));
+		return list;
 	}
 
 	/// <summary>A delegate of the type that prints its name and arguments when called.</summary>

@@ -82,8 +82,6 @@ public class BuildingDemolishPopup : UIMenu
 
 		productionTypeIcon.spriteName = BuildingHelper.GetResourceImageByBuildingType(building.type);
 
-		AddBuildingBonuses();
-
 		// Buildings with no production, and the headquarters, get a static description and an
 		// empty bar. Update skips these cases.
 		if(buildingCurLvl.GetProductionRatePerHour() <= 0 || building.type == BuildingType.HeadQuarters)

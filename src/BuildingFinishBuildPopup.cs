@@ -73,7 +73,7 @@ public class BuildingFinishBuildPopup : UIMenu
         speedUpItemGrid.GetComponent<UICenterOnChildExt>().onIndexUpdate -= OnIndexUpdateInTable;
     }
 
-	public static void Show(UserBuilding building, System.Action refreshCallback)
+	public static void Show(UserBuilding building, System.Action refreshCallback = null)
 	{
 		(FindObjectOfType(typeof(TopMenu)) as TopMenu).Show(false, false, true, true);
 
@@ -313,7 +313,7 @@ public class BuildingFinishBuildPopup : UIMenu
             OnItemSelect(selectedItem);
         }
         speedUpItemGrid.Reposition();
-        buildingBonusScroll.ResetPosition();
+        speedUpItemScrollView.ResetPosition();
         // The list is centred on the first item, then stepped right to the preselected index, one
         // scroll per step.
         speedUpItemGrid.GetComponent<UICenterOnChildExt>().CenterOn(0, false);

@@ -77,7 +77,7 @@ public class BuildingFinishUpgradePopup : UIMenu {
 		speedUpItemGrid.GetComponent<UICenterOnChildExt>().onIndexUpdate -= this.OnIndexUpdateInTable;
 	}
 
-	public static void Show(Tanks.UserBuilding building, System.Action refreshCallback)
+	public static void Show(Tanks.UserBuilding building, System.Action refreshCallback = null)
 	{
 		(FindObjectOfType(typeof(TopMenu)) as TopMenu).Show(false, false, true, true);
 		
@@ -328,10 +328,10 @@ public class BuildingFinishUpgradePopup : UIMenu {
 			cancelText += "\n" + Localization.Get("cancelBuildPopup.limitWarning");
 		}
 
-		// Declining the cancel dialog reopens the build popup for the same building, since this
+		// Declining the cancel dialog reopens this popup for the same building, since this
 		// popup closes right after the dialog opens.
 		System.Action ok = delegate {
-			BuildingFinishBuildPopup.Show(building, refreshCallback);
+			Show(building, refreshCallback);
 		};
 		DialogScreen.Show(cancelText, Localization.Get("cancelBuildPopup.title"), () => {
 			Query.instance.CancelBuilding(building, OnCancelResult);
@@ -433,7 +433,7 @@ public class BuildingFinishUpgradePopup : UIMenu {
 		}
 
 		speedUpItemGrid.Reposition();
-		buildingBonusScroll.ResetPosition();
+		speedUpItemScrollView.ResetPosition();
 		// The grid is centred on the first item, then stepped right once per index to reach the
 		// preselected one.
 		speedUpItemGrid.GetComponent<UICenterOnChildExt>().CenterOn(0);

@@ -246,9 +246,8 @@ public class BuildingUpgradePopup : UIMenu
 	}
 
 	/// <summary>
-	/// The checks run in this order: the HQ notice, the money limit, the construction queue, then
-	/// gold top-up versus a normal build. The HQ notice does not return, so the later checks still
-	/// run after it.
+	/// The checks run in this order: the HQ level, the money limit, the construction queue, then
+	/// gold top-up versus a normal build; the first that fails ends it.
 	/// </summary>
 	public void OnUpgradeClick()
 	{
@@ -262,7 +261,7 @@ public class BuildingUpgradePopup : UIMenu
 		{
 			FastPopup.Show(Localization.Get("ERRHQLEVEL"), string.Empty, null, null, null, 0.5f);
 		}
-		if (building.GetBuildingNextLevel().buildingPrice > Query.instance.LimitMoney)
+		else if (building.GetBuildingNextLevel().buildingPrice > Query.instance.LimitMoney)
 		{
 			Message.Show(Localization.Get("buildingsCommon.priceGreaterThenLimitInfo"), null, true);
 		}

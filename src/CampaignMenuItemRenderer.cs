@@ -87,8 +87,8 @@ public class CampaignMenuItemRenderer : MonoBehaviour
 			case BonusType.Crew:
 			{
 				icon.atlas = this.crewAtlas;
-				// The crew is always null here, so a crew reward always gets an empty sprite name.
-				UserCrew crew = null;
+				// The reward item is the crew; an unknown one gets an empty sprite name.
+				UserCrew crew = Query.instance.GetUserCrew(rewardItem);
 				this.icon.spriteName = ((crew == null) ? string.Empty : crew.name);
 				break;
 			}

@@ -18,5 +18,8 @@ public enum Def
 	QueueGold,
 	TankRenameCost,
 	TournamentStart,
-	TournamentPeriod
+	TournamentPeriod,
+	MoneyPerGold,
+	DetailsPerGold,
+	UpgradeDropPrice
 }

@@ -62,7 +62,7 @@ public class MapBuildingRenderer : MonoBehaviour
 		
 		// Level of the first headquarters in zone 1, used as the ceiling that an upgrade's
 		// HQLevelReq is checked against.
-		int maxHqLevel = Query.instance.GetZoneBuildings(1, BuildingType.HeadQuarters)[0].GetLevel();
+		int maxHqLevel = Query.instance.GetUserBuildingsByZone(1).Find(b => b.type == BuildingType.HeadQuarters).GetLevel();
 		
 		switch (userBuilding.type) 
 		{
@@ -93,7 +93,7 @@ public class MapBuildingRenderer : MonoBehaviour
 					// Shows the cached rating at once; with no cache it requests the state and
 					// fills the label when the callback arrives, so the label stays empty until
 					// then.
-					var result = FightService.Instance.GetCache<UserBattleStateRequestResult>(typeof(UserBattleStateRequestResult));
+					var result = FightService.Instance.GetCache<UserBattleStateRequestResult>();
 					
 					if(result == null) 
 					{

@@ -27,6 +27,9 @@ public partial class Query
 		public List<BlindBuy> blindBuys;
 		public List<Offer> offers;
 		public List<SlotPrice> slotPrices;
+		public List<Upgrade> upgrades;
+		public List<Zone> zoneConfigs;
+		public Dictionary<int, ItemParameters> items;
 		public Dictionary<string, object> settings;
 	}
 
@@ -132,6 +135,9 @@ public partial class Query
 		slotPrices = data.slotPrices;
 		QuestWaitingTime = data.QuestWaitingTime;
 		Quest4GoldPercent = data.Quest4GoldPercent;
+		upgrades = data.upgrades;
+		zoneConfigs = data.zoneConfigs;
+		ItemService.Instance.items = data.items;
 		Settings.values = data.settings;
 		ClientLoaded = true;
 	}

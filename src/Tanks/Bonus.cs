@@ -8,5 +8,13 @@ namespace Tanks
 		public BonusType type;
 		public float num;
 		public int item;
+
+		/// <summary>
+		/// The sprite of a reward type: "bonus_money", "bonus_parts"...
+		/// </summary>
+		public static string GetBonusImage(BonusType type)
+		{
+			return "bonus_" + type.ToString().ToLowerInvariant();
+		}
 	}
 }

@@ -14,5 +14,10 @@ namespace Tanks
 		public int HQLevelReq;
 		public double productionInSeconds;
 		public float storageSize;
+
+		public int GetProductionRatePerHour()
+		{
+			return (int)(productionInSeconds * 3600d);
+		}
 	}
 }

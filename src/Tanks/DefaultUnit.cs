@@ -12,5 +12,8 @@ namespace Tanks
 		public int money;
 		public int gold;
 		public int min_level;
+		public float range;
+		public float min_accuracy;
+		public float max_accuracy;
 	}
 }

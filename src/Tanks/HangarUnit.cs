@@ -11,5 +11,13 @@ namespace Tanks
 		public UserCrew crew;
 		public int[] upgradesSet;
 		public int power;
+
+		/// <summary>
+		/// The parts that the stat's next upgrade level costs.
+		/// </summary>
+		public int GetParamNextPrice(UpgradeType type)
+		{
+			return (int)Query.instance.UpgradeGet(unit.type, unit.tier).prices[upgradesSet[(int)type]];
+		}
 	}
 }

@@ -13,5 +13,13 @@ namespace Tanks
 		public float gold;
 		public int money;
 		public bool forSale;
+
+		/// <summary>
+		/// The sprite, named after the power-up.
+		/// </summary>
+		public string GetIcon()
+		{
+			return name;
+		}
 	}
 }

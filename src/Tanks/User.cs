@@ -15,10 +15,38 @@ namespace Tanks
 		public double VIPsubscription;
 		/// <summary>The gold prices of the VIP options, in the order of VIPdata.</summary>
 		public int[] vip;
+		/// <summary>Parts, the resource of factories.</summary>
+		public int details;
+		/// <summary>How many constructions may run at once.</summary>
+		public int workers;
+		/// <summary>How many campaigns the player has finished.</summary>
+		public int campaign;
+		/// <summary>The end of the beginner pack offer, server time in ms.</summary>
+		public double beginnerTime;
 
 		public int[] GetVIPData()
 		{
 			return vip;
+		}
+
+		public int GetMoney()
+		{
+			return money;
+		}
+
+		public int GetDetails()
+		{
+			return details;
+		}
+
+		public bool FlagIsSet(Flags flag)
+		{
+			return (flags & (int)flag) != 0;
+		}
+
+		public int GetBeginnerSecondsLeft()
+		{
+			return (int)System.Math.Max(0d, (Query.ServerTimeToLocal(beginnerTime) - Query.GetTimeNow()) / 1000d);
 		}
 	}
 }

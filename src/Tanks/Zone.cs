@@ -2,11 +2,14 @@ namespace Tanks
 {
 	/// <summary>
 	/// A zone of the map, open from a player level, with the catalogue buildings it allows.
+	/// gold is its unlock price, campaign the campaign played in it (0 for none).
 	/// </summary>
 	public class Zone
 	{
 		public int id;
 		public int forLevel;
 		public int[] buildingIds;
+		public int gold;
+		public int campaign;
 	}
 }

@@ -332,14 +332,15 @@ namespace UnityEngine
 			GameObject go = target as GameObject;
 			if (go != null)
 			{
-				foreach (Transform child in go.transform.children.ToArray())
-				{
-					DestroyNow(child.gameObject);
-				}
+				// As in the engine, the parent's scripts get OnDestroy while their children still live.
 				bool active = go.activeInHierarchy;
 				foreach (Component c in go.components.ToArray())
 				{
 					DestroyComponent(c, active);
+				}
+				foreach (Transform child in go.transform.children.ToArray())
+				{
+					DestroyNow(child.gameObject);
 				}
 				go.destroyed = true;
 				if (go.transform.parentValue != null)

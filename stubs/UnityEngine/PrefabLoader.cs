@@ -29,7 +29,7 @@ namespace UnityEngine
 		}
 
 		/// <summary>Builds the prefab asset: the first line lists the root's components, each other line sets a field (see DESIGN.md);
-		/// `a.b = ...` sets field b of child a, `a/b = ...` sets field b but places its child object under child a.</summary>
+		/// `a.b = ...` sets field b of child a, `a/b = ...` sets field b but places its child object under child a, `a.active = false` starts child a inactive.</summary>
 		public static GameObject Load(string path, string[] lines)
 		{
 			string name = path.Substring(path.LastIndexOf('/') + 1);
@@ -162,6 +162,11 @@ namespace UnityEngine
 
 		private static void Assign(string path, GameObject go, GameObject place, string fieldName, string text, HashSet<string> assigned)
 		{
+			if (fieldName == "active")
+			{
+				place.SetActive(bool.Parse(text));
+				return;
+			}
 			string bind = null;
 			int arrow = text.IndexOf("->", StringComparison.Ordinal);
 			if (arrow >= 0)

@@ -1,0 +1,10 @@
+/// <summary>
+/// Item rules shared by the screens.
+/// </summary>
+public static class ItemHelper
+{
+	/// <summary>
+	/// Speed-ups of this many minutes or more finish any construction at once.
+	/// </summary>
+	public static float InstantConstruction = 10000f;
+}

@@ -1,0 +1,50 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// Centres its grid's children by index, keeping leftConstraint children at the start and
+/// rightConstraint at the end from being centred; onIndexUpdate gets the centred index and the
+/// number of children.
+/// </summary>
+public class UICenterOnChildExt : UICenterOnChild
+{
+	public int leftConstraint;
+	public int rightConstraint;
+	public Action<int, int> onIndexUpdate;
+
+	[NonSerialized] int index;
+
+	/// <summary>
+	/// Nothing animates here, so the move is instant either way.
+	/// </summary>
+	public void CenterOn(int index, bool animate = true)
+	{
+		List<Transform> children = GetComponent<UIGrid>().GetChildList();
+		if (children.Count == 0)
+		{
+			return;
+		}
+		this.index = Mathf.Clamp(index, leftConstraint, Mathf.Max(leftConstraint, children.Count - 1 - rightConstraint));
+		CenterOn(children[this.index]);
+		if (onIndexUpdate != null)
+		{
+			onIndexUpdate(this.index, children.Count);
+		}
+	}
+
+	public void Recenter(bool animate)
+	{
+		CenterOn(index, animate);
+	}
+
+	public void ScrollLeft()
+	{
+		CenterOn(index - 1);
+	}
+
+	public void ScrollRight()
+	{
+		CenterOn(index + 1);
+	}
+}
