@@ -6,5 +6,5 @@ public static class ItemHelper
 	/// <summary>
 	/// Speed-ups of this many minutes or more finish any construction at once.
 	/// </summary>
-	public static float InstantConstruction = 10000f;
+	public const float InstantConstruction = 10000f;
 }

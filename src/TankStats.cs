@@ -7,8 +7,7 @@ public static class TankStats
 {
 	/// <summary>
 	/// The hit chance in percent from the mean of the aiming spreads: its square over 4.5216, at most
-	/// 100, floored to a tenth (15 gives 49.7). The spread is given for the firing range, so the
-	/// range itself does not change it.
+	/// 100, floored to a tenth (15 gives 49.7); the range is not part of the formula.
 	/// </summary>
 	public static float GetAccuracy(float range, float min, float max)
 	{

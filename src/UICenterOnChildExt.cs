@@ -16,7 +16,7 @@ public class UICenterOnChildExt : UICenterOnChild
 	[NonSerialized] int index;
 
 	/// <summary>
-	/// Nothing animates here, so the move is instant either way.
+	/// The scroll view moves at once, so animate changes nothing.
 	/// </summary>
 	public void CenterOn(int index, bool animate = true)
 	{

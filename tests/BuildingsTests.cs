@@ -418,7 +418,7 @@ public class BuildingsTests : IDisposable
 	}
 
 	[Fact]
-	public void MapTileShowsLevelBadgesLockAndArenaRating()
+	public void MapTileShowsLevelUpgradeAndResourceBadgesLockAndArenaRating()
 	{
 		UserBuilding clicked = null;
 		FightService.Instance.RemoveAllCache();
@@ -426,6 +426,8 @@ public class BuildingsTests : IDisposable
 		headQuarters.SetData(Building(1), (b, go) => clicked = b, Refresh);
 		MapBuildingRenderer market = Tile();
 		market.SetData(Building(2), (b, go) => clicked = b, Refresh);
+		MapBuildingRenderer full = Tile();
+		full.SetData(new UserBuilding { id = 8, type = BuildingType.Market, level = 1, collectTime = Query.LocalTimeToServer(Query.GetTimeNow()) - 6000000d }, null, Refresh);
 		MapBuildingRenderer plot = Tile();
 		plot.SetData(Building(4), (b, go) => clicked = b, Refresh);
 		MapBuildingRenderer arena = Tile();
@@ -436,6 +438,7 @@ public class BuildingsTests : IDisposable
 		Assert.False(market.potentialUpgradeIcon.gameObject.activeSelf);
 		Assert.Equal("1", market.levelLabel.text);
 		Assert.False(market.resourceContainer.gameObject.activeSelf);
+		Assert.True(full.resourceContainer.gameObject.activeSelf);
 		Assert.True(plot.lockIcon.gameObject.activeSelf);
 		Assert.False(plot.image.gameObject.activeSelf);
 		Assert.Equal(1350, FightService.Instance.GetCache<UserBattleStateRequestResult>().rating);
