@@ -21,5 +21,8 @@ public enum Def
 	QueueGold,
 	TankRenameCost,
 	TournamentStart,
-	TournamentPeriod
+	TournamentPeriod,
+	MoneyPerGold,
+	DetailsPerGold,
+	UpgradeDropPrice
 }

@@ -1,9 +1,10 @@
 using System.Collections.Generic;
+using System.Linq;
 
 /// <summary>
-/// The catalogue's items, loaded with the catalogue, and the player's amounts of them.
+/// The catalogue's items, loaded with the catalogue, and the player's stock of them.
 /// </summary>
-public class ItemService
+public class ItemService : AbstractService
 {
 	private static ItemService instance;
 
@@ -15,7 +16,27 @@ public class ItemService
 		}
 	}
 
-	public List<ItemParameters> items = new List<ItemParameters>();
+	/// <summary>
+	/// By item id.
+	/// </summary>
+	public Dictionary<int, ItemParameters> items = new Dictionary<int, ItemParameters>();
+
+	protected ItemService()
+	{
+	}
+
+	/// <summary>
+	/// The items the player has at least one of, by item id.
+	/// </summary>
+	public Dictionary<int, UserItem> ListUserUserItems()
+	{
+		return Query.instance.userItems.Where(i => i.amount > 0f).ToDictionary(i => i.itemId);
+	}
+
+	public bool GetItemParametersByItemId(int itemId, out ItemParameters parameters)
+	{
+		return items.TryGetValue(itemId, out parameters);
+	}
 
 	public UserItem GetUserItemByItemId(int itemId)
 	{
@@ -28,7 +49,7 @@ public class ItemService
 	/// </summary>
 	public int GetItemCustomIdByItemId(int itemId)
 	{
-		ItemParameters item = items.Find(i => i.id == itemId);
-		return item == null ? 0 : item.customId;
+		ItemParameters item;
+		return items.TryGetValue(itemId, out item) ? item.customId : 0;
 	}
 }

@@ -7,6 +7,11 @@ public class MainScreen : UIMenu
 {
 	public static MainScreen instance;
 
+	/// <summary>
+	/// The zone the campaign map shows.
+	/// </summary>
+	public int campaignZone;
+
 	private void Awake()
 	{
 		instance = this;
@@ -44,5 +49,10 @@ public class MainScreen : UIMenu
 	{
 		ActionScreen.Hide();
 		WarningMenu.Show(Localization.Get(result.ErrorKey), string.Empty, "Ok");
+	}
+
+	public void ShowCampaignMapAndSwitchToZone(int zoneId)
+	{
+		campaignZone = zoneId;
 	}
 }

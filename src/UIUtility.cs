@@ -1,16 +1,17 @@
-using System.Linq;
 using UnityEngine;
 
 public static class UIUtility
 {
 	/// <summary>
-	/// Takes the children out of the grid or table at once and destroys them, so that new children can
-	/// be added and placed in the same frame.
+	/// Takes the children out of a grid or table at once, so that it can be filled again in the same
+	/// frame; they are destroyed at the end of the frame.
 	/// </summary>
 	public static void ClearUIGridOrTable(this Transform transform)
 	{
-		foreach (Transform child in transform.Cast<Transform>().ToList())
+		while (transform.childCount > 0)
 		{
+			Transform child = transform.GetChild(0);
+			child.gameObject.SetActive(false);
 			child.parent = null;
 			Object.Destroy(child.gameObject);
 		}

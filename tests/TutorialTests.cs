@@ -300,10 +300,10 @@ public class TutorialTests : IDisposable
 		Load();
 		Assert.Equal(TaskStatus.Success, Run(new HasItem { itemId = 1, count = 2 }));
 		Assert.Equal(TaskStatus.Failure, Run(new HasItem { itemId = 1, count = 3 }));
-		Assert.Equal(TaskStatus.Failure, Run(new HasItem { itemId = 2 }));
+		Assert.Equal(TaskStatus.Failure, Run(new HasItem { itemId = 3 }));
 
 		Assert.Equal(TaskStatus.Failure, Run(new HasPowerUps { powerUpId = 2 }));
-		UserItem smoke = new UserItem { id = 5, itemId = 2, userId = 1001, amount = 1 };
+		UserItem smoke = new UserItem { id = 5, itemId = 3, userId = 1001, amount = 1 };
 		Heap.selectedPowerUps = new List<UserItem> { smoke };
 		Assert.Equal(TaskStatus.Success, Run(new HasPowerUps { powerUpId = 2 }));
 		Assert.Equal(TaskStatus.Failure, Run(new HasPowerUps { powerUpId = 1 }));

@@ -18,5 +18,8 @@ namespace Tanks
 		{
 			return "tank" + id;
 		}
+		public float range;
+		public float min_accuracy;
+		public float max_accuracy;
 	}
 }

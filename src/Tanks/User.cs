@@ -27,10 +27,26 @@ namespace Tanks
 		public double battleDailyRewardTime;
 		public int battleBestReward;
 		public System.Collections.Generic.List<int> battleSquad;
+		/// <summary>Parts, the resource of factories.</summary>
+		public int details;
+		/// <summary>How many constructions may run at once.</summary>
+		public int workers;
+		/// <summary>The end of the beginner pack offer, server time in ms.</summary>
+		public double beginnerTime;
 
 		public int[] GetVIPData()
 		{
 			return vip;
+		}
+
+		public int GetMoney()
+		{
+			return money;
+		}
+
+		public int GetDetails()
+		{
+			return details;
 		}
 
 		public bool FlagIsSet(Flags flag)
@@ -41,6 +57,11 @@ namespace Tanks
 		public void SpendMoney(int amount)
 		{
 			money -= amount;
+		}
+
+		public int GetBeginnerSecondsLeft()
+		{
+			return (int)System.Math.Max(0d, (Query.ServerTimeToLocal(beginnerTime) - Query.GetTimeNow()) / 1000d);
 		}
 	}
 }

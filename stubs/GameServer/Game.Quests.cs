@@ -15,11 +15,6 @@ namespace GameServer
 
 		private readonly Random random = new Random();
 
-		private JObject User
-		{
-			get { return (JObject)player["user"]; }
-		}
-
 		private static int Int(JToken o, string key)
 		{
 			return (int?)o[key] ?? 0;

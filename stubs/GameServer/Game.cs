@@ -73,6 +73,11 @@ namespace GameServer
 			}
 		}
 
+		private JObject User
+		{
+			get { return (JObject)player["user"]; }
+		}
+
 		/// <summary>A number from the catalogue's settings.</summary>
 		private double Setting(string key)
 		{
