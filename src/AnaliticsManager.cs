@@ -16,6 +16,33 @@ public static class AnaliticsManager
 		Record("StopSession");
 	}
 
+	/// <summary>What was sold: Sell's first argument.</summary>
+	public enum _TypeOfGoods
+	{
+		crew
+	}
+
+	/// <summary>isSale: 0 bought for money, 1 for gold, 2 at an offer's price.</summary>
+	public static void BuyNewReinforcement(int isSale, int tier, int price, string ident)
+	{
+		Record("BuyNewReinforcement " + ident + " " + isSale + " " + price);
+	}
+
+	public static void BuyCrew(int isSale, bool withTank, int todayAttempts, int price, string ident)
+	{
+		Record("BuyCrew " + ident + " " + isSale + " " + price);
+	}
+
+	public static void ResCrewSpecialBuy(string ident, int price)
+	{
+		Record("ResCrewSpecialBuy " + ident + " " + price);
+	}
+
+	public static void Sell(_TypeOfGoods type, string item, int price)
+	{
+		Record("Sell " + type + " " + item + " " + price);
+	}
+
 	private static void Record(string name)
 	{
 		events.Add(name);

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Tanks.Battle;
 using UnityEngine;
 
 /// <summary>
@@ -81,7 +80,7 @@ public class BlindBuyService : AbstractService
     // charged.
     Tanks.UserAction actionOrderByItem = Query.instance.GetUserActionByItem(Tanks.ItemType.ReinforcementOrder, blindBuy.id);
     currentUser.SpendMoney(actionOrderByItem != null ? (int) actionOrderByItem.GetPrice((float) blindBuy.money) : blindBuy.money);
-    currentUser.gold -= actionOrderByItem != null ? actionOrderByItem.GetPrice((float) blindBuy.gold) : (float) blindBuy.gold;
+    currentUser.gold -= actionOrderByItem != null ? actionOrderByItem.GetPrice((float) blindBuy.gold) : blindBuy.gold;
     // The analytics value is the gold price when gold is above 0, otherwise the money price. These
     // are base prices, not offer prices.
     float num = blindBuy.gold <= 0 ? (float) blindBuy.money : (float) blindBuy.gold;

@@ -35,7 +35,8 @@ public class PaymentManager
 
     
     /// <summary>
-    /// Makes BuyItem ignore a second call while it is true. BuyItem clears it, and so does a
+    /// Makes BuyItem ignore a second call while it is true. The store's answer clears it
+    /// (AndroidPaymentManager), BuyItem does when the store is not connected, and so does a
     /// successful StoreKit init.
     /// </summary>
     public static bool IsProcessing { get; set; }
@@ -90,11 +91,8 @@ public class PaymentManager
         {
             // Only a message is shown here; neither callback is invoked.
             AndroidMessage.Create("Payment", Localization.Get("GOOGLE_CONNECTION_PROBLEM"));
+            IsProcessing = false;
         }
-
-        // Cleared as soon as the request is handed to the store, so the flag covers only this
-        // call, not the store's answer.
-        IsProcessing = false;
     }
 
 

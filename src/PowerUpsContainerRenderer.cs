@@ -102,7 +102,7 @@ public class PowerUpsContainerRenderer : MonoBehaviour
             gold,
             money,
             onBuyAction,
-            Query.instance.GetUserActionByItem(ItemType.Crew, powerUp.id),
+            Query.instance.GetUserActionByItem(ItemType.PowerUp, powerUp.id),
             0,
             true,
             powerUp.clas);

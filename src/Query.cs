@@ -25,6 +25,7 @@ public partial class Query
 		public List<Quest> quests;
 		public List<Skills> skills;
 		public List<BlindBuy> blindBuys;
+		public List<ItemConfig> items;
 		public List<Offer> offers;
 		public List<SlotPrice> slotPrices;
 		public Dictionary<string, object> settings;
@@ -79,6 +80,7 @@ public partial class Query
 	public List<Quest> quests;
 	public List<Skills> skills;
 	public List<BlindBuy> Reinforcements;
+	public List<ItemConfig> itemConfigs;
 	public List<Offer> shopOffers;
 	public List<SlotPrice> slotPrices;
 	/// <summary>Hours before a finished quest's slot gets a new quest.</summary>
@@ -128,6 +130,7 @@ public partial class Query
 		quests = data.quests;
 		skills = data.skills;
 		Reinforcements = data.blindBuys;
+		itemConfigs = data.items;
 		shopOffers = data.offers;
 		slotPrices = data.slotPrices;
 		QuestWaitingTime = data.QuestWaitingTime;

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Tanks.Lobby.ClientControls;
 
 public class ShopCrewBlockContainer : MonoBehaviour
 {

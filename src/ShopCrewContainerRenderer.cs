@@ -1,5 +1,4 @@
 using UnityEngine;
-using Tanks.Lobby.ClientControls;
 using System;
 
 public class ShopCrewContainerRenderer : MonoBehaviour

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Tanks.Lobby.ClientControls;
 using UnityEngine;
 
 public class ShopLobbyMenu : UIMenu

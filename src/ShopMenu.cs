@@ -307,8 +307,8 @@ public class ShopMenu : UIMenu
 				ActionScreen.Show( Localization.Get("WAIT"), string.Empty);
 
 				BlindBuyService.Instance.BuyCrew(
-					blindBuyIdent: crewBlindBuy.ident,
-					onSuccess: 
+					ident: crewBlindBuy.ident,
+					onPurchase: 
 						delegate( BlindBuy.Result blindBuyResult )
 						{
 			                  // Refill runs before ShopPurchaseComplete so the new attempt-based
@@ -318,7 +318,7 @@ public class ShopMenu : UIMenu
 
 							ShopPurchaseComplete.ShowCrew( blindBuyResult.crew, Localization.Get( "purchaseComplete.labelTitle" ) );
 						},
-						onRequestError:
+						onError:
 						    delegate( RequestResult error )
 					{
 							ActionScreen.Hide( );
@@ -463,10 +463,9 @@ public class ShopMenu : UIMenu
 			ActionScreen.Show( Localization.Get("WAIT"), string.Empty );
 	
 			BlindBuyService.Instance.PurchaseBlindBuy(
-				blindBuyIdent: selectedReinforcement.ident,
+				tankBlindBuyIdent: selectedReinforcement.ident,
 				crewBlindBuyIdent: crewBlindBuy != null ? crewBlindBuy.ident : string.Empty,
-				supplyIdents: null,
-				onSuccess: 
+				onPurchase: 
 					delegate( BlindBuy.Result blindBuyResult )
 					{
 						HangarUnit tank = null;
@@ -511,7 +510,7 @@ public class ShopMenu : UIMenu
 						this.UpdateReinforcementList( );
 						ActionScreen.Hide( );
 					},
-				onRequestError: delegate( RequestResult error )
+				onError: delegate( RequestResult error )
 					{
 				ActionScreen.Hide( );
 				WarningMenu.Show( Localization.Get( error.ErrorKey ), string.Empty, "Ok" );
@@ -523,7 +522,7 @@ public class ShopMenu : UIMenu
 
 	/// <summary>
 	/// Keeps the bought reinforcement selected while it is still offered (mask bit 1 set, or orders
-	/// left). Otherwise the second grid child is selected.
+	/// left). Otherwise the first reinforcement of the grid is selected.
 	/// </summary>
 	private void UpdateReinforcementList()
 	{
@@ -534,7 +533,7 @@ public class ShopMenu : UIMenu
 		}
 		else
 		{
-			ShopReinforcementRenderer shopReinforcementRenderer = this.uiGrid.GetChild(1).GetComponent<ShopReinforcementRenderer>();
+			ShopReinforcementRenderer shopReinforcementRenderer = this.uiGrid.GetComponentInChildren<ShopReinforcementRenderer>();
 			SelectReinforcement(shopReinforcementRenderer.getBlindBuy());
 		}
 	}
@@ -654,7 +653,7 @@ public class ShopMenu : UIMenu
 
 		// The action discount applies only when this time condition holds. Example: discount 20
 		// with veteran price 100 gives 80.
-		if( action != null && action.startTime > serverNow && action.endTime < serverNow )
+		if( action != null && action.startTime <= serverNow && serverNow < action.endTime )
 		{
 			discountMultiplicator = ( 100.0 - action.discount )/100.0;
 		}
@@ -699,7 +698,7 @@ public class ShopMenu : UIMenu
 			SlotPrice slotPrice = Query.instance.GetSlotPrice( POWER_UP_SLOT_PRICE_INDEX );
 
 			ShopPowerUpItemRenderer slotPowerUpItemRenderer = powerUpItem.GetComponent<ShopPowerUpItemRenderer>();
-			slotPowerUpItemRenderer.SetData( "supplySlot", "supply", ( int )slotPrice.gold, ( int )slotPrice.money, isSupplySlotPrice: true );
+			slotPowerUpItemRenderer.SetData( "supplySlot", "supply", ( int )slotPrice.gold, ( int )slotPrice.money, showDescription: true );
 
 			slotPowerUpItemRenderer.GetComponent<UIButton>().onClick = new List<EventDelegate>();
 			slotPowerUpItemRenderer.GetComponent<UIButton>().onClick.Add( new EventDelegate( () => SelectSupplySlotPowerUps( slotPowerUpItemRenderer ) ) );

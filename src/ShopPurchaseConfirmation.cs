@@ -87,7 +87,7 @@ public class ShopPurchaseConfirmation : UIMenu
 		{
 			GameObject original = Resources.Load("Elements/Shop/ShopTankRenderer") as GameObject;
 			GameObject gameObject = NGUITools.AddChild(itemContainer, original);
-			gameObject.GetComponent<ShopTankRenderer>().SetTank(defaultUnit, async: false, Query.instance.GetUserActionByItem(ItemType.Tank, defaultUnit.id), inBattle: true);
+			gameObject.GetComponent<ShopTankRenderer>().SetTank(defaultUnit, bought: false, Query.instance.GetUserActionByItem(ItemType.Tank, defaultUnit.id), allowTransparent: true);
 		}
 		if (crew != null)
 		{

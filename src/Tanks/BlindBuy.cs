@@ -100,5 +100,27 @@ namespace Tanks
 		public int mask;
 		public float weight;
 		public List<BlindBuyItem> items;
+
+		/// <summary>
+		/// The kind of reinforcement, the ident up to its first '_': "basic" for "basic_tank_1".
+		/// </summary>
+		public string GetPrefix()
+		{
+			int end = ident.IndexOf('_');
+			return end < 0 ? ident : ident.Substring(0, end);
+		}
+
+		/// <summary>
+		/// The shop's order: by tier, then gold price, then money price.
+		/// </summary>
+		public static int Compare(BlindBuy a, BlindBuy b)
+		{
+			int result = a.tier.CompareTo(b.tier);
+			if (result == 0)
+			{
+				result = a.gold.CompareTo(b.gold);
+			}
+			return result != 0 ? result : a.money.CompareTo(b.money);
+		}
     }
 }

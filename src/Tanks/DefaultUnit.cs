@@ -8,9 +8,44 @@ namespace Tanks
 		public int id;
 		public string name;
 		public int tier;
-		public int type;
+		public TankType type;
 		public int money;
 		public int gold;
 		public int min_level;
+		/// <summary>Above 1 for a premium (gold) tank.</summary>
+		public int premium;
+		public int unit_side;
+		/// <summary>The tank's power.</summary>
+		public int cost;
+		/// <summary>The catalogue shell it fires by default.</summary>
+		public int shell;
+		public int maxHP;
+		public float front_armor;
+		public float side_armor;
+		public float back_armor;
+		public float speed;
+		public float visiblityRadius;
+		public float range;
+		public float min_accuracy;
+		public float max_accuracy;
+		/// <summary>Shots a minute.</summary>
+		public float rate;
+		public int ammoSize;
+		public int caliber;
+
+		public string GetLocaleName()
+		{
+			return name;
+		}
+
+		public string GetIcon()
+		{
+			return "tank_" + id;
+		}
+
+		public string GetTankType()
+		{
+			return type.GetLabel();
+		}
 	}
 }

@@ -11,5 +11,27 @@ namespace Tanks
 		public UserCrew crew;
 		public int[] upgradesSet;
 		public int power;
+		public int shell_num;
+
+		/// <summary>
+		/// The name the player gave it, else the catalogue tank's.
+		/// </summary>
+		public string GetName()
+		{
+			return string.IsNullOrEmpty(name) ? Localization.Get(unit.GetLocaleName()) : name;
+		}
+
+		/// <summary>
+		/// The upgrade levels set, summed.
+		/// </summary>
+		public int GetUpgradesSet()
+		{
+			int sum = 0;
+			foreach (int level in upgradesSet)
+			{
+				sum += level;
+			}
+			return sum;
+		}
 	}
 }

@@ -18,5 +18,10 @@ namespace Tanks
 		/// The player's choice of notices, 1 = on: tournament, resources, daily, event, buildings.
 		/// </summary>
 		public static int[] pushSettings = { 1, 1, 1, 1, 1 };
+
+		/// <summary>
+		/// Tier numbers as shown, by tier.
+		/// </summary>
+		public static string[] romanTierSymbols = { string.Empty, "I", "II", "III", "IV", "V", "VI", "VII", "VIII", "IX", "X" };
 	}
 }

@@ -9,8 +9,11 @@ namespace Tanks
 		public string name;
 		public string icon;
 		public float gold;
+		public int money;
 		public int mindamage;
 		public int maxdamage;
 		public float range;
+		public float armor_piercing;
+		public float koef_piercing;
 	}
 }

@@ -6,4 +6,15 @@ namespace Tanks
 	public enum TankType
 	{
 	}
+
+	public static class TankTypeExtension
+	{
+		/// <summary>
+		/// The class's name, localised by its code: "TANK_TYPE_2".
+		/// </summary>
+		public static string GetLabel(this TankType type)
+		{
+			return Localization.Get("TANK_TYPE_" + (int)type);
+		}
+	}
 }

@@ -1,3 +1,6 @@
+using System;
+using System.Collections.Generic;
+
 namespace Tanks
 {
 	public class User
@@ -15,10 +18,57 @@ namespace Tanks
 		public double VIPsubscription;
 		/// <summary>The gold prices of the VIP options, in the order of VIPdata.</summary>
 		public int[] vip;
+		/// <summary>Hangar slots; LimitCrew is one crew a slot.</summary>
+		public int slots;
+		/// <summary>Power-up slots taken into battle, at most 3.</summary>
+		public int powerSlots;
+		/// <summary>The tanks defending the player in the arena.</summary>
+		public List<int> battleSquad;
+		/// <summary>The most money the player can hold; money earned beyond it is lost.</summary>
+		public double limitMoney;
+		public BlindBuyAttempts blindBuyAttempts;
+		/// <summary>What the player holds in storage, such as reinforcement orders (type 0).</summary>
+		public List<StorageItem> storage;
+		/// <summary>The episodes finished: episodes[campaign - 1][(int)ServerDifficulty].</summary>
+		public int[][] episodes;
+
+		/// <summary>Tier t opens at level 2t - 1.</summary>
+		public int Tier
+		{
+			get { return (level + 1) / 2; }
+		}
 
 		public int[] GetVIPData()
 		{
 			return vip;
+		}
+
+		public int GetMoney()
+		{
+			return money;
+		}
+
+		public void SpendMoney(double price)
+		{
+			money -= (int)price;
+		}
+
+		/// <summary>
+		/// Money over limitMoney is lost; money already over it stays.
+		/// </summary>
+		public void AddMoney(int amount)
+		{
+			money = (int)Math.Max(money, Math.Min(money + (double)amount, limitMoney));
+		}
+
+		public BlindBuyAttempts GetBlindByAttemts()
+		{
+			return blindBuyAttempts ?? (blindBuyAttempts = new BlindBuyAttempts());
+		}
+
+		public void UpdateBlindByAttpents(BlindBuy crewBlindBuy, int priceMoney)
+		{
+			GetBlindByAttemts().UpdateTotalAttempts(crewBlindBuy, priceMoney);
 		}
 	}
 }

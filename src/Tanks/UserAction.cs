@@ -23,9 +23,17 @@ namespace Tanks
 		/// <summary>
 		/// The discounted price, rounded up: 25 percent off 10 gives 8.
 		/// </summary>
-		public float GetPrice(float price)
+		public int GetPrice(float price)
 		{
-			return (float)Math.Ceiling(price * (100d - discount) / 100d);
+			return (int)Math.Ceiling(price * (100d - discount) / 100d);
+		}
+
+		/// <summary>
+		/// What the discount takes off the price: 2 of 10 at 25 percent, as GetPrice gives 8.
+		/// </summary>
+		public int GetDiscount(float price)
+		{
+			return (int)price - GetPrice(price);
 		}
 	}
 }

@@ -1,4 +1,4 @@
-// Stand-in for the Android native plug-ins (native utility events, local notifications) and the Google Play sign-in manager.
+// Stand-in for the Android native plug-ins (native utility events, local notifications, message boxes) and the Google Play sign-in manager.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -113,5 +113,21 @@ public class AndroidNotificationManager
 	public void CancelAllLocalNotifications()
 	{
 		scheduled.Clear();
+	}
+}
+
+/// <summary>A native message box; the last one shown is kept, as the screen would show it, and logged.</summary>
+public class AndroidMessage
+{
+	public static AndroidMessage last;
+
+	public string title;
+	public string message;
+
+	public static AndroidMessage Create(string title, string message)
+	{
+		last = new AndroidMessage { title = title, message = message };
+		Debug.Log("Android message: " + title + ": " + message);
+		return last;
 	}
 }

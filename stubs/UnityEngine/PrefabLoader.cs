@@ -29,7 +29,8 @@ namespace UnityEngine
 		}
 
 		/// <summary>Builds the prefab asset: the first line lists the root's components, each other line sets a field (see DESIGN.md);
-		/// `a.b = ...` sets field b of child a, `a/b = ...` sets field b but places its child object under child a.</summary>
+		/// `a.b = ...` sets field b of child a, `a/b = ...` sets field b but places its child object under child a,
+		/// `b = &a/c` sets field b to the object already at path a/c; `-> Method` on the first line binds the root's button or toggle.</summary>
 		public static GameObject Load(string path, string[] lines)
 		{
 			string name = path.Substring(path.LastIndexOf('/') + 1);
@@ -46,7 +47,12 @@ namespace UnityEngine
 				int eq = line.IndexOf('=');
 				if (first && eq < 0)
 				{
-					AddComponents(root, line);
+					int arrow = line.IndexOf("->", StringComparison.Ordinal);
+					List<Component> added = AddComponents(root, arrow < 0 ? line : line.Substring(0, arrow));
+					if (arrow >= 0)
+					{
+						Bind(added, root, line.Substring(arrow + 2).Trim());
+					}
 					first = false;
 					continue;
 				}
@@ -207,6 +213,11 @@ namespace UnityEngine
 			if (text == "null")
 			{
 				value = null;
+			}
+			else if (text.StartsWith("&"))
+			{
+				Transform existing = go.transform.root.Find(text.Substring(1).Trim());
+				value = existing == null ? null : AsFieldValue(existing.gameObject, type);
 			}
 			else if (text.StartsWith("@") && element == null)
 			{
