@@ -10,7 +10,7 @@ namespace Tanks
     /// <summary>
     /// Lazily created singleton; every caller shares the one instance.
     /// </summary>
-    internal class VIPService : AbstractService
+    public class VIPService : AbstractService
     {
         private static VIPService instance;
 

@@ -1,6 +1,7 @@
 // Stand-in for the Android and iOS in-app purchase plug-ins: there is no store here, so Google Play does not connect and a purchase is answered as not paid.
 using System;
 using System.Collections.Generic;
+using UnityEngine;
 
 /// <summary>The store's answer to a purchase; a paid one carries its receipt (originalJson) and signature.</summary>
 public class BillingResult
@@ -28,6 +29,7 @@ public class AndroidInAppPurchaseManager
 	{
 	}
 
+	/// <summary>The store's screen answers on the next frame.</summary>
 	public void purchase(string productId)
 	{
 		BillingResult result = new BillingResult { isSuccess = answerPaid, productId = productId };
@@ -36,10 +38,27 @@ public class AndroidInAppPurchaseManager
 			result.originalJson = "{\"productId\":\"" + productId + "\"}";
 			result.signature = string.Empty;
 		}
+		new GameObject("Google Play billing").AddComponent<BillingAnswer>().result = result;
+	}
+
+	public void Answer(BillingResult result)
+	{
 		if (ActionProductPurchased != null)
 		{
 			ActionProductPurchased(result);
 		}
+	}
+}
+
+/// <summary>Delivers a purchase's answer on the frame after it was asked, then goes.</summary>
+public class BillingAnswer : MonoBehaviour
+{
+	[NonSerialized] public BillingResult result;
+
+	private void Update()
+	{
+		Destroy(gameObject);
+		AndroidInAppPurchaseManager.instance.Answer(result);
 	}
 }
 
