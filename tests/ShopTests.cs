@@ -112,6 +112,16 @@ public class ShopTests : IDisposable
 		Assert.Contains("\"Opens at level 7\"", Shown());
 	}
 
+	[Fact]
+	public void TheShopsStorageButtonOpensTheStorage()
+	{
+		OpenShop("buttonStorage");
+		Host.Frame();
+
+		Assert.Contains("[button Tanks] (tab_selected) \"Tanks\"", Shown());
+		Assert.Contains("\"Old Bessie\"", Shown());
+	}
+
 	[Theory]
 	[InlineData("reinforcement003", "\"Gold\"", "\"100 gold + 0 bonus: $0.99\"")]
 	[InlineData("reinforcement002", "\"Money\"", "\"10000 money + 0 bonus: $0.99\"")]

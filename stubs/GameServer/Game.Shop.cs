@@ -169,7 +169,7 @@ namespace GameServer
 			return BuyBlindBuy(tank ? (string)blindBuy["ident"] : null, tank ? null : (string)blindBuy["ident"], false);
 		}
 
-		/// <summary>A tank reinforcement uses up an order when the player holds one (and useOrders), else costs its price at a ReinforcementOrder offer; a crew costs its growing money price and its gold price at the offer of its ident.</summary>
+		/// <summary>A tank reinforcement uses up an order when the player holds one (and useOrders), else costs its price at a ReinforcementOrder offer; a crew costs its growing money price and its gold price, at the offer of its ident when it comes without a tank (the shop shows a crew with a tank at its full price).</summary>
 		private Reply BuyBlindBuy(string tankIdent, string crewIdent, bool useOrders)
 		{
 			JObject user = User;
@@ -205,7 +205,7 @@ namespace GameServer
 					return Reply.Error("ERRCREWLIMIT");
 				}
 				crewMoney = CrewMoneyPrice(crewBuy);
-				crewAction = RunningAction(a => (string)a["ident"] == crewIdent);
+				crewAction = tankBuy == null ? RunningAction(a => (string)a["ident"] == crewIdent) : null;
 				money += crewMoney;
 				gold += Price(crewAction, (int)crewBuy["gold"]);
 			}
