@@ -66,7 +66,7 @@ public class ComponentShopPurchaseConfirmationPopup : UIMenu
 		// looked up for that target.
 		if (itemParameters.type == UserItem.Type.ShopItem)
 		{
-			itemId = itemParameters.itemConfig.param;
+			itemId = (int)itemParameters.itemConfig.param;
 		}
 		UserItem userItemByItemId = ItemService.Instance.GetUserItemByItemId(itemId);
 		amountLabel.text = ((userItemByItemId != null) ? userItemByItemId.amount.ToString() : "0");

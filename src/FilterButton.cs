@@ -1,14 +1,12 @@
 using UnityEngine;
 
 /// <summary>
-/// A tab button; its highlight shows while it is the selected one.
+/// A tab button of a FilterButtonsGroup; the selected one shows the selected sprite.
 /// </summary>
 public class FilterButton : MonoBehaviour
 {
-	public GameObject highlight;
-
 	public void Select(bool selected)
 	{
-		highlight.SetActive(selected);
+		GetComponent<UIButton>().normalSprite = selected ? "tab_selected" : "tab";
 	}
 }

@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// The main screen, which opens the game's menus.
+/// The game's main screen, under every popup; the popups reach it through instance.
 /// </summary>
 public class MainScreen : UIMenu
 {
@@ -12,9 +12,37 @@ public class MainScreen : UIMenu
 	/// </summary>
 	public int campaignZone;
 
+	public static MainScreen Show()
+	{
+		MainScreen menu = Create<UIRoot, MainScreen>("GUI/MainScreen", Vector4.zero).GetComponent<MainScreen>();
+		menu.Init();
+		return menu;
+	}
+
 	private void Awake()
 	{
 		instance = this;
+	}
+
+	/// <summary>
+	/// The gold shop.
+	/// </summary>
+	public void ShowGold()
+	{
+		PurchaseMenu.Show(true);
+	}
+
+	/// <summary>
+	/// The money shop, for resources.
+	/// </summary>
+	public void ShowResource()
+	{
+		PurchaseMenu.Show(false);
+	}
+
+	public void ShowMain()
+	{
+		Debug.Log("MainScreen: main view");
 	}
 
 	/// <summary>
@@ -51,8 +79,19 @@ public class MainScreen : UIMenu
 		WarningMenu.Show(Localization.Get(result.ErrorKey), string.Empty, "Ok");
 	}
 
+
+	public void ShowCampaignMap()
+	{
+		Debug.Log("MainScreen: campaign map");
+	}
+
 	public void ShowCampaignMapAndSwitchToZone(int zoneId)
 	{
 		campaignZone = zoneId;
+	}
+
+	public void StartSelectionUnits()
+	{
+		Debug.Log("MainScreen: squad selection");
 	}
 }

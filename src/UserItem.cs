@@ -3,6 +3,9 @@
 /// </summary>
 public class UserItem
 {
+	/// <summary>
+	/// The kinds of item, by the server's code.
+	/// </summary>
 	public enum Type
 	{
 		None = 0,

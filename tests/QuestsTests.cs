@@ -244,9 +244,9 @@ public class QuestsTests : IDisposable
 
 		Click(menu.claimRewardButton);
 		ShopPurchaseComplete reward = Open<ShopPurchaseComplete>();
-		Assert.Equal("+300", reward.labelCount.text);
+		Assert.Equal("x300", reward.labelItemAmount.text);
 		Assert.Equal("Your daily reward", reward.labelTitle.text);
-		Assert.Equal("crystals", reward.icon.spriteName);
+		Assert.Equal("money", reward.itemIcon.spriteName);
 		Assert.True(TutorialLauncher.Instance().launchPaused);
 		Click(reward.transform.Find("buttonOk"));
 

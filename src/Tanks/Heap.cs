@@ -24,6 +24,8 @@ namespace Tanks
 		/// The power-ups the player takes into the battle; null before a choice.
 		/// </summary>
 		public static List<UserItem> selectedPowerUps;
+
+		/// <summary>
 		/// The arena's battle log entries not yet seen.
 		/// </summary>
 		public static int newLogsCount;

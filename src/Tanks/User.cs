@@ -1,3 +1,6 @@
+using System;
+using System.Collections.Generic;
+
 namespace Tanks
 {
 	public class User
@@ -26,13 +29,29 @@ namespace Tanks
 		public double battlesLastTime;
 		public double battleDailyRewardTime;
 		public int battleBestReward;
-		public System.Collections.Generic.List<int> battleSquad;
 		/// <summary>Parts, the resource of factories.</summary>
 		public int details;
 		/// <summary>How many constructions may run at once.</summary>
 		public int workers;
 		/// <summary>The end of the beginner pack offer, server time in ms.</summary>
 		public double beginnerTime;
+		/// <summary>Hangar slots; LimitCrew is one crew a slot.</summary>
+		public int slots;
+		/// <summary>Power-up slots taken into battle, at most 3.</summary>
+		public int powerSlots;
+		/// <summary>The tanks defending the player in the arena.</summary>
+		public List<int> battleSquad;
+		public BlindBuyAttempts blindBuyAttempts;
+		/// <summary>What the player holds in storage, such as reinforcement orders (type 0).</summary>
+		public List<StorageItem> storage;
+		/// <summary>The episodes finished: episodes[campaign - 1][(int)ServerDifficulty].</summary>
+		public int[][] episodes;
+
+		/// <summary>Tier t opens at level 2t - 1.</summary>
+		public int Tier
+		{
+			get { return (level + 1) / 2; }
+		}
 
 		public int[] GetVIPData()
 		{
@@ -54,14 +73,32 @@ namespace Tanks
 			return (flags & (int)flag) != 0;
 		}
 
-		public void SpendMoney(int amount)
-		{
-			money -= amount;
-		}
-
 		public int GetBeginnerSecondsLeft()
 		{
 			return (int)System.Math.Max(0d, (Query.ServerTimeToLocal(beginnerTime) - Query.GetTimeNow()) / 1000d);
+		}
+
+		public void SpendMoney(double price)
+		{
+			money -= (int)price;
+		}
+
+		/// <summary>
+		/// Money over Query.LimitMoney is lost; money already over it stays.
+		/// </summary>
+		public void AddMoney(int amount)
+		{
+			money = (int)Math.Max(money, Math.Min(money + (double)amount, Query.instance.LimitMoney));
+		}
+
+		public BlindBuyAttempts GetBlindByAttemts()
+		{
+			return blindBuyAttempts ?? (blindBuyAttempts = new BlindBuyAttempts());
+		}
+
+		public void UpdateBlindByAttpents(BlindBuy crewBlindBuy, int priceMoney)
+		{
+			GetBlindByAttemts().UpdateTotalAttempts(crewBlindBuy, priceMoney);
 		}
 	}
 }

@@ -16,11 +16,6 @@ namespace GameServer
 			get { return (JObject)player["arena"]; }
 		}
 
-		private static bool IsNewDay(double stamp)
-		{
-			return DateTimeOffset.FromUnixTimeMilliseconds((long)stamp).UtcDateTime.Date < DateTime.UtcNow.Date;
-		}
-
 		/// <summary>Sectors are bands of two places from the top, 1 to 15.</summary>
 		private static int Sector(int place)
 		{

@@ -13,8 +13,6 @@ namespace GameServer
 		private const int RANK_OWNER = 1;
 		private const int RANK_CONTROLLER = 2;
 
-		private readonly Random random = new Random();
-
 		private static int Int(JToken o, string key)
 		{
 			return (int?)o[key] ?? 0;

@@ -73,6 +73,14 @@ namespace GameServer
 			}
 		}
 
+		private readonly Random random = new Random();
+
+		/// <summary>Whether a time stamp (ms) falls on an earlier day than today, by the server's clock.</summary>
+		private static bool IsNewDay(double stamp)
+		{
+			return DateTimeOffset.FromUnixTimeMilliseconds((long)stamp).UtcDateTime.Date < DateTime.UtcNow.Date;
+		}
+
 		private JObject User
 		{
 			get { return (JObject)player["user"]; }
