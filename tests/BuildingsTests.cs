@@ -278,7 +278,7 @@ public class BuildingsTests : IDisposable
 
 		Query.instance.CurrentUser.gold = 0;
 		Click("finishButton");
-		Assert.Contains("\"100 gold\"", Shown());
+		Assert.Contains("\"100 gold + 0 bonus", Shown());
 		Query.instance.CurrentUser.gold = 120;
 
 		Click("finishButton");
@@ -314,7 +314,7 @@ public class BuildingsTests : IDisposable
 		BuildingFinishBuildPopup.Show(Building(3), Refresh);
 		Host.Frame();
 		Click("speedUpButton");
-		Assert.Contains("[x] ItemRenderer(Clone)\n  \"Speed-up 30 minutes\"\n  \"x2\"\n[ ] ItemRenderer(Clone)\n  \"Instant construction\"", Shown());
+		Assert.Contains("[x] ItemRenderer(Clone)\n  (speedup_30)\n  \"Speed-up 30 minutes\"\n  \"x2\"\n[ ] ItemRenderer(Clone)\n  (speedup_instant)\n  \"Instant construction\"", Shown());
 		Assert.Contains("\"-30m 00s\"", Shown());
 
 		Host.Click(UnityEngine.Object.FindObjectOfType<UICenterOnChildExt>().transform.GetChild(1).gameObject);

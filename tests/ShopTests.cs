@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using GameServer;
 using Tanks;
@@ -16,7 +17,8 @@ public class ShopTests : IDisposable
 
 	public ShopTests()
 	{
-		server.Start(0);
+		// The headquarters holds 25400, just above the seed's 25000, so both sides of the money limit are reached.
+		server.Start(0, File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "seed.json")).Replace("\"productionInSeconds\": 0, \"storageSize\": 30000", "\"productionInSeconds\": 0, \"storageSize\": 25400"));
 		NetworkHelper.serverUrl = server.url;
 		new GameObject("UI Root").AddComponent<UIRoot>();
 		Query.instance = Load();

@@ -23,10 +23,10 @@ namespace GameServer
 			get { return "http://127.0.0.1:" + port + "/"; }
 		}
 
-		/// <summary>Starts on the loopback port (0 = a free one) with a fresh state from the seed beside the program.</summary>
-		public void Start(int port)
+		/// <summary>Starts on the loopback port (0 = a free one) with a fresh state from the seed beside the program, or the given one.</summary>
+		public void Start(int port, string seed = null)
 		{
-			game = new Game(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "seed.json")));
+			game = new Game(seed ?? File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "seed.json")));
 			listener = new TcpListener(IPAddress.Loopback, port);
 			listener.Start();
 			this.port = ((IPEndPoint)listener.LocalEndpoint).Port;
