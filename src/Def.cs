@@ -18,5 +18,10 @@ public enum Def
 	QueueGold,
 	TankRenameCost,
 	TournamentStart,
-	TournamentPeriod
+	TournamentPeriod,
+	ChangeNamePrice,
+	CrewLimit,
+	CrewEvolvePrice,
+	EvolveMoneyPerGold,
+	EvolveGoldPerTier
 }

@@ -170,7 +170,7 @@ public class EvolveMenu : UIMenu
 		// The next modification config is computed before the max check and is used only in the
 		// non-max branch.
 		var currentConfig = EvolveService.Instance.GetCurrentConfig(currentUnit.unit.id);
-        var nextUnit = EvolveService.Instance.GetConfigByModification(currentConfig, currentConfig.Modification + 1);
+        var nextUnit = EvolveService.Instance.GetConfigByModification(currentConfig, currentConfig.premium + 1);
 
         var isMaxModification = EvolveService.Instance.IsMaxModification(currentConfig);
 
@@ -185,7 +185,7 @@ public class EvolveMenu : UIMenu
             UpdateNextUnit(nextUnit);
             labelTitle.text = string.Format(Localization.Get("evolveMenu.labelChangeModification"),
                 currentUnit.GetName(null),
-                Tanks.Heap.romanTierSymbols[nextUnit.Modification + 1]);
+                Tanks.Heap.romanTierSymbols[nextUnit.premium + 1]);
             UpdateNextUnitStats(nextUnit, currentUnit);
             UpdateCurrentUnitRequirements(nextUnit, currentConfig);
         }
@@ -231,7 +231,7 @@ public class EvolveMenu : UIMenu
     {
         Debug.Log("ChangeModification!");
         var currentConfig = EvolveService.Instance.GetCurrentConfig(currentUnit.unit.id);
-        var nextUnit = EvolveService.Instance.GetConfigByModification(currentConfig, currentConfig.Modification + 1);
+        var nextUnit = EvolveService.Instance.GetConfigByModification(currentConfig, currentConfig.premium + 1);
         // The cost is the next config's requirements less what the current config already needed.
         // Unlike the tier change, no discount is applied here.
         var subtotal = EvolveService.Instance.SubtractRequirements(EvolveService.Instance.GetRequirements(currentConfig),
@@ -414,7 +414,7 @@ public class EvolveMenu : UIMenu
                 case Tanks.BonusType.Money:
                     var moneyRequirement = NGUITools.AddChild(gridRequiredItems.gameObject, requiredItemPrefab);
                     gridRequiredItems.transform.parent.gameObject.BringForwardInParent(moneyRequirement);
-                    moneyRequirement.GetComponent<EvolveRequiredItem>().SetMoneyData(Query.instance.CurrentUser.GetMoney(), requirement.num);
+                    moneyRequirement.GetComponent<EvolveRequiredItem>().SetMoneyData(Query.instance.CurrentUser.GetMoney(), (int)requirement.num);
                     break;
 
                 default:
@@ -482,7 +482,7 @@ public class EvolveMenu : UIMenu
         nextUnitTieBg.color = ModificationColors[nextUnit.premium];
         // Shows the unit's cost value in the power label.
         labelNextUnitPower.text = string.Empty + nextUnit.cost;
-        labelTitle.text = string.Format(Localization.Get("evolveMenu.labelChangeTier"), currentUnit.GetName(null), Tanks.Heap.romanTierSymbols[nextUnit.Tier]);
+        labelTitle.text = string.Format(Localization.Get("evolveMenu.labelChangeTier"), currentUnit.GetName(null), Tanks.Heap.romanTierSymbols[nextUnit.tier]);
     }
 
     /// <summary>
@@ -541,7 +541,7 @@ public class EvolveMenu : UIMenu
     {
         var user = Query.instance.CurrentUser;
 
-        offersData = EvolveService.Instance.ListNewTierOffers((int)currentConfig.Class, currentConfig.Tier,
+        offersData = EvolveService.Instance.ListNewTierOffers((int)currentConfig.type, currentConfig.tier,
             EvolveService.Instance.IsEliteModification(currentConfig));
         List<Tanks.DefaultUnit> recommendedClasses;
         if (offersData.TryGetValue(EvolveService.Category.RecommendedClass, out recommendedClasses))
@@ -575,7 +575,7 @@ public class EvolveMenu : UIMenu
             var tierObject = NGUITools.AddChild(unitsTable.gameObject, tankTierPrefab);
             // The header shows the symbol at index Tier + 1, so romanTierSymbols must extend past
             // the highest tier.
-            tierObject.GetComponent<EvolveTankTierRenderer>().SetData(unitsPair.Key, Tanks.Heap.romanTierSymbols[currentConfig.Tier + 1]);
+            tierObject.GetComponent<EvolveTankTierRenderer>().SetData(unitsPair.Key, Tanks.Heap.romanTierSymbols[currentConfig.tier + 1]);
             var isFirst = true;
             foreach (var userConfig in unitsPair.Value)
             {

@@ -1,7 +1,5 @@
 using System;
 using UnityEngine;
-using Cavy;
-using Cavy.HUD;
 using Tanks;
 
 public class HangarCrewSelected : MonoBehaviour {
@@ -86,7 +84,7 @@ public class HangarCrewSelected : MonoBehaviour {
 		if (wound != null)
 		{
 			double woundEndTimeLocal = Query.ServerTimeToLocal (wound.timeEnd);
-			double timeRemainLocal = woundEndTimeLocal - Query.GetTimeNow ();
+			double timeRemainLocal = Math.Max (0, woundEndTimeLocal - Query.GetTimeNow ());
 			 
 			woundLabel.text = GetTimeLeft (timeRemainLocal);
 		}

@@ -1,7 +1,5 @@
 using System;
 using UnityEngine;
-using Cavy;
-using Cavy.HUD;
 using Tanks;
 using Math = System.Math;
 

@@ -55,12 +55,12 @@ public class LockedSkillTooltip : UIMenu
         {
             // For non-active skills each parameter gets one line in the description and a matching
             // line in statValues, e.g. a value of 5 shows as "+5" and -3 as "-3".
-            if (skill.param1 != Skills.SkillParam.None)
+            if (skill.param1 != Skills.ParamType.None)
             {
                 skillDescLabel.text = Localization.Get("skillParam_" + skill.param1);
                 statValues.text = skill.value1 >= 0 ? "+" + skill.value1 : skill.value1.ToString();
             }
-            if (skill.param2 != Skills.SkillParam.None)
+            if (skill.param2 != Skills.ParamType.None)
             {
                 // This appends to text left over from the prefab when param1 is None.
                 skillDescLabel.text += "\n" + Localization.Get("skillParam_" + skill.param2);

@@ -40,7 +40,7 @@ public class OfficerSchoolCrew : MonoBehaviour
     /// <summary>
     /// Header colours are indexed by tier minus 1, so tiers run from 1 to 5.
     /// </summary>
-    static readonly Color[] TIER_COLORS =
+    public static readonly Color[] TIER_COLORS =
     {
         new Color32(89, 92, 46, 255),
         new Color32(113, 78, 56, 255),

@@ -192,7 +192,7 @@ public class OfficerSchoolWindow : UIMenu
 			UserCrew crew = item;
 			GameObject gameObject = NGUITools.AddChild(crewGrid.gameObject, crewPrefab);
 			OfficerSchoolCrew component = gameObject.GetComponent<OfficerSchoolCrew>();
-			component.SetData(crew, isLocked: false, async: false, OnCrewClick, OnCrewClickRemove, OnLongTap);
+			component.SetData(crew, isSelected: false, isLocked: false, OnCrewClick, OnCrewClickRemove, OnLongTap);
 			if (crew.tier == 1 && crew.IsMaxLevel())
 			{
 				num++;
@@ -262,7 +262,7 @@ public class OfficerSchoolWindow : UIMenu
 		{
 			promotePrimaryEmptyContainer.gameObject.SetActive(value: false);
 			promotePrimaryCrew.gameObject.SetActive(value: true);
-			promotePrimaryCrew.SetCrew(crew, async: false, isEditable: false, RemovePrimaryCrew);
+			promotePrimaryCrew.SetCrew(crew, isLocked: false, isEditable: false, RemovePrimaryCrew);
 			promoteSecondaryContainerHighlight.gameObject.SetActive(value: true);
 			// TIER_COLORS is indexed by tier minus 1, so the tier must be at least 1.
 			promoteSecondaryContainerTitleContainer.color = HangarCrew.TIER_COLORS[primaryCrew.tier - 1];
@@ -272,7 +272,7 @@ public class OfficerSchoolWindow : UIMenu
 				// The primary crew itself stays unlocked. Another crew is selectable only with the
 				// same tier and a level that is a multiple of 10.
 				component.SetLocked(component.GetId() != crew.id && (component.GetLevel() % 10 != 0 || crew.tier != component.GetTier()));
-				component.SetSelected(component.GetId() == crew.id, playSound: true, withSlot: true);
+				component.SetSelected(component.GetId() == crew.id, isPrimary: true, showButton: true);
 				component.SetEnabled(component.GetId() != crew.id && component.GetLevel() % 10 == 0 && crew.tier == component.GetTier());
 			}
 			RefreshPromoteButtonState();
@@ -283,7 +283,7 @@ public class OfficerSchoolWindow : UIMenu
 			for (int j = 0; j < childCount; j++)
 			{
 				OfficerSchoolCrew component2 = crewGrid.transform.GetChild(j).GetComponent<OfficerSchoolCrew>();
-				component2.SetSelected(component2.GetId() == crew.id, playSound: true, withSlot: false);
+				component2.SetSelected(component2.GetId() == crew.id, isPrimary: true, showButton: false);
 			}
 			detailsEmptyPage.gameObject.SetActive(value: false);
 			detailsFullPage.gameObject.SetActive(value: true);
@@ -311,7 +311,7 @@ public class OfficerSchoolWindow : UIMenu
 			{
 				OfficerSchoolCrew component = crewGrid.transform.GetChild(i).GetComponent<OfficerSchoolCrew>();
 				component.SetLocked(component.GetLevel() % 10 != 0);
-				component.SetSelected(isSelected: false, playSound: true, withSlot: true);
+				component.SetSelected(isSelected: false, isPrimary: true, showButton: true);
 				component.SetEnabled(component.GetLevel() % 10 == 0);
 			}
 			RefreshPromoteButtonState();
@@ -322,7 +322,7 @@ public class OfficerSchoolWindow : UIMenu
 			for (int j = 0; j < childCount2; j++)
 			{
 				OfficerSchoolCrew component2 = crewGrid.transform.GetChild(j).GetComponent<OfficerSchoolCrew>();
-				component2.SetSelected(isSelected: false, playSound: true, withSlot: true);
+				component2.SetSelected(isSelected: false, isPrimary: true, showButton: true);
 			}
 			detailsEmptyPage.gameObject.SetActive(value: true);
 			detailsFullPage.gameObject.SetActive(value: false);
@@ -346,7 +346,7 @@ public class OfficerSchoolWindow : UIMenu
 				if (component.GetId() == crew.id)
 				{
 					component.SetLocked(isLocked: false);
-					component.SetSelected(isSelected: false, playSound: true, withSlot: true);
+					component.SetSelected(isSelected: false, isPrimary: true, showButton: true);
 					component.SetEnabled(isEnabled: true);
 					break;
 				}
@@ -373,7 +373,7 @@ public class OfficerSchoolWindow : UIMenu
 			secondaryCrews.Add(crew);
 			promoteSecondaryEmptyContainer.gameObject.SetActive(value: false);
 			promoteSecondaryCrew.gameObject.SetActive(value: true);
-			promoteSecondaryCrew.SetCrew(crew, async: false, isEditable: false, RemoveSecondaryCrew);
+			promoteSecondaryCrew.SetCrew(crew, isLocked: false, isEditable: false, RemoveSecondaryCrew);
 			promoteButtonGradient.gameObject.SetActive(value: true);
 			promoteButtonHighlight.gameObject.SetActive(value: true);
 			int childCount = crewGrid.transform.childCount;
@@ -382,7 +382,7 @@ public class OfficerSchoolWindow : UIMenu
 				OfficerSchoolCrew component = crewGrid.transform.GetChild(i).GetComponent<OfficerSchoolCrew>();
 				if (component.GetId() == crew.id)
 				{
-					component.SetSelected(isSelected: true, playSound: false, withSlot: true);
+					component.SetSelected(isSelected: true, isPrimary: false, showButton: true);
 					break;
 				}
 			}

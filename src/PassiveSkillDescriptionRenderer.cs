@@ -54,7 +54,7 @@ public class PassiveSkillDescriptionRenderer : MonoBehaviour
 		// Level 0 or below shows the tier needed. Levels 1 to 3 show the level number, and 4 or
 		// more shows the max-level text.
 		levelLabel.text = ((level > 0) ? ((!(level >= 4f)) ? string.Format(Localization.Get("SKILL_LVL_PARAM"), level) : Localization.Get("officerSchool.maxSkillLevel")) : string.Format(Localization.Get("SKILL_TIER_NEEDED"), Heap.romanTierSymbols[tierWhenOpens]));
-		levelLabel.color = ((level <= 0) ? ((Color)new Color32(227, 33, 29, byte.MaxValue)) : ((!(level > 4f)) ? ((Color)new Color32(215, 177, 81, byte.MaxValue)) : ((Color)new Color32(173, 208, 63, byte.MaxValue))));
+		levelLabel.color = ((level <= 0) ? ((Color)new Color32(227, 33, 29, byte.MaxValue)) : ((!(level >= 4f)) ? ((Color)new Color32(215, 177, 81, byte.MaxValue)) : ((Color)new Color32(173, 208, 63, byte.MaxValue))));
 		levelLabel.gameObject.SetActive(side == UnitSide.None);
 		nameLabel.text = Localization.Get("skill_" + skill.name);
 		skillTypeLabel.text = Localization.Get((side != 0) ? "officerSchool.skillTypeFaction" : "officerSchool.skillTypePassive");

@@ -24,6 +24,7 @@ public partial class Query
 		public List<Zone> zones;
 		public List<Quest> quests;
 		public List<Skills> skills;
+		public List<ItemConfig> items;
 		public List<BlindBuy> blindBuys;
 		public List<Offer> offers;
 		public List<SlotPrice> slotPrices;
@@ -78,6 +79,7 @@ public partial class Query
 	public List<Zone> zones;
 	public List<Quest> quests;
 	public List<Skills> skills;
+	public List<ItemConfig> items;
 	public List<BlindBuy> Reinforcements;
 	public List<Offer> shopOffers;
 	public List<SlotPrice> slotPrices;
@@ -127,6 +129,7 @@ public partial class Query
 		zones = data.zones;
 		quests = data.quests;
 		skills = data.skills;
+		items = data.items;
 		Reinforcements = data.blindBuys;
 		shopOffers = data.offers;
 		slotPrices = data.slotPrices;
@@ -212,7 +215,9 @@ public partial class Query
 			name = unit.name,
 			crew = GetUserCrew(unit.crew),
 			upgradesSet = unit.upgrades,
-			power = unit.power
+			power = unit.power,
+			shell_type = shopShells.Find(s => s.id == unit.shell),
+			extra_shell_type = shopShells.Find(s => s.id == unit.extraShell)
 		};
 	}
 

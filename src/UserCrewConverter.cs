@@ -10,7 +10,8 @@ public class UserCrewConverter : AbstractJsonConverter
 	}
 
 	/// <summary>
-	/// "c" is the catalogue crew the user's crew was hired from.
+	/// "c" is the catalogue crew the user's crew was hired from, "lp" the progress to the next level,
+	/// "w" the end times (server time in ms) of its wounds.
 	/// </summary>
 	public override object ReadJson(Type type, Dictionary<string, object> values)
 	{
@@ -21,6 +22,11 @@ public class UserCrewConverter : AbstractJsonConverter
 		result.level  = (int)SafeCastInt(values, "l", 0);
 		result.tier   = (int)SafeCastInt(values, "t", 0);
 		result.side   = (int)SafeCastInt(values, "s", 0);
+		result.levelProgress = (float)SafeCastDouble(values, "lp", 0);
+		foreach (object end in SafeCasObject<Array>(values, "w", new object[0]))
+		{
+			result.wounds.Add(new BattleWound { timeEnd = Convert.ToDouble(end) });
+		}
 		return result;
 	}
 }

@@ -10,7 +10,8 @@ public class UserUnitConverter : AbstractJsonConverter
 	}
 
 	/// <summary>
-	/// "u" is the catalogue tank, "up" the upgrade levels, "c" the crew in it (0 for none).
+	/// "u" is the catalogue tank, "up" the upgrade levels, "c" the crew in it (0 for none),
+	/// "s" and "es" its shell and extra shell (0 for none).
 	/// </summary>
 	public override object ReadJson(Type type, Dictionary<string, object> values)
 	{
@@ -21,6 +22,8 @@ public class UserUnitConverter : AbstractJsonConverter
 		result.upgrades = SafeCasObject<int[]>(values, "up", new int[0]);
 		result.power    = (int)SafeCastInt(values, "p", 0);
 		result.crew     = (int)SafeCastInt(values, "c", 0);
+		result.shell    = (int)SafeCastInt(values, "s", 0);
+		result.extraShell = (int)SafeCastInt(values, "es", 0);
 		return result;
 	}
 }

@@ -11,5 +11,7 @@ namespace Tanks
 		public int side;
 		public int gold;
 		public int money;
+		/// <summary>Its skills: the first opens at tier 1, the next at tier 2...</summary>
+		public int[] skills;
 	}
 }

@@ -1,3 +1,6 @@
+using System;
+using System.Linq;
+
 namespace Tanks
 {
 	/// <summary>
@@ -11,5 +14,32 @@ namespace Tanks
 		public UserCrew crew;
 		public int[] upgradesSet;
 		public int power;
+		public ShellShop shell_type;
+		public ShellShop extra_shell_type;
+		/// <summary>Raised when the tank's catalogue tank or its equipment change.</summary>
+		public Action onChanged;
+
+		public bool IsRenamed()
+		{
+			return !string.IsNullOrEmpty(name);
+		}
+
+		/// <summary>
+		/// The player's name for the tank, else defaultName, else the catalogue tank's localised name.
+		/// </summary>
+		public string GetName(string defaultName = null)
+		{
+			return IsRenamed() ? name : defaultName ?? Localization.Get(unit.GetLocaleName());
+		}
+
+		public int GetUpgradesSet()
+		{
+			return upgradesSet == null ? 0 : upgradesSet.Sum();
+		}
+
+		public int GetUpgradesAvailable()
+		{
+			return unit.maxUpgrades;
+		}
 	}
 }

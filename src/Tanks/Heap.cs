@@ -18,5 +18,10 @@ namespace Tanks
 		/// The player's choice of notices, 1 = on: tournament, resources, daily, event, buildings.
 		/// </summary>
 		public static int[] pushSettings = { 1, 1, 1, 1, 1 };
+
+		/// <summary>
+		/// Tiers (and modifications counted from 1) as shown; index 0 is no tier.
+		/// </summary>
+		public static string[] romanTierSymbols = { "", "I", "II", "III", "IV", "V", "VI" };
 	}
 }

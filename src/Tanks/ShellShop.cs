@@ -12,5 +12,7 @@ namespace Tanks
 		public int mindamage;
 		public int maxdamage;
 		public float range;
+		public int minpen;
+		public int maxpen;
 	}
 }

@@ -5,5 +5,15 @@ namespace Tanks
 	/// </summary>
 	public enum TankType
 	{
+		Medium = 1,
+		Heavy = 2
+	}
+
+	public static class TankTypeExtension
+	{
+		public static string GetLabel(this TankType type)
+		{
+			return Localization.Get("tankType." + type);
+		}
 	}
 }

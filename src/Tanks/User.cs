@@ -16,6 +16,16 @@ namespace Tanks
 		/// <summary>The gold prices of the VIP options, in the order of VIPdata.</summary>
 		public int[] vip;
 
+		public int GetMoney()
+		{
+			return money;
+		}
+
+		public bool FlagIsSet(Flags flag)
+		{
+			return (flags & (int)flag) != 0;
+		}
+
 		public int[] GetVIPData()
 		{
 			return vip;

@@ -11,5 +11,7 @@ namespace Tanks
 		public int[] upgrades;
 		public int power;
 		public int crew;
+		public int shell;
+		public int extraShell;
 	}
 }

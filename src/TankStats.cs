@@ -1,0 +1,161 @@
+using System;
+using Tanks;
+
+/// <summary>
+/// A tank's figures from its catalogue tank and shells. The four summary stats run from 0 to 100.
+/// </summary>
+public static class TankStats
+{
+	/// <summary>
+	/// The shell's mean damage by shots per second.
+	/// </summary>
+	public static double GetAttackStat(DefaultUnit unit, ShellShop shell)
+	{
+		return shell == null ? 0d : Math.Min(100d, (shell.mindamage + shell.maxdamage) / 2d * unit.rate);
+	}
+
+	/// <summary>
+	/// With no shell loaded, the default one.
+	/// </summary>
+	public static double GetAttackStat(HangarUnit tank)
+	{
+		return GetAttackStat(tank.unit, tank.shell_type ?? Query.instance.GetDefaultShell(tank.unit));
+	}
+
+	/// <summary>
+	/// A tenth of the hit points and the mean armour: 300 hp and armour 60/40/20 give 70.
+	/// </summary>
+	public static double GetDefenceStat(DefaultUnit unit)
+	{
+		return Math.Min(100d, unit.maxHP / 10d + (unit.front_armor + unit.side_armor + unit.back_armor) / 3d);
+	}
+
+	public static double GetDefenceStat(HangarUnit tank)
+	{
+		return GetDefenceStat(tank.unit);
+	}
+
+	/// <summary>
+	/// The chance to hit, in percent.
+	/// </summary>
+	public static double GetAimingStat(DefaultUnit unit)
+	{
+		return HangarTankStats.GetAccuracy(unit.min_accuracy, unit.max_accuracy);
+	}
+
+	public static double GetAimingStat(HangarUnit tank)
+	{
+		return GetAimingStat(tank.unit);
+	}
+
+	/// <summary>
+	/// Twice the speed.
+	/// </summary>
+	public static double GetManevStat(DefaultUnit unit)
+	{
+		return Math.Min(100d, unit.speed * 2d);
+	}
+
+	public static double GetManevStat(HangarUnit tank)
+	{
+		return GetManevStat(tank.unit);
+	}
+
+	public static int GetMaxHP(HangarUnit tank)
+	{
+		return tank.unit.maxHP;
+	}
+
+	/// <summary>
+	/// Shots per second.
+	/// </summary>
+	public static float GetRate(HangarUnit tank)
+	{
+		return tank.unit.rate;
+	}
+
+	public static float GetMinAccuracy(HangarUnit tank)
+	{
+		return tank.unit.min_accuracy;
+	}
+
+	public static float GetMaxAccuracy(HangarUnit tank)
+	{
+		return tank.unit.max_accuracy;
+	}
+
+	public static float GetVisibilityRadius(HangarUnit tank)
+	{
+		return tank.unit.visiblityRadius;
+	}
+
+	public static float GetSpeed(HangarUnit tank)
+	{
+		return tank.unit.speed;
+	}
+
+	public static float GetFrontArmor(HangarUnit tank)
+	{
+		return tank.unit.front_armor;
+	}
+
+	public static float GetSideArmor(HangarUnit tank)
+	{
+		return tank.unit.side_armor;
+	}
+
+	public static float GetBackArmor(HangarUnit tank)
+	{
+		return tank.unit.back_armor;
+	}
+
+	public static int GetPrimaryMinDamage(HangarUnit tank)
+	{
+		return tank.shell_type.mindamage;
+	}
+
+	public static int GetPrimaryMaxDamage(HangarUnit tank)
+	{
+		return tank.shell_type.maxdamage;
+	}
+
+	public static int GetSecondaryMinDamage(HangarUnit tank)
+	{
+		return tank.extra_shell_type.mindamage;
+	}
+
+	public static int GetSecondaryMaxDamage(HangarUnit tank)
+	{
+		return tank.extra_shell_type.maxdamage;
+	}
+
+	public static int GetPrimaryMinArmorPen(HangarUnit tank)
+	{
+		return tank.shell_type.minpen;
+	}
+
+	public static int GetPrimaryMaxArmorPen(HangarUnit tank)
+	{
+		return tank.shell_type.maxpen;
+	}
+
+	public static int GetSecondaryMinArmorPen(HangarUnit tank)
+	{
+		return tank.extra_shell_type.minpen;
+	}
+
+	public static int GetSecondaryMaxArmorPen(HangarUnit tank)
+	{
+		return tank.extra_shell_type.maxpen;
+	}
+
+	public static float GetPrimaryRange(HangarUnit tank)
+	{
+		return tank.shell_type.range;
+	}
+
+	public static float GetSecondaryRange(HangarUnit tank)
+	{
+		return tank.extra_shell_type.range;
+	}
+}
