@@ -168,6 +168,14 @@ public static class Program
 			GameObject go = GameObject.Find(word);
 			return go == null ? null : go.GetComponent(type);
 		}
+		if (type == typeof(Tanks.HangarUnit))
+		{
+			return Query.instance.Units.Find(u => u.id == int.Parse(word));
+		}
+		if (type == typeof(Tanks.UserCrew))
+		{
+			return Query.instance.GetUserCrew(int.Parse(word));
+		}
 		if (type.IsPrimitive)
 		{
 			return System.Convert.ChangeType(word, type, CultureInfo.InvariantCulture);

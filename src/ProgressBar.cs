@@ -9,6 +9,11 @@ public class ProgressBar : MonoBehaviour
 	public UIProgressBar betterProgressBar;
 	public UILabel labelValue;
 
+	void Awake()
+	{
+		betterProgressBar.gameObject.SetActive(false);
+	}
+
 	public void UpdateProgress(float progress)
 	{
 		progressBar.value = progress;
