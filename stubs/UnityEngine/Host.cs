@@ -332,21 +332,9 @@ namespace UnityEngine
 			GameObject go = target as GameObject;
 			if (go != null)
 			{
-				foreach (Transform child in go.transform.children.ToArray())
-				{
-					DestroyNow(child.gameObject);
-				}
-				bool active = go.activeInHierarchy;
-				foreach (Component c in go.components.ToArray())
-				{
-					DestroyComponent(c, active);
-				}
-				go.destroyed = true;
-				if (go.transform.parentValue != null)
-				{
-					go.transform.parentValue.children.Remove(go.transform);
-				}
-				sceneObjects.Remove(go);
+				// As in the engine, the whole hierarchy hears OnDisable and OnDestroy before any part of it counts as destroyed.
+				NotifyDestroy(go);
+				RemoveDestroyed(go);
 				return;
 			}
 			Component component = target as Component;
@@ -364,6 +352,38 @@ namespace UnityEngine
 			target.destroyed = true;
 		}
 
+		private static void NotifyDestroy(GameObject go)
+		{
+			foreach (Transform child in go.transform.children.ToArray())
+			{
+				NotifyDestroy(child.gameObject);
+			}
+			bool active = go.activeInHierarchy;
+			foreach (MonoBehaviour mb in go.components.OfType<MonoBehaviour>().Where(c => !c.destroyed).ToArray())
+			{
+				NotifyDestroy(mb, active);
+			}
+		}
+
+		private static void RemoveDestroyed(GameObject go)
+		{
+			foreach (Transform child in go.transform.children.ToArray())
+			{
+				RemoveDestroyed(child.gameObject);
+			}
+			foreach (Component c in go.components.ToArray())
+			{
+				behaviours.Remove(c as MonoBehaviour);
+				c.destroyed = true;
+			}
+			go.destroyed = true;
+			if (go.transform.parentValue != null)
+			{
+				go.transform.parentValue.children.Remove(go.transform);
+			}
+			sceneObjects.Remove(go);
+		}
+
 		private static void DestroyComponent(Component c, bool active)
 		{
 			if (c.destroyed)
@@ -373,19 +393,24 @@ namespace UnityEngine
 			MonoBehaviour mb = c as MonoBehaviour;
 			if (mb != null)
 			{
-				StopRoutines(mb);
-				CancelInvoke(mb, null);
-				if (active && mb.awoken && mb.enabled)
-				{
-					CallMessage(mb, "OnDisable");
-				}
-				if (mb.awoken)
-				{
-					CallMessage(mb, "OnDestroy");
-				}
+				NotifyDestroy(mb, active);
 				behaviours.Remove(mb);
 			}
 			c.destroyed = true;
+		}
+
+		private static void NotifyDestroy(MonoBehaviour mb, bool active)
+		{
+			StopRoutines(mb);
+			CancelInvoke(mb, null);
+			if (active && mb.awoken && mb.enabled)
+			{
+				CallMessage(mb, "OnDisable");
+			}
+			if (mb.awoken)
+			{
+				CallMessage(mb, "OnDestroy");
+			}
 		}
 
 		/// <summary>Runs one frame: Start, Update, Invoke, coroutines, LateUpdate, OnGUI, then the destruction queue.</summary>
