@@ -91,7 +91,7 @@ public class EvolveService : AbstractService
 	{
 		foreach (Bonus requirement in requirements)
 		{
-			UserItem item = ItemService.Instance.GetUserItemByItemId(requirement.item);
+			UserItem item = requirement.type == BonusType.Money ? null : ItemService.Instance.GetUserItemByItemId(requirement.item);
 			float has = requirement.type == BonusType.Money ? user.GetMoney() : item == null ? 0 : item.amount;
 			if (requirement.num > 0 && has < requirement.num)
 			{

@@ -93,6 +93,8 @@ public class CrewsTests : IDisposable
 		Host.Frame();
 		Assert.Contains("\"Improve T-34 to modification II\"", Shown());
 		Assert.Contains("(money)\n(components_ok_01)\n\"3000\"\n(item_engine)\n(components_ok_01)\n\"2\"", Shown());
+		Host.Click(UnityEngine.Object.FindObjectsOfType<EvolveRequiredItem>().Single(r => r.icon.spriteName == "item_engine").gameObject);
+		Assert.Contains("\"A part for improving tanks\"", Shown());
 
 		Click("buttonImprove");
 		Assert.True(Host.Until(() => UnityEngine.Object.FindObjectOfType<ShopPurchaseComplete>() != null));
@@ -101,6 +103,8 @@ public class CrewsTests : IDisposable
 		Assert.Contains("\"Tank improved!\"", Shown());
 		Assert.Contains("\"Improve T-34 to modification III\"", Shown());
 		Assert.Contains("(status_hq_01)\n(status_upgrades_01)\n(status_components_01)", Shown());
+		Click("buttonStatus");
+		Assert.Contains("\"Headquarters level 1/2\"\n\"Tank upgrades 1/3\"\n\"Not enough parts\"", Shown());
 		Assert.Same(Unit(1), changed);
 		Assert.Equal(5, Unit(1).unit.id);
 		Assert.Equal(22000, Query.instance.CurrentUser.money);
@@ -109,6 +113,22 @@ public class CrewsTests : IDisposable
 		Assert.Equal(5, (int)state["units"][0]["u"]);
 		Assert.Equal(22000, (int)state["user"]["money"]);
 		Assert.Equal(0, (int)state["items"][0]["amount"]);
+	}
+
+	[Fact]
+	public void TheArrowsMoveAlongTheHangarByPower()
+	{
+		List<HangarUnit> shown = new List<HangarUnit>();
+		EvolveMenu.Show(Unit(1), shown.Add);
+		Host.Frame();
+
+		Click("buttonLeft");
+		Assert.Contains("\"Evolve Old Bessie to tier III\"", Shown());
+		Click("buttonLeft");
+		Click("buttonRight");
+
+		Assert.Contains("\"Improve T-34 to modification II\"", Shown());
+		Assert.Equal(new[] { 1, 2, 1 }, shown.Select(u => u.id));
 	}
 
 	[Fact]
