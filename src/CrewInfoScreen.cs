@@ -2,7 +2,7 @@ using Tanks;
 using UnityEngine;
 
 /// <summary>
-/// A crew's card: name, tier, level, side and the tank it sits in.
+/// A crew's card: name, tier, level, side and the tank it sits in, with its skills.
 /// </summary>
 public class CrewInfoScreen : UIMenu
 {
@@ -12,6 +12,7 @@ public class CrewInfoScreen : UIMenu
 	public UILabel labelLevel;
 	public UISprite flag;
 	public UILabel labelTank;
+	public CrewInfo crewInfo;
 
 	public static void Show(UserCrew crew)
 	{
@@ -23,7 +24,7 @@ public class CrewInfoScreen : UIMenu
 		menu.flag.spriteName = UnitSideIcon.GetSideFlag(crew.side);
 		HangarUnit tank = Query.instance.GetCrewTank(crew);
 		menu.labelTank.text = tank != null ? string.Format(Localization.Get("crewInfo.inTank_PARAM"), tank.GetName()) : Localization.Get("crewInfo.free");
-		menu.Init();
+		menu.Init(() => menu.crewInfo.SetData(crew));
 	}
 
 	public void OnBtnClickClose()

@@ -24,5 +24,9 @@ public enum Def
 	TournamentPeriod,
 	MoneyPerGold,
 	DetailsPerGold,
-	UpgradeDropPrice
+	UpgradeDropPrice,
+	ChangeNamePrice,
+	CrewEvolvePrice,
+	EvolveMoneyPerGold,
+	EvolveGoldPerTier
 }

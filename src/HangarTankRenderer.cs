@@ -10,7 +10,7 @@ public class HangarTankRenderer : MonoBehaviour
 	/// <summary>
 	/// The colour of each modification of a tank, from the first.
 	/// </summary>
-	public static readonly Color[] MODIFICATION_COLORS = { Color.white, Color.green, Color.cyan, Color.yellow };
+	public static readonly Color[] MODIFICATION_COLORS = EvolveMenu.ModificationColors;
 
 	public UITexture icon;
 	public UILabel labelName;

@@ -4,9 +4,9 @@ using UnityEngine;
 public static class NGUIToolsExt
 {
 	/// <summary>
-	/// Puts the child's widgets above the other widgets of the parent, keeping their order.
+	/// Draws the child's widgets above the parent's other widgets, keeping their order.
 	/// </summary>
-	public static void BringForwardInParent(GameObject parent, GameObject child)
+	public static void BringForwardInParent(this GameObject parent, GameObject child)
 	{
 		UIWidget[] widgets = child.GetComponentsInChildren<UIWidget>(true);
 		if (widgets.Length == 0)

@@ -218,7 +218,9 @@ public partial class Query
 			name = unit.name,
 			crew = GetUserCrew(unit.crew),
 			upgradesSet = unit.upgrades,
-			power = unit.power
+			power = unit.power,
+			shell_type = shopShells.Find(s => s.id == unit.shell),
+			extra_shell_type = shopShells.Find(s => s.id == unit.extraShell)
 		};
 	}
 

@@ -1,7 +1,10 @@
+using System.Collections.Generic;
+
 namespace Tanks
 {
 	/// <summary>
-	/// A tank of the catalogue.
+	/// A tank of the catalogue. The modifications of one tank (premium 0 basic, 1 modified, 2 elite)
+	/// share its name and tier; requirements are what a hangar tank must have spent to reach it.
 	/// </summary>
 	public class DefaultUnit
 	{
@@ -13,13 +16,14 @@ namespace Tanks
 		public int gold;
 		public int min_level;
 
-		/// <summary>Above 1 for a premium (gold) tank.</summary>
 		public int premium;
 		public int unit_side;
 		/// <summary>The tank's power.</summary>
 		public int cost;
 		/// <summary>The catalogue shell it fires by default.</summary>
 		public int shell;
+		public int caliber;
+		public int ammoSize;
 		public int maxHP;
 		public float front_armor;
 		public float side_armor;
@@ -31,18 +35,19 @@ namespace Tanks
 		public float max_accuracy;
 		/// <summary>Shots a minute.</summary>
 		public float rate;
-		public int ammoSize;
-		public int caliber;
-
-		public string GetLocaleName()
-		{
-			return name;
-		}
+		public int hqLevel;
+		public int maxUpgrades;
+		public List<Bonus> requirements = new List<Bonus>();
 
 		/// <summary>The name of the tank's picture under Textures/Tanks.</summary>
 		public string GetIcon()
 		{
 			return "tank" + id;
+		}
+
+		public string GetLocaleName()
+		{
+			return "tank." + name;
 		}
 
 		public string GetTankType()

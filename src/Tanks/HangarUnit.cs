@@ -1,3 +1,6 @@
+using System;
+using System.Linq;
+
 namespace Tanks
 {
 	/// <summary>
@@ -22,25 +25,32 @@ namespace Tanks
 
 		public int shell_num;
 
-		/// <summary>
-		/// The name the player gave it, else the catalogue tank's.
-		/// </summary>
-		public string GetName()
+		public ShellShop shell_type;
+		public ShellShop extra_shell_type;
+		/// <summary>Raised when the tank's catalogue tank or its equipment change.</summary>
+		public Action onChanged;
+
+		public bool IsRenamed()
 		{
-			return string.IsNullOrEmpty(name) ? Localization.Get(unit.GetLocaleName()) : name;
+			return !string.IsNullOrEmpty(name);
 		}
 
 		/// <summary>
-		/// The upgrade levels set, summed.
+		/// The player's name for the tank, else defaultName, else the catalogue tank's localised name.
 		/// </summary>
+		public string GetName(string defaultName = null)
+		{
+			return IsRenamed() ? name : defaultName ?? Localization.Get(unit.GetLocaleName());
+		}
+
 		public int GetUpgradesSet()
 		{
-			int sum = 0;
-			foreach (int level in upgradesSet)
-			{
-				sum += level;
-			}
-			return sum;
+			return upgradesSet == null ? 0 : upgradesSet.Sum();
+		}
+
+		public int GetUpgradesAvailable()
+		{
+			return unit.maxUpgrades;
 		}
 	}
 }

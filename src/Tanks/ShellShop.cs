@@ -15,5 +15,7 @@ namespace Tanks
 		public float range;
 		public float armor_piercing;
 		public float koef_piercing;
+		public int minpen;
+		public int maxpen;
 	}
 }

@@ -5,6 +5,8 @@ namespace Tanks
 	/// </summary>
 	public enum TankType
 	{
+		Medium = 1,
+		Heavy = 2
 	}
 
 	public static class TankTypeExtensions

@@ -15,7 +15,12 @@ namespace Tanks
 		/// </summary>
 		public static string GetSideFlag2(int side)
 		{
-			return "flag_small_" + side;
+			return string.Format("flag_{0:00}_02", side);
+		}
+
+		public static string GetSideFlag2(UnitSide side)
+		{
+			return GetSideFlag2((int)side);
 		}
 	}
 }

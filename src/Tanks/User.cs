@@ -53,24 +53,24 @@ namespace Tanks
 			get { return (level + 1) / 2; }
 		}
 
-		public int[] GetVIPData()
-		{
-			return vip;
-		}
-
 		public int GetMoney()
 		{
 			return money;
 		}
 
-		public int GetDetails()
-		{
-			return details;
-		}
-
 		public bool FlagIsSet(Flags flag)
 		{
 			return (flags & (int)flag) != 0;
+		}
+
+		public int[] GetVIPData()
+		{
+			return vip;
+		}
+
+		public int GetDetails()
+		{
+			return details;
 		}
 
 		public int GetBeginnerSecondsLeft()

@@ -17,5 +17,7 @@ namespace Tanks
 		{
 			return upgrades.Length == 0 ? 0 : System.Linq.Enumerable.Min(upgrades);
 		}
+		public int shell;
+		public int extraShell;
 	}
 }
