@@ -137,7 +137,7 @@ public class NetworkAwaiting : MonoBehaviour
 					ProxyScene.TransitionLoadMap(Heap.currentMapName);
 				} else {
 					if (PhotonNetwork.room.playerCount == Heap.playerCount) {
-						NetworkMenu.instance.SendStartSyncPvPGame();
+						FightService.Instance.StartSyncPvPGame(false, NetworkMenu.roomID, null, null, null);
 						NetworkMenu.instance.RaiseEventLoadScene();
 						ScenesLoader.instance.Load(Heap.currentMapName);
 					}
@@ -245,9 +245,8 @@ public class NetworkAwaiting : MonoBehaviour
 
         gameType.text = SelectionUnits.instance.GetLocaleGameType();
 
-        // CancelWait is passed as the callback, so a room request that reports back cancels with
-        // its bool as forceExit.
-        NetworkMenu.instance.CallGetRoom(CancelWait);
+        // A failed room request that the player closes cancels the wait.
+        NetworkMenu.instance.InitPhotonRoom(() => CancelWait(true));
 	}
 	
 	/// <summary>
@@ -289,15 +288,14 @@ public class NetworkAwaiting : MonoBehaviour
 	void OnGUI()
 	{
 		buffer = PhotonNetwork.connectionStateDetailed + "   " + Heap.menu;
-		// Remaining time is clamped to 0..MAX_AWAITING_TIME; e.g. with a limit of 120 and 30 s
+		// Remaining time is clamped to 0..GetMaxAwaitingTime(); e.g. with a limit of 120 and 30 s
 		// elapsed, 90 s is left and the progress bar scale is 0.25.
-		float timeLeft = Mathf.Clamp(NetworkMenu.MAX_AWAITING_TIME - (Time.realtimeSinceStartup - NetworkMenu.tmStart), 0, NetworkMenu.MAX_AWAITING_TIME);
+		float timeLeft = Mathf.Clamp(NetworkMenu.GetMaxAwaitingTime() - (Time.realtimeSinceStartup - NetworkMenu.tmStart), 0, NetworkMenu.GetMaxAwaitingTime());
 		int minutes = Mathf.FloorToInt(timeLeft / 60F);
 		int seconds = Mathf.FloorToInt(timeLeft - minutes*60);
 		if (!cancelClick) {
-			awaitingProgress.localScale = new Vector3(1 - (timeLeft / NetworkMenu.MAX_AWAITING_TIME), 1, 1);
-			// Only the seconds component is shown; minutes are computed but not displayed.
-			timeLabel.text = string.Format("{00} " + Localization.Get("TIME_SS") + ".", seconds);
+			awaitingProgress.localScale = new Vector3(1 - (timeLeft / NetworkMenu.GetMaxAwaitingTime()), 1, 1);
+			timeLabel.text = string.Format("{0}:{1:00}", minutes, seconds);
 	    }
 
 		if (!Heap.battleWithBot && PhotonNetwork.connected && PhotonNetwork.networkingPeer.State == PeerState.Joined) {

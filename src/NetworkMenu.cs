@@ -364,7 +364,7 @@ public class NetworkMenu : Photon.MonoBehaviour
 
 		// Already inside this room as a listed player, so there is no need to rejoin or record the
 		// id.
-		if (RoomExist(roomName) && PhotonNetwork.room.name == roomName && ExistPlayerInRoom())  {
+		if (PhotonNetwork.room != null && PhotonNetwork.room.name == roomName && ExistPlayerInRoom())  {
 			return;
 		}
 
@@ -675,6 +675,74 @@ public class NetworkMenu : Photon.MonoBehaviour
 		return maxAwaitingTime.TryGetValue(Heap.currentBattleType, out time) ? time : maxAwaitingTime[BattleType.None];
 	}
 
+	/// <summary>
+	/// The battle is about to start (the master has it, or it is against bots): the wait can't be cancelled.
+	/// </summary>
+	public static bool blockCancelButton
+	{
+		get { return Heap.battleWithBot || instance.preStartBattle; }
+	}
+
+	/// <summary>
+	/// The bots of the room are made (CreateBotNew).
+	/// </summary>
+	public static bool botsCreated
+	{
+		get { return Heap.bots.Count > 0; }
+	}
+
+	/// <summary>
+	/// The bots the server has put in the room.
+	/// </summary>
+	public static int botNeedCreateCount
+	{
+		get { return receivedRoom == null ? 0 : receivedRoom.players.Count(p => p.userProfile.id <= 0); }
+	}
+
+	/// <summary>
+	/// Run by the waiting screen each frame: once the wait is over with no battle, a deathmatch goes
+	/// on against a bot (NEW_BOT_MODE), another battle is searched again. The wait starts anew.
+	/// </summary>
+	public static void CheckAndRetryRNDGame()
+	{
+		if (Heap.battleWithBot || instance.preStartBattle || Time.realtimeSinceStartup - tmStart <= GetMaxAwaitingTime()) {
+			return;
+		}
+		tmStart = Time.realtimeSinceStartup;
+		if (NEW_BOT_MODE && Heap.currentBattleType == BattleType.DeathMatch) {
+			instance.StartDeathmatchWithBot();
+		} else {
+			if (PhotonNetwork.room != null) PhotonNetwork.LeaveRoom();
+			instance.StartCoroutine(instance.TryRNDGameAgain());
+		}
+	}
+
+	/// <summary>
+	/// The room's players as their properties describe them, and the bots.
+	/// </summary>
+	public List<NetworkPlayer> GetNetworkPlayers()
+	{
+		List<NetworkPlayer> players = new List<NetworkPlayer>();
+		foreach (PhotonPlayer player in PhotonNetwork.playerList) {
+			int id, lvl;
+			if (!TryGetIntProperty(player, "#PID", out id)) continue;
+			TryGetIntProperty(player, "#LVL", out lvl);
+			_PlayerSide side = player.customProperties.ContainsKey("#B") ? _PlayerSide.SideB : _PlayerSide.SideA;
+			NetworkPlayer networkPlayer = new NetworkPlayer(id, lvl, side, player.name, player.customProperties["#CLANNAME"] as string ?? string.Empty);
+			TryGetIntProperty(player, "#POWER", out networkPlayer.summPower);
+			// The tanks are #T0, #T1 and so on, each {"i": catalogue tank, "h": HP, "m": max HP}.
+			for (int i = 0; player.customProperties["#T" + i] is string; i++) {
+				JSONObject t = new JSONObject((string)player.customProperties["#T" + i], false);
+				networkPlayer.tanks.Add(new NetworkTank((int)t.GetField("i").n, (int)t.GetField("h").n, (int)t.GetField("m").n));
+			}
+			players.Add(networkPlayer);
+		}
+		foreach (UserBattleResult bot in Heap.bots) {
+			players.Add(new NetworkPlayer(bot.user.ID ?? 0, bot.user.Level ?? 0, bot.user.Side, bot.user.Name, bot.user.ClanName));
+		}
+		return players;
+	}
+
 	public void OnLeftRoom()
 	{
 		if (Heap.menu == _Menu.NetworkAwait && Heap.battleWithBot) {
@@ -722,8 +790,11 @@ public class NetworkMenu : Photon.MonoBehaviour
 		roomID = roomId;
 		ConnectToPhoton();
 		CheckPhoton();
-		enterRoom = StartCoroutine(EnterRoom());
-		PhotonPrepare();
+		FightService.Instance.GetRoomState(roomId, deltaPower, null, result => {
+			OnGameReceive(result);
+			enterRoom = StartCoroutine(EnterRoom());
+			PhotonPrepare();
+		}, err => Debug.Log(err.ErrorKey));
 	}
 
 	IEnumerator EnterRoom()
@@ -1000,9 +1071,8 @@ public class NetworkMenu : Photon.MonoBehaviour
 		Heap.menu = _Menu.Battle;
 		Debug.Log("BATTLE RECONNECT: connect to photon");
 		ActionScreen.Show(Localization.Get("reconnect.TRY_RECONNECT_TO_BATTLE"));
-		// If there is no saved room name, the default has a space, "Battle #", unlike the
-		// "Battle#" form used when names are created.
-		roomName = PlayerPrefs.GetString(PREFS_LAST_ROOM + Query.instance.CurrentUser.id, "Battle #" + Query.instance.roomID);
+		// If there is no saved room name, the default is built from the current room id.
+		roomName = PlayerPrefs.GetString(PREFS_LAST_ROOM + Query.instance.CurrentUser.id, "Battle#" + Query.instance.roomID);
 		Query.instance.roomID = PlayerPrefs.GetInt(PREFS_LAST_ROOM_ID + Query.instance.CurrentUser.id, 0);
 		ConnectToPhoton();
 		tryReconnectInBattle = true;

@@ -138,7 +138,7 @@ public class RTMScreen : MonoBehaviour
   private void GameEndChanged ()
   {
     // The event also fires when the status is reset to None, and nothing needs to happen then.
-    if (RTMModel.gameEndStatus == RTMModel.GameEndStatus.None)
+    if (RTMModel.gameEndStatus == GameEndStatus.None)
       return;
     if (Heap.MissionActions != null && Heap.MissionActions.OnGameEnd != null)
       Heap.MissionActions.OnGameEnd ();
@@ -405,6 +405,7 @@ public class RTMScreen : MonoBehaviour
     // Clears the select-all highlight only when the selection really changed.
     if ((UnityEngine.Object)this.selectedTower == (UnityEngine.Object)selectedTower)
       return;
+    this.selectedTower = selectedTower;
     this.btnSelectAllState.Select (false);
   }
 
@@ -586,7 +587,7 @@ public class RTMScreen : MonoBehaviour
         this.ShowBattleRemainingTimeM ();
       // The end check is skipped while the game is paused for a connecting player, or once an end
       // status already exists.
-      if (Query.instance.GetBattleRemainingTimeM () <= 0.0 && !NetworkMenu.pauseOnPlayerConnect && RTMModel.gameEndStatus == RTMModel.GameEndStatus.None)
+      if (Query.instance.GetBattleRemainingTimeM () <= 0.0 && !NetworkMenu.pauseOnPlayerConnect && RTMModel.gameEndStatus == GameEndStatus.None)
         Query.instance.CheckEndGame (true);
     } else {
       if (!this.showSingleTimer)

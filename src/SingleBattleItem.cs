@@ -51,8 +51,7 @@ public class SingleBattleItem : UIItemTableItem
 		battleButton.isEnabled = !dailyMission.complete;
 		if (dailyMission.complete)
 		{
-			// Color components are clamped floats, so 150 saturates to white.
-			battleFrame.color = new Color(150f, 150f, 150f);
+			battleFrame.color = new Color(150f / 255f, 150f / 255f, 150f / 255f);
 		}
 		spriteImage.mainTexture = DLCManager.GetData<Texture>("map_dailyMission." + dailyMission.name);
 		this.onBattle = onBattle;

@@ -70,7 +70,7 @@ public class TriggerZone: MonoBehaviour, ITriggerZone{
 
 	public void Execute()
 	{
-		Execute(null);
+		Execute(cachedTower);
 	}
 
 	public void Execute(UnitTower ut)

@@ -6,5 +6,17 @@ public class UserItem
 	public int id;
 	public int itemId;
 	public int userId;
-	public float amount;
+	public int amount;
+
+	public UserItem()
+	{
+	}
+
+	public UserItem(int userId, int id, int itemId, int amount)
+	{
+		this.userId = userId;
+		this.id = id;
+		this.itemId = itemId;
+		this.amount = amount;
+	}
 }

@@ -21,6 +21,7 @@ public class UserUnitConverter : AbstractJsonConverter
 		result.upgrades = SafeCasObject<int[]>(values, "up", new int[0]);
 		result.power    = (int)SafeCastInt(values, "p", 0);
 		result.crew     = (int)SafeCastInt(values, "c", 0);
+		result.extra_shell_num = (int)SafeCastInt(values, "es", 0);
 		return result;
 	}
 }

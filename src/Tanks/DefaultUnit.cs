@@ -12,5 +12,6 @@ namespace Tanks
 		public int money;
 		public int gold;
 		public int min_level;
+		public int maxHP;
 	}
 }

@@ -15,6 +15,16 @@ namespace Tanks
 		public double VIPsubscription;
 		/// <summary>The gold prices of the VIP options, in the order of VIPdata.</summary>
 		public int[] vip;
+		/// <summary>The network battles played today.</summary>
+		public int synPVP;
+		public int rating;
+		/// <summary>The tier of tanks the player has reached.</summary>
+		public int Tier;
+
+		public float GetMoney()
+		{
+			return money;
+		}
 
 		public int[] GetVIPData()
 		{

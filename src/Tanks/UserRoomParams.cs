@@ -36,7 +36,7 @@ namespace Tanks
 			this.mapName = mapName;
 			
 			// The display name is derived from the id only, so rooms with equal ids share a name.
-			roomName = "Battle #" + roomId;
+			roomName = "Battle#" + roomId;
 			
 			this.roomId = roomId;
 		

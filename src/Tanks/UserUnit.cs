@@ -11,5 +11,6 @@ namespace Tanks
 		public int[] upgrades;
 		public int power;
 		public int crew;
+		public int extra_shell_num;
 	}
 }
