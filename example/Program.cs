@@ -7,7 +7,7 @@ using System.Reflection;
 using System.Text.RegularExpressions;
 using UnityEngine;
 
-// The host's part: the objects of the first scene, then the frame loop driven by typed lines:
+// The host's part: the objects of the first scene (with the main screen and the network lobby), then the frame loop driven by typed lines:
 //   show <Screen> [args...]   the screen's static Show (TopMenu: the scene's bar); callbacks print when they run
 //   hide <Screen>             the screen's static Hide (Message, ActionScreen)
 //   click <Handler>           a public handler of the top screen, as its bound button would call it
@@ -26,6 +26,8 @@ public static class Program
 		root.AddComponent<UIRoot>();
 		new GameObject("Camera", typeof(Camera)).transform.parent = root.transform;
 		UIMenu.Create<UIRoot, TopMenu>("GUI/TopMenu");
+		UIMenu.Create<UIRoot, MainScreen>("GUI/MainScreen");
+		UnityEngine.Object.DontDestroyOnLoad(new GameObject("NetworkMenu", typeof(PhotonView), typeof(NetworkMenu), typeof(NetworkInterface)));
 		Host.Frame();
 
 		string line;

@@ -40,6 +40,7 @@ namespace GameServer
 			JObject seed = JObject.Parse(seedJson);
 			catalogue = (JObject)seed["catalogue"];
 			player = (JObject)seed["player"];
+			opponents = (JArray)seed["opponents"] ?? new JArray();
 			long now = Now();
 			foreach (JObject b in player["buildings"])
 			{

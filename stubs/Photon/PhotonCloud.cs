@@ -20,6 +20,8 @@ public static class PhotonCloud
 		public Hashtable properties = new Hashtable();
 		public string[] lobbyProperties = new string[0];
 		public readonly List<PhotonPlayer> players = new List<PhotonPlayer>();
+		/// <summary>The names of the players who have left; they may come back while the room lasts.</summary>
+		public readonly HashSet<string> left = new HashSet<string>();
 		public int masterId;
 		public int lastActorId;
 	}
@@ -48,7 +50,8 @@ public static class PhotonCloud
 		return error == GameFull ? "Game full" : error == GameClosed ? "Game closed" : "Game does not exist";
 	}
 
-	/// <summary>Puts the player into the room, making the room first when asked; the error code of a refusal, else 0.</summary>
+	/// <summary>Puts the player into the room, making the room first when asked; the error code of a refusal, else 0. A closed room
+	/// takes back a player who was in it (Photon's rejoin).</summary>
 	internal static short Enter(string roomName, RoomOptions options, bool create, PhotonPlayer player, out CloudRoom room, out bool created)
 	{
 		created = false;
@@ -77,7 +80,7 @@ public static class PhotonCloud
 			rooms.Add(room);
 			created = true;
 		}
-		else if (!room.open)
+		else if (!room.open && !room.left.Contains(player.name))
 		{
 			return GameClosed;
 		}
@@ -98,6 +101,7 @@ public static class PhotonCloud
 	internal static void Leave(CloudRoom room, PhotonPlayer player)
 	{
 		room.players.Remove(player);
+		room.left.Add(player.name);
 		if (room.players.Count == 0)
 		{
 			rooms.Remove(room);

@@ -82,8 +82,15 @@ namespace UnityEngine
 	public partial class Renderer : Component
 	{
 		public bool enabled = true;
-		public Material material;
 		public Material sharedMaterial;
+		private Material ownMaterial;
+
+		/// <summary>The renderer's own copy of its shared material, made on first use.</summary>
+		public Material material
+		{
+			get { return ownMaterial ?? (ownMaterial = sharedMaterial != null ? new Material(sharedMaterial) : new Material((Shader)null)); }
+			set { ownMaterial = value; }
+		}
 	}
 
 	public class MeshRenderer : Renderer
