@@ -32,7 +32,7 @@ public class MultiplayerTests : IDisposable
 		Heap.selectedSquadTotalPower = 430;
 		Heap.playerCount = 2;
 		NetworkMenu.receivedRoom = null;
-		NetworkMenu.pauseOnPlayerConnect = false;
+		NetworkMenu.pauseOnPlayerConnect = NetworkMenu.disconnectedFromPhoton = false;
 		RTMModel.Clean();
 		GameControl.gameState = _GameState.Idle;
 		Application.loadedLevelName = string.Empty;
@@ -108,6 +108,27 @@ public class MultiplayerTests : IDisposable
 		PhotonPlayer opponent = OpponentJoins();
 		Assert.True(Host.Until(() => Application.loadedLevelName == "crossroads"));
 		return opponent;
+	}
+
+	/// <summary>The deathmatch against the opponent, started.</summary>
+	private static PhotonPlayer InBattle()
+	{
+		PhotonPlayer opponent = StartDeathmatch();
+		Assert.True(Host.Until(() => GameControl.gameState == _GameState.Started, 20f));
+		return opponent;
+	}
+
+	/// <summary>The HUD of a network battle of the type with the squad and 6 repair kits, outside any room (so it starts after a second).</summary>
+	private static RTMScreen Hud(BattleType type)
+	{
+		Heap.GameMode = _GameMode.Multi;
+		Heap.currentBattleType = type;
+		Heap.selectedPowerUps = new List<UserItem> { new UserItem(1001, 1, 1, 6) };
+		Heap.CreateResultUsers(2);
+		Heap.FillCurrentUserResult(_PlayerSide.SideA);
+		BattleScene("crossroads");
+		Host.Seconds(1.1f);
+		return RTMScreen.instance;
 	}
 
 	[Fact]
@@ -218,7 +239,7 @@ public class MultiplayerTests : IDisposable
 	public void AfterTheDeathmatchWaitTheBattleGoesOnAgainstABot()
 	{
 		SearchDeathmatch();
-		Host.Seconds(NetworkMenu.GetMaxAwaitingTime() - 5f);
+		Host.Seconds(NetworkMenu.GetMaxAwaitingTime() - (Time.realtimeSinceStartup - NetworkMenu.tmStart) - 1f);
 		Assert.False(Heap.battleWithBot);
 
 		Assert.True(Host.Until(() => Application.loadedLevelName == "crossroads"));
@@ -288,4 +309,301 @@ public class MultiplayerTests : IDisposable
 		Assert.All(room.players, p => Assert.Equal(_PlayerSide.SideA, p.side));
 		Assert.Equal("Battle#" + room.id, PhotonNetwork.room.name);
 	}
+	[Fact]
+	public void APlayerWhoDropsOutIsDrivenByTheMasterUntilBack()
+	{
+		PhotonPlayer opponent = InBattle();
+		Tank enemy = RTMModel.enemyTanks.Single();
+		Assert.Equal("Tiger", enemy.unit.unit.name);
+
+		PhotonCloud.LeaveRemotePlayer(opponent);
+		Assert.True(Host.Until(() => Query.instance.GetUserResultByID(OPPONENT).gameStatus.Disconnected));
+		Assert.True(enemy.vehicle.multiplayerBot && enemy.tower.isMine && enemy.tower.running);
+		Assert.Equal(GameEndStatus.None, RTMModel.gameEndStatus);
+
+		PhotonCloud.JoinRemotePlayer(PhotonNetwork.room.name, "Hunter", opponent.customProperties);
+		Assert.True(Host.Until(() => NetworkMenu.pauseOnPlayerConnect));
+		UserBattleResult user = Query.instance.GetUserResultByID(OPPONENT);
+		Assert.False(user.gameStatus.Disconnected);
+		Assert.Equal(1, user.statistics.ConnectAgainCount);
+		Assert.False(enemy.vehicle.multiplayerBot || enemy.tower.isMine);
+		Assert.Contains("\"player connecting...\"", Shown());
+		Assert.True(RTMScreen.instance.blockUI.gameObject.activeSelf);
+		Assert.True(Host.Until(() => !RTMScreen.instance.blockUI.gameObject.activeSelf));
+	}
+
+	[Fact]
+	public void TheNewMasterTakesOverTheBots()
+	{
+		GameRoom room = JsonHelper.JsonTo<GameRoom>(Post("GetRoom", "{\"user\":" + OPPONENT + ",\"t\":1,\"u\":[31],\"d\":1000}").Data);
+		PhotonPlayer opponent = PhotonCloud.JoinRemotePlayer("Battle#" + room.id, "Hunter", new Hashtable { { "#PID", OPPONENT } },
+			new RoomOptions { maxPlayers = 3, customRoomProperties = new Hashtable { { "id", room.id } } });
+		Heap.GameMode = _GameMode.Multi;
+		NetworkMenu.instance.JoinPrivateRoom(room.id);
+		Assert.True(Host.Until(() => PhotonNetwork.room != null));
+		new GameObject("AI").AddComponent<AI>();
+		Heap.battleWithBot = true;
+		Heap.menu = _Menu.Battle;
+		Heap.enemyUnits = new List<HangarUnit> { Query.instance.Units[0] };
+		BuildManager.SpawnNetBotUnits();
+		Tank bot = RTMModel.enemyTanks.Single();
+		Assert.False(bot.tower.isMine);
+
+		PhotonCloud.LeaveRemotePlayer(opponent);
+
+		Assert.True(Host.Until(() => PhotonNetwork.isMasterClient && bot.tower.isMine));
+		Assert.True(bot.tower.running);
+		Assert.Equal(AI.AIBehavior.Seek, bot.vehicle.mem.mode);
+		Assert.True(AI.instance.aiRunning && AI.instance.botRunning && AI.allyAndEnemyCanMove);
+	}
+
+	[Fact]
+	public void ADisconnectInBattleAsksToReconnectAndRejoinsTheSavedRoom()
+	{
+		InBattle();
+		string name = PhotonNetwork.room.name;
+
+		PhotonCloud.Drop();
+		Assert.True(Host.Until(() => Shown().Contains("\"Error connect, Try reconnect?\"")));
+		Assert.Empty(RTMModel.myTanks);
+		Assert.Equal(_GameState.Idle, GameControl.gameState);
+		Click("Yes");
+
+		Assert.True(Host.Until(() => PhotonNetwork.room != null && GameControl.gameState == _GameState.Started));
+		Assert.Equal(name, PhotonNetwork.room.name);
+		Assert.True(Heap.reconnectedPlay);
+		Assert.False(NetworkMenu.tryReconnectInBattle);
+	}
+
+	[Fact]
+	public void ADisconnectWhileTheResultsAreExchangedLosesTheBattle()
+	{
+		InBattle();
+		Query.instance.waitForExchangeResults = true;
+
+		PhotonCloud.Drop();
+
+		Assert.True(Host.Until(() => Shown().Contains("\"No connection to the server.\"")));
+		Assert.Equal(GameEndStatus.Lose, RTMModel.gameEndStatus);
+		Assert.Contains("\"Defeat\"", Shown());
+	}
+
+	[Fact]
+	public void TheEndSendsTheResultToThePlayersTakesTheirsAndOkLeavesTheRoom()
+	{
+		PhotonPlayer opponent = InBattle();
+		RTMModel.enemyTanks.Single().tower.HP = 0;
+		Query.instance.CheckEndGame();
+
+		Assert.Equal(GameEndStatus.Win, RTMModel.gameEndStatus);
+		Func<int> sent = () => PhotonCloud.events.Count(e => e.code == (byte)_RoomEvent.RESULT_GET && e.senderId == PhotonNetwork.player.ID);
+		Assert.Equal(1, sent());
+		Assert.False(Query.instance.AllUnitsExchangedResults());
+		PhotonCloud.RaiseEvent(opponent, (byte)_RoomEvent.RESULT_GET, "{\"users\":[{\"i\":2003,\"s\":1,\"b\":0,\"f\":1,\"e\":2,\"u\":[]}]}", new RaiseEventOptions());
+		Assert.True(Host.Until(() => Query.instance.allResultsSended));
+		Assert.Equal(GameEndStatus.Lose, Query.instance.GetUserResultByID(OPPONENT).gameStatus.EndStatus);
+		PhotonCloud.RaiseEvent(opponent, (byte)_RoomEvent.REQUEST_RESULT, null, new RaiseEventOptions());
+		Assert.True(Host.Until(() => sent() == 2));
+
+		Assert.True(Host.Until(() => Shown().Contains("Reward:")));
+		Click("OK");
+		Assert.True(Host.Until(() => Application.loadedLevelName == "MainScene"));
+		Assert.Null(PhotonNetwork.room);
+	}
+
+	[Fact]
+	public void TheHudCountsDownFightsAndWhenTheTimeIsUpEndsTheBattleAndSendsTheResult()
+	{
+		StartDeathmatch();
+		Assert.True(Host.Until(() => Shown().Contains("\"The battle starts in 10\"")));
+		Assert.Contains("Hunter, level 6", Shown());
+
+		Assert.True(Host.Until(() => GameControl.gameState == _GameState.Started, 20f));
+		Host.Frame();
+		Assert.Contains("\"Fight!\"", Shown());
+		Assert.Matches("\"0(4:00|3:59)\"", Shown());
+		Assert.Contains("\"Old Bessie\"".Replace("Old Bessie", "Tiger"), Shown());
+		Assert.DoesNotContain("The battle starts", Shown());
+
+		Host.Seconds(230f);
+		Assert.Equal(GameEndStatus.None, RTMModel.gameEndStatus);
+		Assert.True(Host.Until(() => RTMModel.gameEndStatus != GameEndStatus.None, 20f));
+		Assert.Equal(GameEndStatus.Win, RTMModel.gameEndStatus);
+		Assert.True(Host.Until(() => Query.instance.battleReward >= 0));
+		Assert.Equal(420, Query.instance.battleReward);
+		Assert.Equal(25420, Query.instance.CurrentUser.money);
+		Assert.Equal(3, Query.instance.CurrentUser.synPVP);
+		Assert.Contains("\"Victory\"", Shown());
+		Assert.Contains("\"Reward: 420\"", Shown());
+	}
+
+	[Fact]
+	public void TheHudButtonsActOnTheSelectedTanks()
+	{
+		RTMScreen hud = Hud(BattleType.DeathMatch);
+		Assert.Equal(2, RTMModel.myTanks.Count);
+
+		Click("All");
+		Assert.Equal(RTMModel.myTanks, RTMModel.SelectedTanks);
+		Assert.True(hud.btnSelectAllState.selected);
+		Click("HE");
+		Assert.Equal(1, RTMModel.myTanks[0].tower.currentShell);
+		Click("Hold");
+		Assert.All(RTMModel.myTanks, t => Assert.True(t.tower.holding));
+		Click("Wedge");
+		Assert.True(hud.btnFormation2State.selected);
+		Assert.Equal(5f, RTMModel.myTanks[1].tower.transform.position.x - RTMModel.myTanks[0].tower.transform.position.x);
+
+		Click("tank001");
+		Assert.Equal(new[] { RTMModel.myTanks[1] }, RTMModel.SelectedTanks);
+		Assert.False(hud.btnSelectAllState.selected);
+		Click("AP");
+		Assert.Equal(0, RTMModel.myTanks[1].tower.currentShell);
+		Assert.Equal(1, RTMModel.myTanks[0].tower.currentShell);
+	}
+
+	[Fact]
+	public void TheHudKeepsTheNewestThreeMessagesAndCountsPointsAndBases()
+	{
+		RTMScreen hud = Hud(BattleType.Tournament);
+		Assert.True(hud.controlPointsPanel.activeSelf);
+		Assert.Equal("base_mode_01", hud.pointsFlag.spriteName);
+		ControlPoint point = new GameObject("point").AddComponent<ControlPoint>();
+		RTMModel.controlPoints.Add(point);
+
+		hud.StartCapture(point);
+		point.side = _PlayerSide.SideA;
+		hud.ControlPointCaptured(point);
+		hud.AddMessage("three");
+		hud.AddMessage("four");
+		Assert.Equal("You have taken point 1.\nthree\nfour", hud.messagesLabel.text);
+		Assert.Equal("1", hud.myCapturedLabel.text);
+		Assert.Equal("0", hud.enemyCapturedLabel.text);
+		Assert.Equal(new[] { true, false, false }, hud.gridMyCaptured.transform.Cast<Transform>().Select(t => t.gameObject.activeSelf));
+
+		UnitTower enemyBase = new GameObject("base").AddComponent<UnitTower>();
+		enemyBase.side = _PlayerSide.SideB;
+		RTMModel.militaryBases.Add(enemyBase);
+		hud.Base2BasePointsUpdate();
+		Assert.Equal("1", hud.myPointsLabel.text);
+		Assert.Equal("0", hud.enemyPointsLabel.text);
+	}
+
+	[Fact]
+	public void ThePowerUpBarCapsTheCountAtFourAndUsesThemUp()
+	{
+		Hud(BattleType.DeathMatch);
+		Assert.Contains("\"Repair kit\" \"4\"".Replace("\" \"", "\"\n\""), Shown());
+
+		for (int i = 0; i < 4; i++)
+		{
+			Click("button");
+		}
+
+		RTMPowerUpRenderer bar = RTMModel.powerUps.Single();
+		Assert.Equal(0, bar.item.amount);
+		Assert.False(bar.button.isEnabled);
+		Assert.Equal(6, Heap.selectedPowerUps[0].amount);
+	}
+
+	[Fact]
+	public void AnAbilityIconFadesOverTheUnitAndIsRemovedAtItsEnd()
+	{
+		UnitTower unit = new GameObject("unit").AddComponent<UnitTower>();
+		unit.HP = 100;
+		ActiveAbilityEffect effect = UnityEngine.Object.Instantiate(Resources.Load("Effects/ActiveAbilityEffect") as GameObject).GetComponent<ActiveAbilityEffect>();
+
+		effect.Show(unit, "camouflage", 2f, 0f);
+		Host.Seconds(1f);
+		float alpha = effect.mr.material.GetColor("_Color").a;
+		Assert.InRange(alpha, 0.4f, 0.6f);
+		Assert.NotNull(effect.mr.material.GetTexture("_MainTex"));
+
+		Host.Seconds(1.1f);
+		Assert.True(effect == null);
+	}
+
+	[Fact]
+	public void ABlinkingIconBlinksItsLastSecondsAndEndsWithTheUnit()
+	{
+		UnitTower unit = new GameObject("unit").AddComponent<UnitTower>();
+		unit.HP = 100;
+		ActiveAbilityEffect effect = UnityEngine.Object.Instantiate(Resources.Load("Effects/ActiveAbilityEffect") as GameObject).GetComponent<ActiveAbilityEffect>();
+		effect.Show(unit, "shield", 10f, 2f);
+		Host.Seconds(8.1f);
+		List<float> alphas = new List<float>();
+		for (int i = 0; i < 4; i++)
+		{
+			Host.Seconds(0.4f);
+			alphas.Add(effect.mr.material.GetColor("_Color").a);
+		}
+		Assert.Equal(new[] { 1f, 0f, 1f, 0f }, alphas);
+
+		ActiveAbilityEffect second = UnityEngine.Object.Instantiate(Resources.Load("Effects/ActiveAbilityEffect") as GameObject).GetComponent<ActiveAbilityEffect>();
+		second.Show(unit, "shield", 10f, 2f);
+		unit.HP = 0;
+		Host.Frames(2);
+		Assert.True(second == null);
+	}
+
+	private static TriggerZone Zone(TriggerClass.EventType type, TriggerClass.Side side, int time = 0)
+	{
+		TriggerZone zone = new GameObject("zone").AddComponent<TriggerZone>();
+		zone.eventType = type;
+		zone.onContact = side;
+		zone.time = time;
+		return zone;
+	}
+
+	private static UnitTower Unit(_PlayerSide side)
+	{
+		UnitTower unit = new GameObject("unit").AddComponent<UnitTower>();
+		unit.side = side;
+		return unit;
+	}
+
+	[Fact]
+	public void ATriggerZoneWinsTheMissionAfterItsTimerOnce()
+	{
+		ITriggerZone zone = Zone(TriggerClass.EventType.MissionWin, TriggerClass.Side.Player, 2);
+		zone.ShowTimer = true;
+
+		zone.Execute(Unit(_PlayerSide.SideA));
+		Assert.Equal(2, EventExecutor.timer);
+		Host.Seconds(1f);
+		Assert.Equal(GameEndStatus.None, RTMModel.gameEndStatus);
+		Host.Seconds(1.1f);
+		Assert.Equal(GameEndStatus.Win, RTMModel.gameEndStatus);
+
+		RTMModel.gameEndStatus = GameEndStatus.None;
+		zone.Execute(Unit(_PlayerSide.SideA));
+		Assert.Equal(GameEndStatus.None, RTMModel.gameEndStatus);
+	}
+
+	[Fact]
+	public void ATriggerZoneActsForItsSideAndLoopsWhenAsked()
+	{
+		TriggerZone spawn = Zone(TriggerClass.EventType.SpawnEvent, TriggerClass.Side.Enemy);
+		TriggerObject to = new GameObject("spawn").AddComponent<TriggerObject>();
+		to.unit = Unit(_PlayerSide.SideB);
+		to.unit.prefabName = "Tiger";
+		to.side = _PlayerSide.SideB;
+		spawn.spawnUnits = new[] { to };
+		EventExecutor.spawned.Clear();
+
+		spawn.Execute(Unit(_PlayerSide.SideA));
+		Assert.Empty(EventExecutor.spawned);
+		spawn.Execute(Unit(_PlayerSide.SideB));
+		Assert.Equal("Tiger", EventExecutor.spawned.Single()["tankToSpawn"]);
+		Assert.Equal(_PlayerSide.SideB, EventExecutor.spawned.Single()["side"]);
+
+		TriggerScenario scenario = new GameObject("scenario").AddComponent<TriggerScenario>();
+		TriggerZone task = Zone(TriggerClass.EventType.ScenarioExecute, TriggerClass.Side.Ally);
+		task.taskID = 7;
+		task.loop = true;
+		task.Execute(Unit(_PlayerSide.SideA));
+		((ITriggerZone)task).Execute();
+		Assert.Equal(new List<int> { 7, 7 }, scenario.executed);
+	}
 }
+
