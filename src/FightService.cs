@@ -33,13 +33,12 @@ public class FightService : AbstractService
 
 	/// <summary>
 	/// A room of the mission type for the squad: an open one whose power is within deltaPower of
-	/// the squad's, or a new one.
+	/// the squad's (the server adds up its tanks' power), or a new one.
 	/// </summary>
 	public void GetRoom(int type, int power, int deltaPower, List<int> units, Action<string> onFail, Action<GameRoom> onComplete, Action<RequestResult> onError)
 	{
 		Dictionary<string, object> values = new Dictionary<string, object>();
 		values["t"] = type;
-		values["p"] = power;
 		values["d"] = deltaPower;
 		values["u"] = units.Where(u => u != 0).ToArray();
 		NetworkHelper.SendReceiveData<GameRoom>("GetRoom", Request(values), delegate(GameRoom room, string data)
@@ -159,7 +158,6 @@ public class FightService : AbstractService
 	{
 		Dictionary<string, object> values = new Dictionary<string, object>();
 		values["t"] = type;
-		values["p"] = power;
 		values["a"] = allyId;
 		values["u"] = units.Where(u => u != 0).ToArray();
 		NetworkHelper.SendReceiveData<RequestResult>("TeamPrepare", Request(values), delegate(RequestResult result, string data)

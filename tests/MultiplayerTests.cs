@@ -205,6 +205,8 @@ public class MultiplayerTests : IDisposable
 		Assert.Equal("{\"i\":3,\"h\":700,\"m\":700}", mine["#T1"]);
 		Assert.True(Host.Until(() => Shown().Contains("\"Waiting for a player...\"")));
 		Assert.Contains("\"Commander\"", Shown());
+		Assert.Contains("\"Hint: ", Shown());
+		Assert.Matches("\"0:[0-5][0-9]\"", Shown());
 		Assert.Contains("[button buttonCancel] \"Cancel\"", Shown());
 
 		OpponentJoins();
@@ -215,7 +217,7 @@ public class MultiplayerTests : IDisposable
 		Assert.True(Host.Until(() => Application.loadedLevelName == "crossroads"));
 		Assert.Equal(_Menu.Battle, Heap.menu);
 		Assert.Contains(PhotonCloud.events, e => e.code == (byte)_RoomEvent.LOAD_SCENE);
-		Assert.True(Host.Until(() => !JsonHelper.JsonTo<GameRoom>(Post("GetRoomState", "{\"r\":" + id + "}").Data).open));
+		Assert.True(Host.Until(() => Post("GetRoomState", "{\"r\":" + id + "}").Data.Contains("\"started\":true")));
 	}
 
 	[Fact]
