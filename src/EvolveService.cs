@@ -199,7 +199,7 @@ public class EvolveService : AbstractService
 				}
 				else
 				{
-					ItemService.Instance.GetUserItemByItemId(requirement.item).amount -= requirement.num;
+					ItemService.Instance.GetUserItemByItemId(requirement.item).amount -= (int)requirement.num;
 				}
 			}
 			user.gold -= goldPrice;

@@ -12,6 +12,8 @@ public class MainScreen : UIMenu
 	/// </summary>
 	public int campaignZone;
 
+	public GameObject campaignMap;
+
 	public static MainScreen Show()
 	{
 		MainScreen menu = Create<UIRoot, MainScreen>("GUI/MainScreen", Vector4.zero).GetComponent<MainScreen>();
@@ -22,6 +24,7 @@ public class MainScreen : UIMenu
 	private void Awake()
 	{
 		instance = this;
+		campaignMap.SetActive(false);
 	}
 
 	/// <summary>
@@ -42,7 +45,14 @@ public class MainScreen : UIMenu
 
 	public void ShowMain()
 	{
-		Debug.Log("MainScreen: main view");
+		campaignMap.SetActive(false);
+		foreach (UIMenu menu in FindObjectsOfType<UIMenu>())
+		{
+			if (menu != this && !(menu is TopMenu))
+			{
+				menu.Close();
+			}
+		}
 	}
 
 	/// <summary>
@@ -82,7 +92,7 @@ public class MainScreen : UIMenu
 
 	public void ShowCampaignMap()
 	{
-		Debug.Log("MainScreen: campaign map");
+		campaignMap.SetActive(true);
 	}
 
 	public void ShowCampaignMapAndSwitchToZone(int zoneId)
@@ -92,6 +102,6 @@ public class MainScreen : UIMenu
 
 	public void StartSelectionUnits()
 	{
-		Debug.Log("MainScreen: squad selection");
+		SelectionUnits.Show();
 	}
 }

@@ -24,6 +24,7 @@ public class UserUnitConverter : AbstractJsonConverter
 		result.crew     = (int)SafeCastInt(values, "c", 0);
 		result.shell    = (int)SafeCastInt(values, "s", 0);
 		result.extraShell = (int)SafeCastInt(values, "es", 0);
+		result.extra_shell_num = (int)SafeCastInt(values, "es", 0);
 		return result;
 	}
 }

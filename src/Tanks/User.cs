@@ -62,6 +62,9 @@ namespace Tanks
 		{
 			return (flags & (int)flag) != 0;
 		}
+		/// <summary>The network battles played today.</summary>
+		public int synPVP;
+		public int rating;
 
 		public int[] GetVIPData()
 		{

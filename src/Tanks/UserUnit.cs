@@ -19,5 +19,6 @@ namespace Tanks
 		}
 		public int shell;
 		public int extraShell;
+		public int extra_shell_num;
 	}
 }
