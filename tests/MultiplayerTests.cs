@@ -202,7 +202,7 @@ public class MultiplayerTests : IDisposable
 		Hashtable mine = PhotonNetwork.player.customProperties;
 		Assert.Equal(1001, mine["#PID"]);
 		Assert.True(mine.ContainsKey("#A"));
-		Assert.Equal("{\"i\":3,\"h\":700,\"m\":700}", mine["#T1"]);
+		Assert.Equal("{\"i\":3,\"h\":500,\"m\":500}", mine["#T1"]);
 		Assert.True(Host.Until(() => Shown().Contains("\"Waiting for a player...\"")));
 		Assert.Contains("\"Commander\"", Shown());
 		Assert.Contains("\"Hint: ", Shown());

@@ -213,7 +213,7 @@ namespace GameServer
 			{
 				return Reply.Error("ERRITEM");
 			}
-			item["amount"] = (double)item["amount"] - 1;
+			item["amount"] = (int)item["amount"] - 1;
 			long endTime = (long)building["endTime"] - (long)((double)config["itemConfig"]["param"] * 60000);
 			if (endTime <= now)
 			{
