@@ -1,6 +1,4 @@
 using UnityEngine;
-using Cavy;
-using Cavy.HUD;
 
 /// <summary>
 /// No members; only the component type exists.
