@@ -50,11 +50,17 @@ public class UICenterOnChildExt : UICenterOnChild
 
 	public void ScrollLeft()
 	{
-		CenterOn(index - 1);
+		if (index > leftConstraint)
+		{
+			CenterOn(index - 1);
+		}
 	}
 
 	public void ScrollRight()
 	{
-		CenterOn(index + 1);
+		if (index < GetComponent<UIGrid>().GetChildList().Count - 1 - rightConstraint)
+		{
+			CenterOn(index + 1);
+		}
 	}
 }

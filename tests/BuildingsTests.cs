@@ -167,7 +167,7 @@ public class BuildingsTests : IDisposable
 		Host.Frame();
 
 		Click("buildButton");
-		Until(() => Shown().Contains("Upgrade the headquarters first"));
+		Until(() => Shown().Contains("Your headquarters level is too low"));
 
 		Assert.Equal(0, refreshes);
 		Assert.Equal(25000, Load().CurrentUser.money);
@@ -225,7 +225,7 @@ public class BuildingsTests : IDisposable
 
 		Click("upgradeButton");
 
-		Assert.Contains("\"Upgrade the headquarters first\"", Shown());
+		Assert.Contains("\"Your headquarters level is too low\"", Shown());
 		Assert.False(Host.Until(() => Shown().Contains("Attention"), 1f));
 		Assert.False(Building(Load(), 2).IsUnderConstruction());
 	}

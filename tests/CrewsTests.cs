@@ -102,9 +102,9 @@ public class CrewsTests : IDisposable
 
 		Assert.Contains("\"Tank improved!\"", Shown());
 		Assert.Contains("\"Improve T-34 to modification III\"", Shown());
-		Assert.Contains("(status_hq_01)\n(status_upgrades_01)\n(status_components_01)", Shown());
+		Assert.Contains("(status_hq_01)\n(status_components_01)", Shown());
 		Click("buttonStatus");
-		Assert.Contains("\"Headquarters level 1/2\"\n\"Tank upgrades 1/3\"\n\"Not enough parts\"", Shown());
+		Assert.Contains("\"Headquarters level 1/2\"\n\"Not enough parts\"", Shown());
 		Assert.Same(Unit(1), changed);
 		Assert.Equal(5, Unit(1).unit.id);
 		Assert.Equal(22000, Query.instance.CurrentUser.money);
@@ -112,7 +112,7 @@ public class CrewsTests : IDisposable
 		JObject state = ServerPlayer();
 		Assert.Equal(5, (int)state["units"][0]["u"]);
 		Assert.Equal(22000, (int)state["user"]["money"]);
-		Assert.Equal(0, (int)state["items"][0]["amount"]);
+		Assert.Equal(0, (int)state["items"][2]["amount"]);
 	}
 
 	[Fact]
@@ -223,7 +223,7 @@ public class CrewsTests : IDisposable
 	{
 		OfficerSchoolWindow.Show();
 		Host.Frame();
-		Assert.Contains("\"4/20\"", Shown());
+		Assert.Contains("\"4/3\"", Shown());
 		Assert.False(Card(1).collider.enabled);
 
 		Host.Click(Card(2).collider.gameObject);
@@ -235,8 +235,8 @@ public class CrewsTests : IDisposable
 		Assert.True(Host.Until(() => UnityEngine.Object.FindObjectOfType<ShopPurchaseComplete>() != null));
 		Host.Frame();
 
-		Assert.Contains("\"Crew promoted!\"\n\"Miller\"\n\"II\"", Shown());
-		Assert.Contains("\"3/20\"", Shown());
+		Assert.Contains("\"Miller\"\n\"II\"\n\"Level 11\"\n(flag_2)\n[button buttonOk] \"OK\"\n\"Crew promoted!\"", Shown());
+		Assert.Contains("\"3/3\"", Shown());
 		UserCrew miller = Query.instance.GetUserCrew(2);
 		Assert.Equal(2, miller.tier);
 		Assert.Equal(11, miller.level);

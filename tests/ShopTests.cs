@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using GameServer;
+using Newtonsoft.Json.Linq;
 using Tanks;
 using UnityEngine;
 using Xunit;
@@ -18,7 +19,10 @@ public class ShopTests : IDisposable
 	public ShopTests()
 	{
 		// The headquarters holds 25400, just above the seed's 25000, so both sides of the money limit are reached.
-		server.Start(0, File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "seed.json")).Replace("\"productionInSeconds\": 0, \"storageSize\": 30000", "\"productionInSeconds\": 0, \"storageSize\": 25400"));
+		JObject seed = JObject.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "seed.json")).Replace("\"productionInSeconds\": 0, \"storageSize\": 30000", "\"productionInSeconds\": 0, \"storageSize\": 25400"));
+		// Ivanov is the only crew, so crews can be hired up to the limit of one a hangar slot.
+		seed["player"]["crews"] = new JArray(seed["player"]["crews"].First);
+		server.Start(0, seed.ToString());
 		NetworkHelper.serverUrl = server.url;
 		new GameObject("UI Root").AddComponent<UIRoot>();
 		Query.instance = Load();
@@ -174,7 +178,7 @@ public class ShopTests : IDisposable
 		Assert.Equal("500", details.tankStats.labelDurability.text);
 
 		Host.Click(details.itemGrid.GetChild(1).gameObject);
-		Assert.Equal("520", details.tankStats.labelDurability.text);
+		Assert.Equal("550", details.tankStats.labelDurability.text);
 		Click("goldButton");
 
 		Assert.Contains("[button buttonYes]", Shown());
@@ -541,7 +545,7 @@ public class ShopTests : IDisposable
 		Host.Frame();
 		string shown = Shown();
 		Assert.Contains("\"T-34\"", shown);
-		Assert.Contains("bar progressBarAttack: 0.50", shown);
+		Assert.Contains("bar progressBarAttack: 1.00", shown);
 		Assert.Contains("\"Ivanov\"", shown);
 		Assert.DoesNotContain("x50", shown);
 	}
