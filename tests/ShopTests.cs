@@ -524,7 +524,8 @@ public class ShopTests : IDisposable
 		Assert.True(VIPService.Instance.HasActiveSubscription());
 		Assert.Equal(30, Me.gold);
 		double end = Query.LocalTimeToServer(Query.GetTimeNow()) + 14 * 86400000d;
-		Assert.InRange(Me.VIPsubscription, end - 60000, end);
+		// The client knows the server's time only to the offset measured at load, within a second.
+		Assert.InRange(Me.VIPsubscription, end - 60000, end + 1000);
 		Query saved = Load();
 		Assert.Equal(30, saved.CurrentUser.gold);
 		Assert.InRange(saved.CurrentUser.VIPsubscription, end - 60000, end + 60000);
