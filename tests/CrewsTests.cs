@@ -223,7 +223,7 @@ public class CrewsTests : IDisposable
 	{
 		OfficerSchoolWindow.Show();
 		Host.Frame();
-		Assert.Contains("\"4/3\"", Shown());
+		Assert.Contains("\"4/5\"", Shown());
 		Assert.False(Card(1).collider.enabled);
 
 		Host.Click(Card(2).collider.gameObject);
@@ -236,7 +236,7 @@ public class CrewsTests : IDisposable
 		Host.Frame();
 
 		Assert.Contains("\"Miller\"\n\"II\"\n\"Level 11\"\n(flag_2)\n[button buttonOk] \"OK\"\n\"Crew promoted!\"", Shown());
-		Assert.Contains("\"3/3\"", Shown());
+		Assert.Contains("\"3/5\"", Shown());
 		UserCrew miller = Query.instance.GetUserCrew(2);
 		Assert.Equal(2, miller.tier);
 		Assert.Equal(11, miller.level);

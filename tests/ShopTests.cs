@@ -20,8 +20,9 @@ public class ShopTests : IDisposable
 	{
 		// The headquarters holds 25400, just above the seed's 25000, so both sides of the money limit are reached.
 		JObject seed = JObject.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "seed.json")).Replace("\"productionInSeconds\": 0, \"storageSize\": 30000", "\"productionInSeconds\": 0, \"storageSize\": 25400"));
-		// Ivanov is the only crew, so crews can be hired up to the limit of one a hangar slot.
+		// Ivanov is the only crew and there are 3 hangar slots, so crews can be hired up to the limit of one a slot.
 		seed["player"]["crews"] = new JArray(seed["player"]["crews"].First);
+		seed["player"]["user"]["slots"] = 3;
 		server.Start(0, seed.ToString());
 		NetworkHelper.serverUrl = server.url;
 		new GameObject("UI Root").AddComponent<UIRoot>();
