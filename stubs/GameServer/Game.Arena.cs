@@ -40,7 +40,7 @@ namespace GameServer
 		private JObject BattleResult()
 		{
 			JObject arena = Arena;
-			JObject user = (JObject)player["user"];
+			JObject user = User;
 			int place = (int)arena["place"];
 			JObject profile = new JObject { { "i", user["id"] }, { "n", user["name"] }, { "l", user["level"] } };
 			if ((int)user["clan_id"] != 0)
@@ -80,7 +80,7 @@ namespace GameServer
 		/// <summary>The next opponents; after the day's free scans each costs BattleScanAttemptsCost gold.</summary>
 		private Reply ScanForBattleOpponents(JObject request)
 		{
-			JObject user = (JObject)player["user"];
+			JObject user = User;
 			if ((int)user["battlesScan"] >= (int)Setting("BattleScanMaxFreeAttempts"))
 			{
 				int cost = (int)Setting("BattleScanAttemptsCost");
@@ -98,7 +98,7 @@ namespace GameServer
 		/// <summary>The day's battles again for BattleAttemptsCost gold, once a day; the answer is the gold taken.</summary>
 		private Reply BuyBattleAttempts(JObject request)
 		{
-			JObject user = (JObject)player["user"];
+			JObject user = User;
 			int cost = (int)Setting("BattleAttemptsCost");
 			if (!IsNewDay((double)user["battlesLastTime"]))
 			{
@@ -117,7 +117,7 @@ namespace GameServer
 		/// <summary>Ends the cooldown after the last battle for BattleCooldownCost gold a minute begun; the answer is the gold taken.</summary>
 		private Reply ResetBattleCooldown(JObject request)
 		{
-			JObject user = (JObject)player["user"];
+			JObject user = User;
 			double left = (double)user["battleTime"] + Setting("BattleCooldown") * 60000 - Now();
 			int price = left > 0 ? (int)Math.Ceiling(left / 60000) * (int)Setting("BattleCooldownCost") : 0;
 			if ((int)user["gold"] < price)
@@ -132,7 +132,7 @@ namespace GameServer
 		/// <summary>"best": the reward of the new best place, else once a day the daily reward, 16 - sector gold; the answer is the gold given.</summary>
 		private Reply ClaimBattleReward(JObject request)
 		{
-			JObject user = (JObject)player["user"];
+			JObject user = User;
 			JObject arena = Arena;
 			bool best = (bool?)request["best"] == true;
 			int reward = best ? (int)arena["bestReward"] : IsNewDay((double)user["battleDailyRewardTime"]) ? 16 - Sector((int)arena["place"]) : 0;

@@ -69,7 +69,7 @@ namespace GameServer
 		/// <summary>Checks the HQ level the new tank asks, the upgrades of the old one and the price, then pays and changes the tank.</summary>
 		private Reply Evolve(JObject unit, JObject config, JObject next, Dictionary<string, double> cost, int gold)
 		{
-			JObject user = (JObject)player["user"];
+			JObject user = User;
 			int hq = player["buildings"].Where(b => (int)b["type"] == 1).Select(b => (int)b["level"]).DefaultIfEmpty(0).Max();
 			if (hq < (int)next["hqLevel"])
 			{
@@ -132,7 +132,7 @@ namespace GameServer
 			{
 				return Reply.Error("ERRCREWMAXTIER");
 			}
-			JObject user = (JObject)player["user"];
+			JObject user = User;
 			int price = tier * (int)catalogue["settings"]["CrewEvolvePrice"];
 			if ((int)user["money"] < price)
 			{
@@ -148,18 +148,6 @@ namespace GameServer
 				unit["c"] = 0;
 			}
 			return Reply.Ok(primary);
-		}
-
-		/// <summary>The object of the list whose key has the value (the client sends numbers as text).</summary>
-		private static JObject Find(JToken list, string key, JToken value)
-		{
-			string text = (string)value;
-			return (JObject)list.FirstOrDefault(o => (string)o[key] == text);
-		}
-
-		private JObject Tank(int id)
-		{
-			return Find(catalogue["tanks"], "id", id);
 		}
 
 		private JObject NextModification(JObject config)

@@ -23,7 +23,7 @@ namespace GameServer
 		/// <summary>The account of "user" (the player when absent): its profile in a room's short keys and its tanks; null when unknown.</summary>
 		private JObject Account(JObject request, out JArray units)
 		{
-			JObject user = (JObject)player["user"];
+			JObject user = User;
 			int id = (int?)request["user"] ?? (int)user["id"];
 			units = null;
 			if (id == (int)user["id"])
@@ -335,7 +335,7 @@ namespace GameServer
 		/// <summary>"r" the room, "s" the end (1 won, 2 lost, 3 drawn), "k" the kills: the player is paid the room's power, half for a draw, a quarter for a loss, and 10 a kill, and leaves the room.</summary>
 		private Reply SendBattleResult(JObject request)
 		{
-			JObject user = (JObject)player["user"];
+			JObject user = User;
 			if (((int?)request["user"] ?? (int)user["id"]) != (int)user["id"])
 			{
 				return Reply.Error("ERRUSER");

@@ -15,11 +15,6 @@ namespace GameServer
 			return (JArray)player[list];
 		}
 
-		private static JObject Find(JToken list, string key, object value)
-		{
-			return list.Cast<JObject>().FirstOrDefault(o => o[key] != null && o[key].ToString() == value.ToString());
-		}
-
 		private static int NextId(JArray list, string key)
 		{
 			return list.Count == 0 ? 1 : list.Max(o => (int)o[key]) + 1;
@@ -213,7 +208,7 @@ namespace GameServer
 				JArray items = (JArray)tankBuy["items"];
 				double pick = random.NextDouble() * items.Sum(i => (double)i["weight"]);
 				JObject item = (JObject)items.First(i => (pick -= (double)i["weight"]) < 0 || i == items.Last);
-				unit = NewUnit(Find(catalogue["tanks"], "id", (int)item["tank"]), item["upgrades"].DeepClone());
+				unit = NewUnit(Tank((int)item["tank"]), item["upgrades"].DeepClone());
 			}
 			if (crewBuy != null)
 			{
@@ -270,7 +265,7 @@ namespace GameServer
 				return Reply.Error("ERRDEFENDER");
 			}
 			unit.Remove();
-			Earn((int)Find(catalogue["tanks"], "id", (int)unit["u"])["money"] / 2);
+			Earn((int)Tank((int)unit["u"])["money"] / 2);
 			return Reply.Ok(null);
 		}
 

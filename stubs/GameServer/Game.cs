@@ -93,6 +93,18 @@ namespace GameServer
 			return (double)catalogue["settings"][key];
 		}
 
+		/// <summary>The object of the list whose key has the value (the client sends numbers as text).</summary>
+		private static JObject Find(JToken list, string key, JToken value)
+		{
+			string text = (string)value;
+			return (JObject)list.FirstOrDefault(o => (string)o[key] == text);
+		}
+
+		private JObject Tank(int id)
+		{
+			return Find(catalogue["tanks"], "id", id);
+		}
+
 		public static long Now()
 		{
 			return DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
@@ -156,7 +168,7 @@ namespace GameServer
 			{
 				return Reply.Error("ERRMESSAGE");
 			}
-			JObject user = (JObject)player["user"];
+			JObject user = User;
 			int clanId = (int)user["clan_id"];
 			if (channel == CHANNEL_CLAN && clanId == 0)
 			{

@@ -68,4 +68,21 @@ public class EventDelegate
 			i++;
 		}
 	}
+
+	/// <summary>Runs the list with current set to the sender, unless one is already running.</summary>
+	internal static void Execute<T>(List<EventDelegate> list, ref T current, T sender) where T : class
+	{
+		if (current == null)
+		{
+			current = sender;
+			try
+			{
+				Execute(list);
+			}
+			finally
+			{
+				current = null;
+			}
+		}
+	}
 }

@@ -48,27 +48,26 @@ public static class NGUITools
 	/// <summary>Puts the object's panels above all other panels or, without panels, its widgets above all other widgets, keeping their order.</summary>
 	public static void BringForward(GameObject go)
 	{
-		UIPanel[] panels = go.GetComponentsInChildren<UIPanel>(true);
-		if (panels.Length > 0)
+		if (!BringForward<UIPanel>(go))
 		{
-			int top = UnityEngine.Object.FindObjectsOfType<UIPanel>().Where(p => !panels.Contains(p)).Select(p => p.depth).DefaultIfEmpty(0).Max();
-			int low = panels.Min(p => p.depth);
-			foreach (UIPanel p in panels)
-			{
-				p.depth = top + 1 + p.depth - low;
-			}
-			return;
+			BringForward<UIWidget>(go);
 		}
-		UIWidget[] widgets = go.GetComponentsInChildren<UIWidget>(true);
-		if (widgets.Length > 0)
+	}
+
+	static bool BringForward<T>(GameObject go) where T : UIRect
+	{
+		T[] rects = go.GetComponentsInChildren<T>(true);
+		if (rects.Length == 0)
 		{
-			int top = UnityEngine.Object.FindObjectsOfType<UIWidget>().Where(w => !widgets.Contains(w)).Select(w => w.depth).DefaultIfEmpty(0).Max();
-			int low = widgets.Min(w => w.depth);
-			foreach (UIWidget w in widgets)
-			{
-				w.depth = top + 1 + w.depth - low;
-			}
+			return false;
 		}
+		int top = UnityEngine.Object.FindObjectsOfType<T>().Where(r => !rects.Contains(r)).Select(r => r.depth).DefaultIfEmpty(0).Max();
+		int low = rects.Min(r => r.depth);
+		foreach (T r in rects)
+		{
+			r.depth = top + 1 + r.depth - low;
+		}
+		return true;
 	}
 }
 

@@ -202,18 +202,7 @@ public class UIToggle : MonoBehaviour
 			}
 		}
 		mIsActive = state;
-		if (current == null)
-		{
-			current = this;
-			try
-			{
-				EventDelegate.Execute(onChange);
-			}
-			finally
-			{
-				current = null;
-			}
-		}
+		EventDelegate.Execute(onChange, ref current, this);
 	}
 }
 
@@ -266,18 +255,7 @@ public class UIProgressBar : MonoBehaviour
 				return;
 			}
 			mValue = v;
-			if (current == null)
-			{
-				current = this;
-				try
-				{
-					EventDelegate.Execute(onChange);
-				}
-				finally
-				{
-					current = null;
-				}
-			}
+			EventDelegate.Execute(onChange, ref current, this);
 		}
 	}
 }

@@ -4,30 +4,12 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 
-/// <summary>Places its children in cells of cellWidth by cellHeight, maxPerLine to a line (0: one line), in hierarchy or sorted order.</summary>
-public class UIGrid : MonoBehaviour
+/// <summary>What a grid and a table share: their children in order, placed at Start and, when asked, on the next Update.</summary>
+public abstract class UILayout : MonoBehaviour
 {
 	public delegate void OnReposition();
 
-	public enum Arrangement
-	{
-		Horizontal,
-		Vertical
-	}
-
-	public enum Sorting
-	{
-		None,
-		Alphabetic,
-		Horizontal,
-		Vertical
-	}
-
-	public Arrangement arrangement = Arrangement.Horizontal;
-	public Sorting sorting = Sorting.None;
-	public int maxPerLine;
-	public float cellWidth = 200f;
-	public float cellHeight = 200f;
+	public UIGrid.Sorting sorting = UIGrid.Sorting.None;
 	public bool hideInactive = true;
 	public OnReposition onReposition;
 
@@ -59,7 +41,7 @@ public class UIGrid : MonoBehaviour
 		}
 	}
 
-	/// <summary>The children in the grid's order; with hideInactive, only the active ones (none while the grid is inactive).</summary>
+	/// <summary>The children in the sorting's order (stable: equal ones keep hierarchy order); with hideInactive, only the active ones (none while inactive).</summary>
 	public List<Transform> GetChildList()
 	{
 		List<Transform> list = new List<Transform>();
@@ -70,8 +52,53 @@ public class UIGrid : MonoBehaviour
 				list.Add(t);
 			}
 		}
-		return UILayout.Sort(list, sorting);
+		switch (sorting)
+		{
+			case UIGrid.Sorting.Alphabetic:
+				return list.OrderBy(t => t.name, StringComparer.Ordinal).ToList();
+			case UIGrid.Sorting.Horizontal:
+				return list.OrderBy(t => t.localPosition.x).ToList();
+			case UIGrid.Sorting.Vertical:
+				return list.OrderByDescending(t => t.localPosition.y).ToList();
+			default:
+				return list;
+		}
 	}
+
+	public void Reposition()
+	{
+		mReposition = false;
+		Place(GetChildList());
+		if (onReposition != null)
+		{
+			onReposition();
+		}
+	}
+
+	protected abstract void Place(List<Transform> children);
+}
+
+/// <summary>Places its children in cells of cellWidth by cellHeight, maxPerLine to a line (0: one line), in hierarchy or sorted order.</summary>
+public class UIGrid : UILayout
+{
+	public enum Arrangement
+	{
+		Horizontal,
+		Vertical
+	}
+
+	public enum Sorting
+	{
+		None,
+		Alphabetic,
+		Horizontal,
+		Vertical
+	}
+
+	public Arrangement arrangement = Arrangement.Horizontal;
+	public int maxPerLine;
+	public float cellWidth = 200f;
+	public float cellHeight = 200f;
 
 	public Transform GetChild(int index)
 	{
@@ -79,12 +106,11 @@ public class UIGrid : MonoBehaviour
 		return index < list.Count ? list[index] : null;
 	}
 
-	public void Reposition()
+	protected override void Place(List<Transform> children)
 	{
-		mReposition = false;
 		int x = 0;
 		int y = 0;
-		foreach (Transform t in GetChildList())
+		foreach (Transform t in children)
 		{
 			float depth = t.localPosition.z;
 			t.localPosition = arrangement == Arrangement.Horizontal
@@ -96,18 +122,12 @@ public class UIGrid : MonoBehaviour
 				y++;
 			}
 		}
-		if (onReposition != null)
-		{
-			onReposition();
-		}
 	}
 }
 
 /// <summary>Places its children in rows and columns sized by their widgets' bounds, columns to a row (0: one row), padding around each.</summary>
-public class UITable : MonoBehaviour
+public class UITable : UILayout
 {
-	public delegate void OnReposition();
-
 	public enum Direction
 	{
 		Down,
@@ -116,55 +136,10 @@ public class UITable : MonoBehaviour
 
 	public int columns;
 	public Direction direction = Direction.Down;
-	public UIGrid.Sorting sorting = UIGrid.Sorting.None;
-	public bool hideInactive = true;
 	public Vector2 padding = Vector2.zero;
-	public OnReposition onReposition;
 
-	[NonSerialized] bool mReposition;
-
-	public bool repositionNow
+	protected override void Place(List<Transform> children)
 	{
-		set
-		{
-			if (value)
-			{
-				mReposition = true;
-				enabled = true;
-			}
-		}
-	}
-
-	void Start()
-	{
-		Reposition();
-	}
-
-	void Update()
-	{
-		if (mReposition)
-		{
-			Reposition();
-		}
-	}
-
-	public List<Transform> GetChildList()
-	{
-		List<Transform> list = new List<Transform>();
-		foreach (Transform t in transform)
-		{
-			if (!hideInactive || t.gameObject.activeInHierarchy)
-			{
-				list.Add(t);
-			}
-		}
-		return UILayout.Sort(list, sorting);
-	}
-
-	public void Reposition()
-	{
-		mReposition = false;
-		List<Transform> children = GetChildList();
 		int perRow = columns > 0 ? columns : Math.Max(1, children.Count);
 		Bounds[] bounds = children.Select(t => NGUIMath.CalculateRelativeWidgetBounds(t)).ToArray();
 		int rows = (children.Count + perRow - 1) / perRow;
@@ -190,29 +165,6 @@ public class UITable : MonoBehaviour
 				x += colWidth[col] + padding.x * 2f;
 			}
 			y += rowHeight[row] + padding.y * 2f;
-		}
-		if (onReposition != null)
-		{
-			onReposition();
-		}
-	}
-}
-
-static class UILayout
-{
-	/// <summary>Orders children as a grid or table sorts them; a stable sort, so equal ones keep hierarchy order.</summary>
-	public static List<Transform> Sort(List<Transform> list, UIGrid.Sorting sorting)
-	{
-		switch (sorting)
-		{
-			case UIGrid.Sorting.Alphabetic:
-				return list.OrderBy(t => t.name, StringComparer.Ordinal).ToList();
-			case UIGrid.Sorting.Horizontal:
-				return list.OrderBy(t => t.localPosition.x).ToList();
-			case UIGrid.Sorting.Vertical:
-				return list.OrderByDescending(t => t.localPosition.y).ToList();
-			default:
-				return list;
 		}
 	}
 }

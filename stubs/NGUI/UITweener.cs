@@ -194,27 +194,24 @@ public class TweenAlpha : UITweener
 	}
 }
 
-public class TweenScale : UITweener
+/// <summary>Moves a vector of its transform from from to to.</summary>
+public abstract class TweenVector : UITweener
 {
-	public Vector3 from = Vector3.one;
-	public Vector3 to = Vector3.one;
+	public Vector3 from;
+	public Vector3 to;
 
-	public Vector3 value
-	{
-		get { return transform.localScale; }
-		set { transform.localScale = value; }
-	}
+	public abstract Vector3 value { get; set; }
 
 	protected override void OnUpdate(float factor, bool isFinished)
 	{
 		value = from + (to - from) * factor;
 	}
 
-	public static TweenScale Begin(GameObject go, float duration, Vector3 scale)
+	protected static T Begin<T>(GameObject go, float duration, Vector3 to) where T : TweenVector
 	{
-		TweenScale comp = Begin<TweenScale>(go, duration);
+		T comp = Begin<T>(go, duration);
 		comp.from = comp.value;
-		comp.to = scale;
+		comp.to = to;
 		if (duration <= 0f)
 		{
 			comp.Sample(1f, true);
@@ -224,32 +221,35 @@ public class TweenScale : UITweener
 	}
 }
 
-public class TweenPosition : UITweener
+public class TweenScale : TweenVector
 {
-	public Vector3 from;
-	public Vector3 to;
+	public TweenScale()
+	{
+		from = to = Vector3.one;
+	}
 
-	public Vector3 value
+	public override Vector3 value
+	{
+		get { return transform.localScale; }
+		set { transform.localScale = value; }
+	}
+
+	public static TweenScale Begin(GameObject go, float duration, Vector3 scale)
+	{
+		return Begin<TweenScale>(go, duration, scale);
+	}
+}
+
+public class TweenPosition : TweenVector
+{
+	public override Vector3 value
 	{
 		get { return transform.localPosition; }
 		set { transform.localPosition = value; }
 	}
 
-	protected override void OnUpdate(float factor, bool isFinished)
-	{
-		value = from + (to - from) * factor;
-	}
-
 	public static TweenPosition Begin(GameObject go, float duration, Vector3 pos)
 	{
-		TweenPosition comp = Begin<TweenPosition>(go, duration);
-		comp.from = comp.value;
-		comp.to = pos;
-		if (duration <= 0f)
-		{
-			comp.Sample(1f, true);
-			comp.enabled = false;
-		}
-		return comp;
+		return Begin<TweenPosition>(go, duration, pos);
 	}
 }

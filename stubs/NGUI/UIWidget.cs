@@ -36,6 +36,14 @@ public abstract class UIRect : MonoBehaviour
 	public AnchorPoint bottomAnchor = new AnchorPoint(0f);
 	public AnchorPoint topAnchor = new AnchorPoint(1f);
 
+	[SerializeField] protected int mDepth;
+
+	public int depth
+	{
+		get { return mDepth; }
+		set { mDepth = value; }
+	}
+
 	public abstract float alpha { get; set; }
 
 	/// <summary>Stretches the rectangle over the target's.</summary>
@@ -59,7 +67,6 @@ public class UIWidget : UIRect
 	[SerializeField] protected Color mColor = Color.white;
 	[SerializeField] protected int mWidth = 100;
 	[SerializeField] protected int mHeight = 100;
-	[SerializeField] protected int mDepth;
 
 	public Color color
 	{
@@ -87,12 +94,6 @@ public class UIWidget : UIRect
 	{
 		get { return mHeight; }
 		set { mHeight = value; }
-	}
-
-	public int depth
-	{
-		get { return mDepth; }
-		set { mDepth = value; }
 	}
 
 	protected virtual void OnResize()
@@ -244,15 +245,8 @@ public class UIAtlas : MonoBehaviour
 
 public class UIPanel : UIRect
 {
-	[SerializeField] int mDepth;
 	[SerializeField] float mAlpha = 1f;
 	[SerializeField] Vector4 mClipRange = Vector4.zero;
-
-	public int depth
-	{
-		get { return mDepth; }
-		set { mDepth = value; }
-	}
 
 	public override float alpha
 	{

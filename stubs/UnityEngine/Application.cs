@@ -192,8 +192,9 @@ namespace UnityEngine
 		/// <summary>Whether log lines are also printed to the console.</summary>
 		public static bool print = Environment.GetEnvironmentVariable("TANKS_QUIET") == null;
 
-		private static void Write(LogType type, string text, string stackTrace)
+		private static void Write(LogType type, object message, string stackTrace)
 		{
+			string text = message == null ? "Null" : message.ToString();
 			if (print)
 			{
 				Console.WriteLine((type == LogType.Log ? string.Empty : "[" + type + "] ") + text);
@@ -203,7 +204,7 @@ namespace UnityEngine
 
 		public static void Log(object message)
 		{
-			Write(LogType.Log, message == null ? "Null" : message.ToString(), Environment.StackTrace);
+			Write(LogType.Log, message, Environment.StackTrace);
 		}
 
 		public static void Log(object message, Object context)
@@ -218,7 +219,7 @@ namespace UnityEngine
 
 		public static void LogWarning(object message)
 		{
-			Write(LogType.Warning, message == null ? "Null" : message.ToString(), Environment.StackTrace);
+			Write(LogType.Warning, message, Environment.StackTrace);
 		}
 
 		public static void LogWarning(object message, Object context)
@@ -228,7 +229,7 @@ namespace UnityEngine
 
 		public static void LogError(object message)
 		{
-			Write(LogType.Error, message == null ? "Null" : message.ToString(), Environment.StackTrace);
+			Write(LogType.Error, message, Environment.StackTrace);
 		}
 
 		public static void LogError(object message, Object context)

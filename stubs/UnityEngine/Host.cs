@@ -426,13 +426,7 @@ namespace UnityEngine
 					CallMessage(mb, "Start");
 				}
 			}
-			foreach (MonoBehaviour mb in live)
-			{
-				if (!mb.destroyed && mb.started && mb.isActiveAndEnabled)
-				{
-					CallMessage(mb, "Update");
-				}
-			}
+			CallStarted(live, "Update");
 			foreach (Invocation i in invocations.Where(i => i.at <= Time.time).ToArray())
 			{
 				if (!invocations.Contains(i))
@@ -460,20 +454,8 @@ namespace UnityEngine
 					Step(c);
 				}
 			}
-			foreach (MonoBehaviour mb in live)
-			{
-				if (!mb.destroyed && mb.started && mb.isActiveAndEnabled)
-				{
-					CallMessage(mb, "LateUpdate");
-				}
-			}
-			foreach (MonoBehaviour mb in live)
-			{
-				if (!mb.destroyed && mb.started && mb.isActiveAndEnabled)
-				{
-					CallMessage(mb, "OnGUI");
-				}
-			}
+			CallStarted(live, "LateUpdate");
+			CallStarted(live, "OnGUI");
 			foreach (PendingDestroy d in pendingDestroys.Where(d => d.at <= Time.time).ToArray())
 			{
 				pendingDestroys.Remove(d);
@@ -483,6 +465,18 @@ namespace UnityEngine
 				}
 			}
 			Input.EndFrame();
+		}
+
+		/// <summary>Sends the message to the started behaviours of the frame that are still alive and enabled.</summary>
+		private static void CallStarted(MonoBehaviour[] live, string message)
+		{
+			foreach (MonoBehaviour mb in live)
+			{
+				if (!mb.destroyed && mb.started && mb.isActiveAndEnabled)
+				{
+					CallMessage(mb, message);
+				}
+			}
 		}
 
 		public static void Frames(int count)
