@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using GameServer;
 using Newtonsoft.Json.Linq;
 using Tanks;
 using UnityEngine;
@@ -9,46 +8,13 @@ using Xunit;
 // The arena ladder against the server stand-in, started fresh from its seed for each test: the
 // player at place 9 with one battle left, a cooldown running (10 of 30 minutes gone), 120 gold, a
 // reward of 40 gold waiting for a new best place and one unseen attack in the log.
-[Collection("Host")]
-public class ArenaTests : IDisposable
+public class ArenaTests : GameTest
 {
-	private readonly Server server = new Server();
-
 	public ArenaTests()
 	{
-		server.Start(0);
-		NetworkHelper.serverUrl = server.url;
-		Query.instance = new Query();
-		bool loaded = false;
-		Query.instance.Load(delegate { loaded = true; });
-		Assert.True(Host.Until(() => loaded));
-		new GameObject("UI Root").AddComponent<UIRoot>();
+		StartAndLoad();
+		Root();
 		Heap.newLogsCount = 0;
-	}
-
-	public void Dispose()
-	{
-		server.Stop();
-		Host.Reset();
-	}
-
-	private static string Shown()
-	{
-		return UIPrinter.Print();
-	}
-
-	private static User Player
-	{
-		get { return Query.instance.CurrentUser; }
-	}
-
-	/// <summary>The server's answer to a method, read as JSON.</summary>
-	private static JToken Ask(string method)
-	{
-		RequestResult result = null;
-		NetworkHelper.SendReceiveData<RequestResult>(method, "{}", (r, s) => result = r, r => result = r, null);
-		Assert.True(Host.Until(() => result != null));
-		return JToken.Parse(result.Data);
 	}
 
 	private static JObject ServerUser()
@@ -66,26 +32,9 @@ public class ArenaTests : IDisposable
 		return menu;
 	}
 
-	private static void Click(GameObject button)
-	{
-		Assert.NotNull(button);
-		Host.Click(button);
-		Host.Frame();
-	}
-
-	private static void Click(string button)
-	{
-		Click(UIPrinter.FindButton(button));
-	}
-
 	private static RatingMenuOpponentRenderer Opponent(RatingMenu menu, int index)
 	{
 		return menu.GetComponentsInChildren<RatingMenuOpponentRenderer>()[index];
-	}
-
-	private static void Until(string text)
-	{
-		Assert.True(Host.Until(() => Shown().Contains(text)), "not shown: " + text + "\n" + Shown());
 	}
 
 	[Fact]

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using GameServer;
 using Tanks;
 using UnityEngine;
 using Xunit;
@@ -9,35 +8,16 @@ using Xunit;
 // test: the player has 25000 coins, 120 gold, 2 workers, a headquarters (1) whose storage of 30000
 // is the money limit, a market (2), a factory under construction (3), a locked market plot (4) and
 // open ground (5).
-[Collection("Host")]
-public class BuildingsTests : IDisposable
+public class BuildingsTests : GameTest
 {
-	private readonly Server server = new Server();
 	private int refreshes;
 
 	public BuildingsTests()
 	{
-		server.Start(0);
-		NetworkHelper.serverUrl = server.url;
-		new GameObject("UI Root").AddComponent<UIRoot>();
+		Start();
+		Root();
 		UIMenu.Create<UIRoot, TopMenu>("GUI/TopMenu");
 		Query.instance = Load();
-	}
-
-	public void Dispose()
-	{
-		server.Stop();
-		Host.Reset();
-	}
-
-	/// <summary>The player as the server holds it.</summary>
-	private static Query Load()
-	{
-		Query query = new Query();
-		bool loaded = false;
-		query.Load(delegate { loaded = true; });
-		Assert.True(Host.Until(() => loaded));
-		return query;
 	}
 
 	private static UserBuilding Building(Query query, int id)
@@ -53,17 +33,6 @@ public class BuildingsTests : IDisposable
 	private static Building Config(BuildingType type, int level)
 	{
 		return Query.instance.GetBuildingByLevel(level, type);
-	}
-
-	private static string Shown()
-	{
-		return UIPrinter.Print();
-	}
-
-	private static void Click(string button)
-	{
-		Host.Click(UIPrinter.FindButton(button));
-		Host.Frame();
 	}
 
 	private static void Until(Func<bool> condition)
@@ -413,8 +382,7 @@ public class BuildingsTests : IDisposable
 
 	private static MapBuildingRenderer Tile()
 	{
-		GameObject parent = UnityEngine.Object.FindObjectOfType<UIRoot>().gameObject;
-		return NGUITools.AddChild(parent, Resources.Load("GUI/elements/buildings/MapBuildingRenderer") as GameObject).GetComponent<MapBuildingRenderer>();
+		return Add<MapBuildingRenderer>("GUI/elements/buildings/MapBuildingRenderer");
 	}
 
 	[Fact]
@@ -481,7 +449,7 @@ public class BuildingsTests : IDisposable
 
 	private static T Widget<T>(string path) where T : Component
 	{
-		return NGUITools.AddChild(UnityEngine.Object.FindObjectOfType<UIRoot>().gameObject, Resources.Load("GUI/elements/" + path) as GameObject).GetComponent<T>();
+		return Add<T>("GUI/elements/" + path);
 	}
 
 	[Fact]

@@ -1,12 +1,9 @@
 using System;
-using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using Chat;
 using Chat.Message;
-using GameServer;
 using Newtonsoft.Json.Linq;
 using Tanks;
 using UnityEngine;
@@ -14,34 +11,17 @@ using Xunit;
 
 // Each test starts the server stand-in on a free loopback port with a fresh state from its seed
 // and points the client at it; the replies arrive while Host.Until runs the frame loop.
-[Collection("Host")]
-public class ClientServerTests : IDisposable
+public class ClientServerTests : GameTest
 {
-	private readonly Server server = new Server();
-
 	public ClientServerTests()
 	{
-		server.Start(0);
-		NetworkHelper.serverUrl = server.url;
+		Start();
 		Query.instance = new Query();
-	}
-
-	public void Dispose()
-	{
-		server.Stop();
-		Host.Reset();
 	}
 
 	private static JObject SeedPlayer()
 	{
-		return (JObject)JObject.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "seed.json")))["player"]["user"];
-	}
-
-	private static void Load()
-	{
-		bool loaded = false;
-		Query.instance.Load(delegate { loaded = true; });
-		Assert.True(Host.Until(() => loaded));
+		return (JObject)JObject.Parse(Seed())["player"]["user"];
 	}
 
 	private static string Post(int channel, string text)
@@ -60,7 +40,7 @@ public class ClientServerTests : IDisposable
 		Query.onMoneyChanged += onMoney;
 		try
 		{
-			Load();
+			Load(Query.instance);
 		}
 		finally
 		{
@@ -174,7 +154,7 @@ public class ClientServerTests : IDisposable
 	[Fact]
 	public void AStampIsOfANewDayOnlyBeforeTodaysServerDate()
 	{
-		Load();
+		Load(Query.instance);
 		double now = Query.LocalTimeToServer(Query.GetTimeNow());
 
 		Assert.False(Tanks.Utility.TimeUtility.IsNewDay(now));

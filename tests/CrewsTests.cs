@@ -1,7 +1,5 @@
-using System;
 using System.Collections.Generic;
 using System.Linq;
-using GameServer;
 using Newtonsoft.Json.Linq;
 using Tanks;
 using UnityEngine;
@@ -9,66 +7,21 @@ using Xunit;
 
 // The crew and evolution screens against the server stand-in, started fresh for each test; the
 // server's state is read back with its LoadUser method.
-[Collection("Host")]
-public class CrewsTests : IDisposable
+public class CrewsTests : GameTest
 {
-	private readonly Server server = new Server();
 	private readonly GameObject root;
 
 	public CrewsTests()
 	{
-		server.Start(0);
-		NetworkHelper.serverUrl = server.url;
+		Start();
 		UIUndoService.Instance.actions.Clear();
-		root = new GameObject("UI Root");
-		root.AddComponent<UIRoot>();
-		new GameObject("Camera", typeof(Camera)).transform.parent = root.transform;
+		root = Root(true);
 		Query.instance = Load();
-	}
-
-	public void Dispose()
-	{
-		server.Stop();
-		Host.Reset();
-	}
-
-	private static Query Load()
-	{
-		Query query = new Query();
-		bool loaded = false;
-		query.Load(delegate { loaded = true; });
-		Assert.True(Host.Until(() => loaded));
-		return query;
-	}
-
-	private static JObject ServerPlayer()
-	{
-		string data = null;
-		NetworkHelper.SendReceiveData<string>("LoadUser", "{}", (d, s) => data = d, null, null);
-		Assert.True(Host.Until(() => data != null));
-		return JObject.Parse(data);
-	}
-
-	private static string Shown()
-	{
-		return UIPrinter.Print();
-	}
-
-	private static void Click(string button)
-	{
-		Host.Click(UIPrinter.FindButton(button));
-		Host.Frame();
 	}
 
 	private static HangarUnit Unit(int id)
 	{
 		return Query.instance.Units.Single(u => u.id == id);
-	}
-
-	private static T Open<T>(string prefab) where T : Component
-	{
-		GameObject ui = UnityEngine.Object.FindObjectOfType<UIRoot>().gameObject;
-		return NGUITools.AddChild(ui, Resources.Load(prefab) as GameObject).GetComponent<T>();
 	}
 
 	private static void SelectOffer(string name)
@@ -109,7 +62,7 @@ public class CrewsTests : IDisposable
 		Assert.Equal(5, Unit(1).unit.id);
 		Assert.Equal(22000, Query.instance.CurrentUser.money);
 		Assert.Equal(0, Query.instance.userItems.Single(i => i.itemId == 4).amount);
-		JObject state = ServerPlayer();
+		JObject state = Ask("LoadUser");
 		Assert.Equal(5, (int)state["units"][0]["u"]);
 		Assert.Equal(22000, (int)state["user"]["money"]);
 		Assert.Equal(0, (int)state["items"][2]["amount"]);
@@ -151,7 +104,7 @@ public class CrewsTests : IDisposable
 		Assert.Equal("Panther", Unit(2).unit.name);
 		Assert.Equal(460, Unit(2).power);
 		Assert.Equal(19000, Query.instance.CurrentUser.money);
-		JObject state = ServerPlayer();
+		JObject state = Ask("LoadUser");
 		Assert.Equal(7, (int)state["units"][1]["u"]);
 		Assert.Equal(19000, (int)state["user"]["money"]);
 	}
@@ -169,7 +122,7 @@ public class CrewsTests : IDisposable
 		Assert.Null(UnityEngine.Object.FindObjectOfType<ActionScreen>());
 		Host.Seconds(0.5f);
 
-		Assert.Equal(3, (int)ServerPlayer()["units"][1]["u"]);
+		Assert.Equal(3, (int)Ask("LoadUser")["units"][1]["u"]);
 		Assert.Equal("Tiger", Unit(2).unit.name);
 	}
 
@@ -190,7 +143,7 @@ public class CrewsTests : IDisposable
 		Assert.DoesNotContain("Please wait...", Shown());
 		Assert.Equal("Tiger", Unit(2).unit.name);
 		Assert.Equal(120, Query.instance.CurrentUser.gold);
-		Assert.Equal(120, (int)ServerPlayer()["user"]["gold"]);
+		Assert.Equal(120, (int)Ask("LoadUser")["user"]["gold"]);
 	}
 
 	[Theory]
@@ -242,7 +195,7 @@ public class CrewsTests : IDisposable
 		Assert.Equal(11, miller.level);
 		Assert.Null(Query.instance.GetUserCrew(3));
 		Assert.Equal(24000, Query.instance.CurrentUser.money);
-		JObject state = ServerPlayer();
+		JObject state = Ask("LoadUser");
 		Assert.Equal(new[] { 1, 2, 4 }, state["crews"].Select(c => (int)c["i"]));
 		Assert.Equal(2, (int)state["crews"][1]["t"]);
 		Assert.Equal(24000, (int)state["user"]["money"]);
@@ -323,7 +276,7 @@ public class CrewsTests : IDisposable
 	[Fact]
 	public void APassiveSkillAtItsTopLevelShowsTheTopLevelInItsColour()
 	{
-		PassiveSkillDescriptionRenderer row = Open<PassiveSkillDescriptionRenderer>("GUI/popups/crewInfoScreen/PassiveSkillDescriptionRenderer");
+		PassiveSkillDescriptionRenderer row = Add<PassiveSkillDescriptionRenderer>("GUI/popups/crewInfoScreen/PassiveSkillDescriptionRenderer");
 		row.SetData(1, 4, 1);
 
 		Assert.Equal("Top level", row.levelLabel.text);
@@ -335,7 +288,7 @@ public class CrewsTests : IDisposable
 	[Fact]
 	public void HangarCrewSelectedCountsTheWoundDownAndStopsAtZero()
 	{
-		HangarCrewSelected panel = Open<HangarCrewSelected>("GUI/popups/hangar/HangarCrewSelected");
+		HangarCrewSelected panel = Add<HangarCrewSelected>("GUI/popups/hangar/HangarCrewSelected");
 		double now = Query.LocalTimeToServer(Query.GetTimeNow());
 		Unit(1).crew.wounds.Add(new BattleWound { timeEnd = now + 65500 });
 		panel.SetTank(Unit(1));
@@ -354,7 +307,7 @@ public class CrewsTests : IDisposable
 	[Fact]
 	public void HangarTankStatsFollowTheTank()
 	{
-		HangarTankStats stats = Open<HangarTankStats>("GUI/popups/hangar/HangarTankStats");
+		HangarTankStats stats = Add<HangarTankStats>("GUI/popups/hangar/HangarTankStats");
 		stats.SetTank(Unit(2));
 		Assert.Equal("500", stats.health.text);
 		Assert.Equal("100 / 80 / 60", stats.armor.text);
@@ -425,7 +378,7 @@ public class CrewsTests : IDisposable
 	[Fact]
 	public void LogMenuTierRendererShowsTierModificationAndClass()
 	{
-		LogMenuTierRenderer tier = Open<LogMenuTierRenderer>("GUI/popups/log/LogMenuTierRenderer");
+		LogMenuTierRenderer tier = Add<LogMenuTierRenderer>("GUI/popups/log/LogMenuTierRenderer");
 		tier.SetData(TankType.Heavy, 2, 1);
 
 		Assert.Equal("tier_02", tier.icon.spriteName);

@@ -2,24 +2,19 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using ExitGames.Client.Photon;
-using GameServer;
 using Tanks;
 using UnityEngine;
 using Xunit;
 
 // The lobby, the waiting screen and the battle HUD against the server stand-in (other players' requests
 // are posted as their devices would) and the Photon stand-in (other players join its rooms).
-[Collection("Host")]
-public class MultiplayerTests : IDisposable
+public class MultiplayerTests : GameTest
 {
 	private const int OPPONENT = 2003;
 
-	private readonly Server server = new Server();
-
 	public MultiplayerTests()
 	{
-		server.Start(0);
-		NetworkHelper.serverUrl = server.url;
+		Start();
 		Query.instance = new Query();
 		PhotonCloud.Reset();
 		Heap.GameMode = _GameMode.none;
@@ -37,49 +32,24 @@ public class MultiplayerTests : IDisposable
 		GameControl.gameState = _GameState.Idle;
 		Application.loadedLevelName = string.Empty;
 		Application.levelLoaded += BattleScene;
-		new GameObject("UI Root").AddComponent<UIRoot>();
+		Root();
 		UIMenu.Create<UIRoot, TopMenu>("GUI/TopMenu");
 		UIMenu.Create<UIRoot, MainScreen>("GUI/MainScreen");
 		UnityEngine.Object.DontDestroyOnLoad(new GameObject("NetworkMenu", typeof(PhotonView), typeof(NetworkMenu), typeof(NetworkInterface)));
-		bool loaded = false;
-		Query.instance.Load(() => loaded = true);
-		Assert.True(Host.Until(() => loaded));
+		Load(Query.instance);
 	}
 
-	public void Dispose()
+	public override void Dispose()
 	{
 		Application.levelLoaded -= BattleScene;
-		server.Stop();
-		Host.Reset();
+		base.Dispose();
 		PhotonCloud.Reset();
 	}
 
 	/// <summary>The host's part of loading a map: the battle scene's UI root with the HUD.</summary>
 	private static void BattleScene(string map)
 	{
-		GameObject root = new GameObject("UI Root");
-		root.AddComponent<UIRoot>();
-		NGUITools.AddChild(root, Resources.Load("GUI/battle/RTMScreen") as GameObject);
-	}
-
-	private static string Shown()
-	{
-		return UIPrinter.Print();
-	}
-
-	private static void Click(string button)
-	{
-		Host.Click(UIPrinter.FindButton(button));
-		Host.Frame();
-	}
-
-	/// <summary>A request of another player's device to the server.</summary>
-	private static RequestResult Post(string method, string json)
-	{
-		RequestResult result = null;
-		NetworkHelper.SendReceiveData<RequestResult>(method, json, (r, data) => result = r, r => result = r, null);
-		Assert.True(Host.Until(() => result != null));
-		return result;
+		NGUITools.AddChild(Root(), Resources.Load("GUI/battle/RTMScreen") as GameObject);
 	}
 
 	/// <summary>The opponent's device: their squad's room from the server, then the Photon room with their properties.</summary>
@@ -203,14 +173,14 @@ public class MultiplayerTests : IDisposable
 		Assert.Equal(1001, mine["#PID"]);
 		Assert.True(mine.ContainsKey("#A"));
 		Assert.Equal("{\"i\":3,\"h\":500,\"m\":500}", mine["#T1"]);
-		Assert.True(Host.Until(() => Shown().Contains("\"Waiting for a player...\"")));
+		Until("\"Waiting for a player...\"");
 		Assert.Contains("\"Commander\"", Shown());
 		Assert.Contains("\"Hint: ", Shown());
 		Assert.Matches("\"0:[0-5][0-9]\"", Shown());
 		Assert.Contains("[button buttonCancel] \"Cancel\"", Shown());
 
 		OpponentJoins();
-		Assert.True(Host.Until(() => Shown().Contains("\"Hunter\"")));
+		Until("\"Hunter\"");
 		Assert.Contains("[button buttonCancel] (disabled)", Shown());
 		Assert.DoesNotContain("Waiting for a player", Shown());
 
@@ -268,7 +238,7 @@ public class MultiplayerTests : IDisposable
 		Heap.currentBattleType = BattleType.DeathMatch;
 		NetworkAwaiting.Show(new HangarUnit[0], m => cancelled = m);
 
-		Assert.True(Host.Until(() => Shown().Contains("\"These tanks are not in your hangar.\"")));
+		Until("\"These tanks are not in your hangar.\"");
 		Click("OK");
 		Assert.True(Host.Until(() => cancelled != null));
 	}
@@ -366,7 +336,7 @@ public class MultiplayerTests : IDisposable
 		string name = PhotonNetwork.room.name;
 
 		PhotonCloud.Drop();
-		Assert.True(Host.Until(() => Shown().Contains("\"Error connect, Try reconnect?\"")));
+		Until("\"Error connect, Try reconnect?\"");
 		Assert.Empty(RTMModel.myTanks);
 		Assert.Equal(_GameState.Idle, GameControl.gameState);
 		Click("Yes");
@@ -385,7 +355,7 @@ public class MultiplayerTests : IDisposable
 
 		PhotonCloud.Drop();
 
-		Assert.True(Host.Until(() => Shown().Contains("\"No connection to the server.\"")));
+		Until("\"No connection to the server.\"");
 		Assert.Equal(GameEndStatus.Lose, RTMModel.gameEndStatus);
 		Assert.Contains("\"Defeat\"", Shown());
 	}
@@ -407,7 +377,7 @@ public class MultiplayerTests : IDisposable
 		PhotonCloud.RaiseEvent(opponent, (byte)_RoomEvent.REQUEST_RESULT, null, new RaiseEventOptions());
 		Assert.True(Host.Until(() => sent() == 2));
 
-		Assert.True(Host.Until(() => Shown().Contains("Reward:")));
+		Until("Reward:");
 		Click("OK");
 		Assert.True(Host.Until(() => Application.loadedLevelName == "MainScene"));
 		Assert.Null(PhotonNetwork.room);
@@ -417,7 +387,7 @@ public class MultiplayerTests : IDisposable
 	public void TheHudCountsDownFightsAndWhenTheTimeIsUpEndsTheBattleAndSendsTheResult()
 	{
 		StartDeathmatch();
-		Assert.True(Host.Until(() => Shown().Contains("\"The battle starts in 10\"")));
+		Until("\"The battle starts in 10\"");
 		Assert.Contains("Hunter, level 6", Shown());
 
 		Assert.True(Host.Until(() => GameControl.gameState == _GameState.Started, 20f));

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Chat;
 using Chat.Message;
-using GameServer;
 using Tanks;
 using UnityEngine;
 using Xunit;
@@ -11,26 +10,12 @@ using Xunit;
 // PvP quests, daily missions and rewards, the clan panels, the chat history and the notices, against the server
 // stand-in started for each test with its seed: slot 0 empty, slot 1 in progress (1/3), slot 2 completed (a gold quest);
 // clan "Steel Wolves" with 12 places, treasury 5000, the player its owner with two members.
-[Collection("Host")]
-public class QuestsTests : IDisposable
+public class QuestsTests : GameTest
 {
-	private readonly Server server = new Server();
-
 	public QuestsTests()
 	{
-		server.Start(0);
-		NetworkHelper.serverUrl = server.url;
-		Query.instance = new Query();
-		new GameObject("UI Root").AddComponent<UIRoot>();
-		bool loaded = false;
-		Query.instance.Load(delegate { loaded = true; });
-		Assert.True(Host.Until(() => loaded));
-	}
-
-	public void Dispose()
-	{
-		Host.Reset();
-		server.Stop();
+		Root();
+		StartAndLoad();
 	}
 
 	private static T Open<T>() where T : Component
@@ -43,19 +28,7 @@ public class QuestsTests : IDisposable
 
 	private static void Click(Component button)
 	{
-		Host.Click(button.gameObject);
-		Host.Frame();
-	}
-
-	private static T Instantiate<T>(string path) where T : Component
-	{
-		GameObject root = GameObject.Find("UI Root");
-		return NGUITools.AddChild(root, Resources.Load(path) as GameObject).GetComponent<T>();
-	}
-
-	private static bool Shows(string text)
-	{
-		return UIPrinter.Print().Contains(text);
+		Click(button.gameObject);
 	}
 
 	private static UserQuest Quest(int slot)
@@ -89,9 +62,7 @@ public class QuestsTests : IDisposable
 		Assert.Null(UnityEngine.Object.FindObjectOfType<PremiumQuestsOfferPopup>());
 		Assert.Equal(Localization.Get("pvpQuests." + chosen), menu.slot0.labelNameNormal.text);
 
-		bool reloaded = false;
-		Query.instance.Load(delegate { reloaded = true; });
-		Assert.True(Host.Until(() => reloaded));
+		Load(Query.instance);
 		Assert.True(menu.dailyQuestsContainer.activeSelf);
 	}
 
@@ -152,13 +123,13 @@ public class QuestsTests : IDisposable
 		DailyMissionsMenu menu = DailyMissionsMenu.Show(null);
 		Host.Frame();
 		Host.Invoke(menu.slot1, "GenerateRandomObjective");
-		Assert.True(Host.Until(() => Shows(Localization.Get("ERRQUESTSLOTBUSY"))));
+		Until(Localization.Get("ERRQUESTSLOTBUSY"));
 		Assert.Equal(1, Quest(1).questId);
 
 		Host.Invoke(menu.slot1, "FinishQuest");
-		Assert.True(Host.Until(() => Shows(Localization.Get("ERRQUESTNOTCOMPLETED"))));
+		Until(Localization.Get("ERRQUESTNOTCOMPLETED"));
 		Host.Invoke(menu.slot1, "CancelWaiting");
-		Assert.True(Host.Until(() => Shows(Localization.Get("ERRQUESTNOTWAITING"))));
+		Until(Localization.Get("ERRQUESTNOTWAITING"));
 		Assert.Equal(25000, Query.instance.CurrentUser.money);
 		Assert.Equal(120, Query.instance.CurrentUser.gold);
 		Assert.Equal(0, Quest(1).timeComplete);
@@ -200,7 +171,7 @@ public class QuestsTests : IDisposable
 	[Fact]
 	public void TheDailyMissionCardShowsTheMissionAndStartsTheBattle()
 	{
-		SingleBattleItem card = Instantiate<SingleBattleItem>("GUI/daily/SingleBattleItem");
+		SingleBattleItem card = Add<SingleBattleItem>("GUI/daily/SingleBattleItem");
 		DailyMission mission = new DailyMission { name = "forest", difficulty = Difficulty.Hard, goal = Goal.DestroyAllEnemies, unitPower = 340,
 			reward1Type = BonusType.Money, reward1Num = 100, reward2Type = BonusType.Gold, reward2Num = 0,
 			reward3Type = BonusType.PowerUp, reward3Item = 1, reward3Num = 2 };
@@ -294,7 +265,7 @@ public class QuestsTests : IDisposable
 
 	private static ClanProfileInfoContainerRenderer ShowMembers()
 	{
-		ClanProfileInfoContainerRenderer panel = Instantiate<ClanProfileInfoContainerRenderer>("GUI/popups/clan/ClanProfileInfoContainer");
+		ClanProfileInfoContainerRenderer panel = Add<ClanProfileInfoContainerRenderer>("GUI/popups/clan/ClanProfileInfoContainer");
 		panel.Show(true, Query.instance.clan);
 		Assert.True(Host.Until(() => panel.gridClanPlayers.transform.childCount > 0));
 		return panel;
@@ -328,11 +299,9 @@ public class QuestsTests : IDisposable
 		Assert.True(Host.Until(() => panel.labelClanPlaces.text == "2/13"));
 		Assert.Equal("4400", panel.labelClanTreasery.text);
 		Assert.Equal(4400, Query.instance.clan.treasury);
-		Assert.True(Shows("The clan has one more place"));
+		Assert.Contains("The clan has one more place", Shown());
 
-		bool reloaded = false;
-		Query.instance.Load(delegate { reloaded = true; });
-		Assert.True(Host.Until(() => reloaded));
+		Load(Query.instance);
 		Assert.Equal(4400, Query.instance.clan.treasury);
 		Assert.Equal(13, Query.instance.clan.places);
 	}
@@ -369,24 +338,24 @@ public class QuestsTests : IDisposable
 		ClanInviteMenu invite = Open<ClanInviteMenu>();
 		invite.inputName.value = "Sergeant";
 		invite.OnBtnClickInvite();
-		Assert.True(Host.Until(() => Shows("The player is already in your clan")));
+		Until("The player is already in your clan");
 
 		invite.inputName.value = "Rookie";
 		invite.OnBtnClickInvite();
-		Assert.True(Host.Until(() => Shows("Invitation sent to Rookie")));
+		Until("Invitation sent to Rookie");
 		Host.Frame();
 		Assert.Null(UnityEngine.Object.FindObjectOfType<ClanInviteMenu>());
 
 		ClanInviteMenu.Show("Rookie");
 		Open<ClanInviteMenu>().OnBtnClickInvite();
-		Assert.True(Host.Until(() => Shows("The player is already invited")));
+		Until("The player is already invited");
 	}
 
 	[Fact]
 	public void AFailedMemberListShowsInTheLoadingBlock()
 	{
 		server.Stop();
-		ClanProfileInfoContainerRenderer panel = Instantiate<ClanProfileInfoContainerRenderer>("GUI/popups/clan/ClanProfileInfoContainer");
+		ClanProfileInfoContainerRenderer panel = Add<ClanProfileInfoContainerRenderer>("GUI/popups/clan/ClanProfileInfoContainer");
 		panel.Show(true, Query.instance.clan);
 		Assert.True(Host.Until(() => panel.loadingBlock.labelFail.gameObject.activeSelf));
 		Assert.NotEmpty(panel.loadingBlock.labelFail.text);
@@ -396,7 +365,7 @@ public class QuestsTests : IDisposable
 	[Fact]
 	public void ADonationSpendsTheMoneyAndRaisesTheTreasury()
 	{
-		ClanProfileSettingsContainerRenderer panel = Instantiate<ClanProfileSettingsContainerRenderer>("GUI/popups/clan/ClanProfileSettingsContainer");
+		ClanProfileSettingsContainerRenderer panel = Add<ClanProfileSettingsContainerRenderer>("GUI/popups/clan/ClanProfileSettingsContainer");
 		panel.Show(true);
 		Host.Frame();
 		ClanProfileClanSettingsRenderer[] rows = panel.gridClanInvest.GetComponentsInChildren<ClanProfileClanSettingsRenderer>();
@@ -409,14 +378,14 @@ public class QuestsTests : IDisposable
 		Assert.Equal("500", rows[1].labelAmountToGet.text);
 		Click(rows[1].moneyButton);
 
-		Assert.True(Host.Until(() => Shows("Donation made")));
+		Until("Donation made");
 		Assert.Equal(20000, Query.instance.CurrentUser.money);
 		Assert.Equal(5500, Query.instance.clan.treasury);
 		Assert.Equal("5500", panel.labelClanTreasery.text);
 
 		Click(panel.goldButton);
 		panel.OnBtnClickInvest(500, true);
-		Assert.True(Host.Until(() => Shows("Not enough gold")));
+		Until("Not enough gold");
 		Assert.Equal(120, Query.instance.CurrentUser.gold);
 		Assert.Equal(5500, Query.instance.clan.treasury);
 	}

@@ -1,8 +1,5 @@
-using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
-using GameServer;
 using Newtonsoft.Json.Linq;
 using Tanks;
 using UnityEngine;
@@ -11,58 +8,22 @@ using Xunit;
 // The shop, storage and purchases against the server stand-in (seed: money 25000 of at most 25400,
 // gold 120, T-34 with Ivanov and the arena defender Tiger in 3 hangar slots, an order for
 // order_tank_3, 3 repair kits, 1 of 3 supply slots).
-[Collection("Host")]
-public class ShopTests : IDisposable
+public class ShopTests : GameTest
 {
-	private readonly Server server = new Server();
-
 	public ShopTests()
 	{
 		// The headquarters holds 25400, just above the seed's 25000, so both sides of the money limit are reached.
-		JObject seed = JObject.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "seed.json")).Replace("\"productionInSeconds\": 0, \"storageSize\": 30000", "\"productionInSeconds\": 0, \"storageSize\": 25400"));
+		JObject seed = JObject.Parse(Seed().Replace("\"productionInSeconds\": 0, \"storageSize\": 30000", "\"productionInSeconds\": 0, \"storageSize\": 25400"));
 		// Ivanov is the only crew and there are 3 hangar slots, so crews can be hired up to the limit of one a slot.
 		seed["player"]["crews"] = new JArray(seed["player"]["crews"].First);
 		seed["player"]["user"]["slots"] = 3;
-		server.Start(0, seed.ToString());
-		NetworkHelper.serverUrl = server.url;
-		new GameObject("UI Root").AddComponent<UIRoot>();
+		Start(seed.ToString());
+		Root();
 		Query.instance = Load();
 		PaymentManager.IsProcessing = false;
 		AndroidInAppPurchaseManager.instance.IsConnectd = false;
 		AndroidInAppPurchaseManager.instance.answerPaid = false;
 		MainScreen.Show();
-		Host.Frame();
-	}
-
-	public void Dispose()
-	{
-		server.Stop();
-		Host.Reset();
-	}
-
-	/// <summary>The player as the server holds it now.</summary>
-	private static Query Load()
-	{
-		Query query = new Query();
-		bool loaded = false;
-		query.Load(() => loaded = true);
-		Assert.True(Host.Until(() => loaded));
-		return query;
-	}
-
-	private static User Me
-	{
-		get { return Query.instance.CurrentUser; }
-	}
-
-	private static string Shown()
-	{
-		return UIPrinter.Print();
-	}
-
-	private static void Click(string button)
-	{
-		Host.Click(UIPrinter.FindButton(button));
 		Host.Frame();
 	}
 
@@ -84,7 +45,7 @@ public class ShopTests : IDisposable
 	[Fact]
 	public void BuyingAReinforcementUsesTheOrderSeatsTheCrewAndSelectsTheFirstLeft()
 	{
-		Me.level = 7;
+		Player.level = 7;
 		ShopMenu shop = OpenShop("filterButtonTanks");
 		Assert.Equal("Ordered reinforcement", shop.reinforcementsContainer.title.text);
 		Click("buttonBuy");
@@ -97,7 +58,7 @@ public class ShopTests : IDisposable
 		HangarUnit tank = Query.instance.Units.Last();
 		Assert.Equal("Tiger", tank.unit.name);
 		Assert.Same(Query.instance.userCrews.Last(), tank.crew);
-		Assert.Equal(24400, Me.money);
+		Assert.Equal(24400, Player.money);
 		Assert.Equal(0, Query.instance.GetBlindBuyOrdersCount(string.Empty));
 		Assert.Equal("Basic reinforcement", shop.reinforcementsContainer.title.text);
 		Query saved = Load();
@@ -134,8 +95,8 @@ public class ShopTests : IDisposable
 	[InlineData("reinforcement002", "\"Money\"", "\"10000 money + 0 bonus: $0.99\"")]
 	public void TooLittleGoldOrMoneyForAReinforcementLeadsToThatShop(string reinforcement, string title, string pack)
 	{
-		Me.gold = 50;
-		Me.money = 1000;
+		Player.gold = 50;
+		Player.money = 1000;
 		OpenShop("filterButtonTanks");
 		Click(reinforcement);
 		Click("buttonBuy");
@@ -152,7 +113,7 @@ public class ShopTests : IDisposable
 	[Fact]
 	public void AFullHangarOffersTheHangarInsteadOfBuying()
 	{
-		Me.slots = 2;
+		Player.slots = 2;
 		bool visited = false;
 		ShopMenu.Show(() => visited = true);
 		Host.Frame();
@@ -192,8 +153,8 @@ public class ShopTests : IDisposable
 		Click("buttonBuy");
 		Until<ShopPurchaseComplete>().OnBtnClickOk();
 		Assert.Equal(2, Query.instance.userCrews.Count);
-		Assert.Equal(24400, Me.money);
-		Assert.Equal(1, Me.GetBlindByAttemts().totalAttemptsByMoneyForCrew);
+		Assert.Equal(24400, Player.money);
+		Assert.Equal(1, Player.GetBlindByAttemts().totalAttemptsByMoneyForCrew);
 
 		Click("veteranCrewBlockContainer");
 		Assert.Equal("15", shop.crewContainer.buttonBuy.labelCost.text);
@@ -203,7 +164,7 @@ public class ShopTests : IDisposable
 		Until<ShopPurchaseComplete>();
 
 		Assert.Contains("\"Wittmann\"", Shown());
-		Assert.Equal(105, Me.gold);
+		Assert.Equal(105, Player.gold);
 		Assert.Equal("30", shop.veteranCrewBlockContainer.labelPrice.text);
 		Query saved = Load();
 		Assert.Equal(3, saved.userCrews.Count);
@@ -221,12 +182,12 @@ public class ShopTests : IDisposable
 		Assert.Contains("The price of a crew has changed.", Shown());
 		Click("OK");
 
-		Me.money = 100;
+		Player.money = 100;
 		shop.OnBtnClickBuyCrew(common, 600, 0, true);
 		Assert.Contains("Not enough resources: this costs 600 money.", Shown());
 		Click("No");
 
-		Me.slots = 1;
+		Player.slots = 1;
 		shop.OnBtnClickBuyCrew(common, 600, 0, true);
 		Assert.Contains("You have as many crews as you can keep.", Shown());
 		Assert.Single(Load().userCrews);
@@ -235,12 +196,12 @@ public class ShopTests : IDisposable
 	[Fact]
 	public void PowerUpsOpenAfterTwoEasyEpisodesAndSellAtTheOffersPrice()
 	{
-		Me.episodes = new[] { new[] { 1, 0, 0 } };
+		Player.episodes = new[] { new[] { 1, 0, 0 } };
 		ShopMenu shop = OpenShop("filterButtonPowerUps");
 		Assert.Contains("Finish two episodes", Shown());
 		Assert.Empty(shop.uiGrid.GetChildList());
 
-		Me.episodes = new[] { new[] { 2, 0, 0 } };
+		Player.episodes = new[] { new[] { 2, 0, 0 } };
 		Click("filterButtonTanks");
 		Click("filterButtonPowerUps");
 		Click("powerUp001");
@@ -253,7 +214,7 @@ public class ShopTests : IDisposable
 
 		Assert.Contains("\"x3\"", Shown());
 		Assert.Equal(3, Query.instance.GetUserPowerUp(2).num);
-		Assert.Equal(108, Me.gold);
+		Assert.Equal(108, Player.gold);
 		Query saved = Load();
 		Assert.Equal(3, saved.GetUserPowerUp(2).num);
 		Assert.Equal(108, saved.CurrentUser.gold);
@@ -270,10 +231,10 @@ public class ShopTests : IDisposable
 		Click("buttonBuy");
 		Click("Yes");
 
-		Assert.True(Host.Until(() => Me.powerSlots == 3));
+		Assert.True(Host.Until(() => Player.powerSlots == 3));
 		Host.Frame();
 		Assert.DoesNotContain("powerUpSlot", Shown());
-		Assert.Equal(80, Me.gold);
+		Assert.Equal(80, Player.gold);
 		string error = null;
 		Query.instance.BuyPowerSlot(1, null, e => error = e);
 		Assert.True(Host.Until(() => error != null));
@@ -292,10 +253,10 @@ public class ShopTests : IDisposable
 		Assert.Contains("the rest is lost", Shown());
 
 		Click("Yes");
-		Assert.True(Host.Until(() => Shown().Contains("\"Sold\"")));
+		Until("\"Sold\"");
 
 		Assert.DoesNotContain("T-34", Shown());
-		Assert.Equal(25400, Me.money);
+		Assert.Equal(25400, Player.money);
 		Assert.Contains("\"25400\"", Shown());
 		Query saved = Load();
 		Assert.Single(saved.Units);
@@ -351,7 +312,7 @@ public class ShopTests : IDisposable
 		rows[1].OnBtnClickSell();
 		Click("Yes");
 		Assert.True(Host.Until(() => Query.instance.userCrews.Count == 1));
-		Assert.Equal(24800, Me.money);
+		Assert.Equal(24800, Player.money);
 		Query saved = Load();
 		Assert.Single(saved.userCrews);
 		Assert.Equal(24800, saved.CurrentUser.money);
@@ -374,7 +335,7 @@ public class ShopTests : IDisposable
 		Click("Yes");
 		Assert.True(Host.Until(() => Query.instance.GetUserShell(2) == null));
 
-		Assert.Equal(25250, Me.money);
+		Assert.Equal(25250, Player.money);
 		Query saved = Load();
 		Assert.Equal(2, saved.GetUserPowerUp(1).num);
 		Assert.Null(saved.GetUserShell(2));
@@ -399,7 +360,7 @@ public class ShopTests : IDisposable
 		Assert.Contains("common crews for money", Shown());
 
 		Click("buttonStorage");
-		Me.slots = 2;
+		Player.slots = 2;
 		Click("buttonClose");
 		Assert.Contains("No free hangar slot", Shown());
 		Assert.DoesNotContain("common crews for money", Shown());
@@ -444,7 +405,7 @@ public class ShopTests : IDisposable
 		BlindBuyService.Instance.PurchaseBlindBuyByIdent("elite_tank_2", null, r => result = r);
 		Assert.True(Host.Until(() => result != null));
 		Assert.Contains(result.tank.unit, new[] { 3, 4 });
-		Assert.Equal(60, 120 - Me.gold);
+		Assert.Equal(60, 120 - Player.gold);
 		Assert.Equal(3, Query.instance.Units.Count);
 		Assert.Equal(60, Load().CurrentUser.gold);
 
@@ -500,7 +461,7 @@ public class ShopTests : IDisposable
 		PaymentManager.BuyItem(PaymentManager.GOLD_PACK_01, null, r => answers.Add("paid"), e => answers.Add(e.ErrorKey));
 		Assert.True(Host.Until(() => answers.Count == 2));
 		Assert.Equal(new[] { "ERRNOTPAID", "ERRNOTPAID" }, answers);
-		Assert.Equal(120, Me.gold);
+		Assert.Equal(120, Player.gold);
 
 		PaymentManager.PurchaseResult bought = null;
 		PaymentManager.PurchaseForGold("offer_wittmann", null, r => bought = r);
@@ -523,10 +484,10 @@ public class ShopTests : IDisposable
 		}
 
 		Assert.True(VIPService.Instance.HasActiveSubscription());
-		Assert.Equal(30, Me.gold);
+		Assert.Equal(30, Player.gold);
 		double end = Query.LocalTimeToServer(Query.GetTimeNow()) + 14 * 86400000d;
 		// The client knows the server's time only to the offset measured at load, within a second.
-		Assert.InRange(Me.VIPsubscription, end - 60000, end + 1000);
+		Assert.InRange(Player.VIPsubscription, end - 60000, end + 1000);
 		Query saved = Load();
 		Assert.Equal(30, saved.CurrentUser.gold);
 		Assert.InRange(saved.CurrentUser.VIPsubscription, end - 60000, end + 60000);
@@ -555,17 +516,17 @@ public class ShopTests : IDisposable
 	[Fact]
 	public void AShopTankTileBuysItsTankWhenClicked()
 	{
-		GameObject tile = NGUITools.AddChild(UnityEngine.Object.FindObjectOfType<UIRoot>().gameObject, Resources.Load("Elements/Shop/ShopTankRenderer") as GameObject);
-		tile.GetComponent<ShopTankRenderer>().SetTank(Query.instance.GetDefaultUnit(2), false, null, true, true);
+		ShopTankRenderer tile = Add<ShopTankRenderer>("Elements/Shop/ShopTankRenderer");
+		tile.SetTank(Query.instance.GetDefaultUnit(2), false, null, true, true);
 		Host.Frame();
 		Assert.Contains("\"M4 Sherman\"", Shown());
-		Assert.Equal("1200", tile.GetComponent<ShopTankRenderer>().costLabel.text);
+		Assert.Equal("1200", tile.costLabel.text);
 
-		Host.Click(tile);
-		Assert.True(Host.Until(() => Shown().Contains("\"success\"")));
+		Host.Click(tile.gameObject);
+		Until("\"success\"");
 
 		Assert.Equal("M4 Sherman", Query.instance.Units.Last().unit.name);
-		Assert.Equal(23800, Me.money);
+		Assert.Equal(23800, Player.money);
 		Assert.Equal(23800, Load().CurrentUser.money);
 	}
 }

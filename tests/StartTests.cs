@@ -1,35 +1,28 @@
 using System;
 using System.IO;
 using System.Linq;
-using GameServer;
 using Tanks;
 using UnityEngine;
 using Xunit;
 
-[assembly: CollectionBehavior(DisableTestParallelization = true)]
-
 // The first scene's ApplicationManager, started as the example starts it, with its log in a folder of its own.
-[Collection("Host")]
-public class StartTests : IDisposable
+public class StartTests : GameTest
 {
 	private readonly string folder = Path.Combine(Path.GetTempPath(), "tanks-start-" + Guid.NewGuid().ToString("N"));
-	private readonly Server server = new Server();
 	private ApplicationManager manager;
 
 	public StartTests()
 	{
 		Application.persistentDataPath = folder;
-		server.Start(0);
-		NetworkHelper.serverUrl = server.url;
+		Start();
 		Query.instance = new Query();
 		manager = new GameObject("ApplicationManager").AddComponent<ApplicationManager>();
 	}
 
-	public void Dispose()
+	public override void Dispose()
 	{
 		Application.RegisterLogCallback(null);
-		Host.Reset();
-		server.Stop();
+		base.Dispose();
 	}
 
 	private string LogFile
@@ -44,13 +37,6 @@ public class StartTests : IDisposable
 		{
 			return reader.ReadToEnd();
 		}
-	}
-
-	private static void LoadPlayer()
-	{
-		bool loaded = false;
-		Query.instance.Load(delegate { loaded = true; });
-		Assert.True(Host.Until(() => loaded));
 	}
 
 	[Fact]
@@ -79,7 +65,7 @@ public class StartTests : IDisposable
 	[Fact]
 	public void SendReportOpensTheMailWithThePlayersDetails()
 	{
-		LoadPlayer();
+		Load(Query.instance);
 		manager.SendReport();
 		Assert.StartsWith("mailto:support@studio.example?subject=Issue&body=", Application.openedURL);
 		string body = Uri.UnescapeDataString(Application.openedURL.Substring(Application.openedURL.IndexOf("body=") + 5));
@@ -131,7 +117,7 @@ public class StartTests : IDisposable
 		AndroidNotificationManager.instance.CancelAllLocalNotifications();
 		Host.Pause(true);
 		Assert.Empty(AndroidNotificationManager.instance.scheduled);
-		LoadPlayer();
+		Load(Query.instance);
 		Host.Pause(true);
 		Assert.Equal("StopSession", AnaliticsManager.events.Last());
 		Assert.Contains(AndroidNotificationManager.instance.scheduled, n => n.message == Localization.Get("PUSH_RETENTION"));
@@ -140,8 +126,8 @@ public class StartTests : IDisposable
 	[Fact]
 	public void AwakingTheDeviceHidesTheWaitAndReadsTheChat()
 	{
-		LoadPlayer();
-		new GameObject("UI Root").AddComponent<UIRoot>();
+		Load(Query.instance);
+		Root();
 		ActionScreen.Show("WAIT");
 		Application.loadedLevelName = "MainScene";
 		manager.OnAwakingDevice();

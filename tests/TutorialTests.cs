@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using BehaviorDesigner.Runtime;
 using BehaviorDesigner.Runtime.Tasks;
-using GameServer;
 using Tanks;
 using UnityEngine;
 using Xunit;
@@ -11,8 +10,7 @@ using Xunit;
 // The tutorial tasks run in trees built here, as the tutorial's tree asset would hold them; the
 // player's state comes from the server stand-in, the done tutorials from PlayerPrefs in a folder of
 // the test's own.
-[Collection("Host")]
-public class TutorialTests : IDisposable
+public class TutorialTests : GameTest
 {
 	/// <summary>The tree's next step, waiting.</summary>
 	private class Hold : BehaviorDesigner.Runtime.Tasks.Action
@@ -24,35 +22,18 @@ public class TutorialTests : IDisposable
 	}
 
 	private readonly GameObject root;
-	private Server server;
 
 	public TutorialTests()
 	{
 		Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "tanks-tutorial-" + Guid.NewGuid().ToString("N"));
-		root = new GameObject("UI Root");
-		root.AddComponent<UIRoot>();
+		root = Root();
 		Heap.selectedPowerUps = null;
 	}
 
-	public void Dispose()
+	public override void Dispose()
 	{
-		Host.Reset();
+		base.Dispose();
 		TutorialService.Instance.CurrentTutorialTree = null;
-		if (server != null)
-		{
-			server.Stop();
-		}
-	}
-
-	private void Load()
-	{
-		server = new Server();
-		server.Start(0);
-		NetworkHelper.serverUrl = server.url;
-		Query.instance = new Query();
-		bool loaded = false;
-		Query.instance.Load(delegate { loaded = true; });
-		Assert.True(Host.Until(() => loaded));
 	}
 
 	private static BehaviorTree Tree(params Task[] tasks)
@@ -184,7 +165,7 @@ public class TutorialTests : IDisposable
 		Assert.Equal(new Vector3(0f, 0f, 270f), arrow.arrow.transform.localEulerAngles);
 		Assert.Equal(751, element.GetComponent<UIPanel>().depth);
 		Assert.Same(element, tree.GetVariable("TutorialElement").GetValue());
-		Assert.Contains("(tutorial_arrow)", UIPrinter.Print());
+		Assert.Contains("(tutorial_arrow)", Shown());
 
 		tree.DisableBehavior();
 		Assert.False(arrow.gameObject.activeSelf);
@@ -275,7 +256,7 @@ public class TutorialTests : IDisposable
 	[Fact]
 	public void BuildingConditionsFollowThePlayersBuildings()
 	{
-		Load();
+		StartAndLoad();
 		Assert.Equal(TaskStatus.Success, Run(new DoesntHasRadar()));
 		Assert.Equal(TaskStatus.Success, Run(new HasBuilding { buildingType = BuildingType.Market }));
 		Assert.Equal(TaskStatus.Failure, Run(new HasBuilding { buildingType = BuildingType.Factory }));
@@ -297,7 +278,7 @@ public class TutorialTests : IDisposable
 	[Fact]
 	public void ItemConditionsFollowThePlayersItemsAndChosenPowerUps()
 	{
-		Load();
+		StartAndLoad();
 		Assert.Equal(TaskStatus.Success, Run(new HasItem { itemId = 1, count = 2 }));
 		Assert.Equal(TaskStatus.Failure, Run(new HasItem { itemId = 1, count = 3 }));
 		Assert.Equal(TaskStatus.Failure, Run(new HasItem { itemId = 3 }));
@@ -316,7 +297,7 @@ public class TutorialTests : IDisposable
 	[Fact]
 	public void HasVehicleLooksForTheTankByName()
 	{
-		Load();
+		StartAndLoad();
 		Assert.Equal(TaskStatus.Success, Run(new HasVehicle { itemName = "Tiger" }));
 		Assert.Equal(TaskStatus.Failure, Run(new HasVehicle { itemName = "IS-2" }));
 	}
@@ -361,18 +342,18 @@ public class TutorialTests : IDisposable
 	[Fact]
 	public void UITutorialShowsEachStepLiftingItsObjectAndEndsDoneAfterTheLast()
 	{
-		Load();
+		StartAndLoad();
 		List<GameObject> buttons = Buttons("btnMap", "btnShop");
 		ShowLayer("tutorial_global_map_ui", buttons);
 
-		Assert.Contains("\"1/2\"\n\"This is the global map. Each zone has a campaign of its own.\"", UIPrinter.Print());
+		Assert.Contains("\"1/2\"\n\"This is the global map. Each zone has a campaign of its own.\"", Shown());
 		UITutorialMenu popup = UnityEngine.Object.FindObjectOfType<UITutorialMenu>();
 		Assert.Equal(popup.referencePanel.depth + 1, buttons[0].GetComponent<UIPanel>().depth);
 		Assert.False(buttons[0].GetComponent<UIButton>().isEnabled);
 
 		popup.OnBtnClickNext();
 		Host.Frame();
-		Assert.Contains("\"2/2\"\n\"Finish a zone's campaign to open the next zone.\"", UIPrinter.Print());
+		Assert.Contains("\"2/2\"\n\"Finish a zone's campaign to open the next zone.\"", Shown());
 		Assert.Null(buttons[0].GetComponent<UIPanel>());
 		Assert.True(buttons[0].GetComponent<UIButton>().isEnabled);
 		Assert.NotNull(buttons[1].GetComponent<DepthSkipLayer>());
@@ -387,13 +368,13 @@ public class TutorialTests : IDisposable
 	[Fact]
 	public void UITutorialSkipEndsItDoneAndAShownAgainLayerReturnsTheLiftedObject()
 	{
-		Load();
+		StartAndLoad();
 		List<GameObject> buttons = Buttons("btnBattles", "btnMoney");
 		ShowLayer("tutorial_base_ui", buttons);
 		ShowLayer("tutorial_base_ui", new List<GameObject> { buttons[1] });
 		Assert.Null(buttons[0].GetComponent<UIPanel>());
 		Assert.True(buttons[0].GetComponent<UIButton>().isEnabled);
-		Assert.Contains("\"1/1\"", UIPrinter.Print());
+		Assert.Contains("\"1/1\"", Shown());
 
 		UnityEngine.Object.FindObjectOfType<UITutorialMenu>().OnBtnClickSkip();
 		Host.Frame();
@@ -408,7 +389,7 @@ public class TutorialTests : IDisposable
 	[Fact]
 	public void UITutorialStartsOnlyForKnownIdsBetweenZone1AndTheFirstMissionOfZone2()
 	{
-		Load();
+		StartAndLoad();
 		ShowLayer("tutorial_hangar_ui", Buttons("btnHangar"));
 		Assert.Null(UnityEngine.Object.FindObjectOfType<UITutorialMenu>());
 

@@ -1,33 +1,9 @@
-using System;
 using UnityEngine;
 using Xunit;
 
-[Collection("Host")]
-public class UserInterfaceTests : IDisposable
+public class UserInterfaceTests : GameTest
 {
-	private readonly GameObject root;
-
-	public UserInterfaceTests()
-	{
-		root = new GameObject("UI Root");
-		root.AddComponent<UIRoot>();
-	}
-
-	public void Dispose()
-	{
-		Host.Reset();
-	}
-
-	private static string Shown()
-	{
-		return UIPrinter.Print();
-	}
-
-	private static void Click(string button)
-	{
-		Host.Click(UIPrinter.FindButton(button));
-		Host.Frame();
-	}
+	private readonly GameObject root = Root();
 
 	[Fact]
 	public void CreatePutsTheMenuUnderTheRootAnchoredByItsOffset()
