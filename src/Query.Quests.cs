@@ -100,6 +100,10 @@ public partial class Query
 		{
 			CurrentUser.gold += num;
 		}
+		else if (type == BonusType.Parts)
+		{
+			CurrentUser.details += num;
+		}
 		else if (type == BonusType.PowerUp)
 		{
 			HangarPowerUp owned = userPowerUps.Find(p => p.power != null && p.power.id == item);

@@ -76,6 +76,7 @@ public class QuestsTests : GameTest
 		Click(menu.slot2.claimRewardBlock.GetComponent<UIButton>());
 		Assert.True(Host.Until(() => Quest(2).timeComplete > 0));
 		Assert.Equal(25000 + 960, user.money);
+		Assert.Equal(40 + 60, user.details);
 		Assert.True(menu.slot2.waitingContainer.gameObject.activeSelf);
 		Assert.InRange(Quest(2).NewQuestCountdown(), 4 * 3600000 - 5000, 4 * 3600000 + 5000);
 		Assert.Contains("CompletePvPQuest 2", AnaliticsManager.events);

@@ -176,9 +176,9 @@ namespace GameServer
 			{
 				int num = (int)Math.Ceiling(Int(template, "reward" + i + "Num") * (1 + percent / 100.0));
 				int type = Int(template, "reward" + i + "Type");
-				if (type == 0 || type == 1)
+				if (type == 0 || type == 1 || type == 2)
 				{
-					string field = type == 0 ? "money" : "gold";
+					string field = type == 0 ? "money" : type == 1 ? "gold" : "details";
 					User[field] = Int(User, field) + num;
 				}
 				else if (type == 4)
