@@ -447,7 +447,7 @@ public class ShopTests : GameTest
 		List<string> answers = new List<string>();
 		PurchaseMenu.Show(true);
 		Host.Frame();
-		Click("com.valnebex.iron5.gold_offer_01");
+		Click(PaymentManager.GOLD_PACK_01);
 		Assert.Equal("Google Play is not connected. Try again later.", AndroidMessage.last.message);
 		Assert.False(PaymentManager.IsProcessing);
 
