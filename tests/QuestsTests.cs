@@ -139,25 +139,11 @@ public class QuestsTests : GameTest
 	[Fact]
 	public void BattleResultListsTheActiveQuestsWithProgressOrClaim()
 	{
-		GameObject go = new GameObject("result");
-		BattleResultQuestContainer container = go.AddComponent<BattleResultQuestContainer>();
-		container.quests = new List<QuestUIElement>();
-		for (int i = 0; i < 3; i++)
-		{
-			GameObject element = new GameObject("quest" + i);
-			container.quests.Add(new QuestUIElement
-			{
-				container = element,
-				iconQuest = element.AddComponent<UISprite>(),
-				labelQuestTitle = new GameObject("title").AddComponent<UILabel>(),
-				labelQuestData = new GameObject("data").AddComponent<UILabel>(),
-				claimButtonContainer = new GameObject("claim").AddComponent<UIWidget>(),
-			});
-		}
+		BattleResultQuestContainer container = Add<BattleResultQuestContainer>("GUI/popups/battle/BattleResultQuestContainer");
 		bool claimed = false;
 
 		container.SetData(null, () => claimed = true);
-		container.OnBtnClickClaimReward();
+		Click("buttonClaim");
 
 		Assert.Equal("Deathmatch veteran", container.quests[0].labelQuestTitle.text);
 		Assert.Equal("1/3", container.quests[0].labelQuestData.text);

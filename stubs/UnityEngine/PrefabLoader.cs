@@ -30,7 +30,8 @@ namespace UnityEngine
 
 		/// <summary>Builds the prefab asset: the first line lists the root's components, each other line sets a field (see DESIGN.md);
 		/// `a.b = ...` sets field b of child a, `a/b = ...` sets field b but places its child object under child a, `a.active = false` starts child a inactive,
-		/// `b = &a/c` sets field b to the object already at path a/c; `-> Method` on the first line binds the root's button or toggle.</summary>
+		/// `b = &a/c` sets field b to the object already at path a/c; `-> Method` on the first line binds the root's button or toggle;
+		/// `b = T * 3` of a list of a serializable class T makes three elements, each on a child b0, b1, b2.</summary>
 		public static GameObject Load(string path, string[] lines)
 		{
 			string name = path.Substring(path.LastIndexOf('/') + 1);
@@ -248,6 +249,15 @@ namespace UnityEngine
 				}
 				value = MakeCollection(type, items);
 			}
+			else if (element != null && many.Success && element.IsDefined(typeof(SerializableAttribute), false))
+			{
+				List<object> items = new List<object>();
+				for (int i = 0; i < int.Parse(many.Groups[2].Value); i++)
+				{
+					items.Add(Plain(element, AddChild(place, fieldName + i)));
+				}
+				value = MakeCollection(type, items);
+			}
 			else if (IsObjectType(type))
 			{
 				Transform existing = place.transform.Find(fieldName);
@@ -276,6 +286,17 @@ namespace UnityEngine
 			{
 				property.SetValue(owner, value);
 			}
+		}
+
+		/// <summary>A serializable class's element on its own child object: its GameObject field holds that object, its other object fields children of it.</summary>
+		private static object Plain(Type type, GameObject go)
+		{
+			object value = Activator.CreateInstance(type);
+			foreach (FieldInfo f in Serialization.SerializedFields(type).Where(f => IsObjectType(f.FieldType)))
+			{
+				f.SetValue(value, f.FieldType == typeof(GameObject) ? go : AsFieldValue(AddChild(go, f.Name), f.FieldType));
+			}
+			return value;
 		}
 
 		private static object Reference(string text, Type type)
