@@ -176,6 +176,24 @@ public class ArenaTests : GameTest
 	}
 
 	[Fact]
+	public void ADefenderIsSoldOnlyOnceOffTheLadderAndTheLadderStillOpens()
+	{
+		string error = "";
+		Query.instance.SellTank(Query.instance.Units[0], null, e => error = e);
+		Assert.True(Host.Until(() => error != ""));
+		Assert.Equal("ERRDEFENDER", error);
+
+		bool saved = false;
+		FightService.Instance.SetBattleSquad(new[] { 2 }, () => saved = true);
+		Assert.True(Host.Until(() => saved));
+		error = "";
+		Query.instance.SellTank(Query.instance.Units[0], null, e => error = e);
+		Assert.True(Host.Until(() => error != ""));
+		Assert.Null(error);
+		Assert.Equal(new[] { 2 }, Ask("ListBattleOpponents")["squad"].Select(t => (int)t));
+	}
+
+	[Fact]
 	public void BattleLogListsTheAttacksOnceAndClearsTheBadge()
 	{
 		Open();
@@ -209,7 +227,7 @@ public class ArenaTests : GameTest
 		Assert.Contains("\"2/3\"", Shown());
 		Assert.Contains("\"5\"\n\"400\"\n\"Rommel\"", Shown());
 		Assert.Contains("\"3\"\n\"1000\"\n\"Zhukov\"\n\"Red Guard\"\n\"12\"\n<tank4>", Shown());
-		Assert.Equal(new[] { 2002, 2001, 2005 }, Ask("ListBattleOpponents")["opponents"].Select(o => (int)o["userProfile"]["i"]));
+		Assert.Equal(new[] { 2007, 2001, 2005 }, Ask("ListBattleOpponents")["opponents"].Select(o => (int)o["userProfile"]["i"]));
 		Assert.Equal(120, Player.gold);
 
 		for (int scans = 2; scans < 4; scans++)

@@ -14,9 +14,11 @@ public class ShopTests : GameTest
 	{
 		// The headquarters holds 25400, just above the seed's 25000, so both sides of the money limit are reached.
 		JObject seed = JObject.Parse(Seed().Replace("\"productionInSeconds\": 0, \"storageSize\": 30000", "\"productionInSeconds\": 0, \"storageSize\": 25400"));
-		// Ivanov is the only crew and there are 3 hangar slots, so crews can be hired up to the limit of one a slot.
+		// Ivanov is the only crew and there are 3 hangar slots, so crews can be hired up to the limit of one a slot;
+		// the Tiger alone defends in the arena, so the T-34 can be sold.
 		seed["player"]["crews"] = new JArray(seed["player"]["crews"].First);
 		seed["player"]["user"]["slots"] = 3;
+		seed["player"]["user"]["battleSquad"] = new JArray(2);
 		Start(seed.ToString());
 		Root();
 		Query.instance = Load();

@@ -10,7 +10,7 @@ namespace GameServer
 	{
 		private const int OPPONENTS = 3;
 
-		/// <summary>The player's place, best place, reward waiting, defenders, opponents offered, battle log and the other players of the ladder.</summary>
+		/// <summary>The player's place, best place, reward waiting, opponents offered, battle log and the other players of the ladder.</summary>
 		private JObject Arena
 		{
 			get { return (JObject)player["arena"]; }
@@ -55,12 +55,12 @@ namespace GameServer
 					{
 						{ "place", place },
 						{ "prevBestPlace", arena["prevBestPlace"] },
-						{ "squadUnits", new JArray(arena["squad"].Select(id => player["units"].First(u => (int)u["i"] == (int)id))) },
+						{ "squadUnits", new JArray(user["battleSquad"].Select(id => player["units"].First(u => (int)u["i"] == (int)id))) },
 						{ "userProfile", profile },
 					}
 				},
 				{ "opponents", new JArray(arena["opponents"].Select(id => Ladder((int)id))) },
-				{ "squad", arena["squad"] },
+				{ "squad", user["battleSquad"] },
 				{ "mission", arena["mission"] },
 				{ "newLogs", arena["logs"].Count(l => !(bool)l["read"]) },
 				{ "bestLvlReward", arena["bestReward"] },
@@ -161,7 +161,7 @@ namespace GameServer
 			{
 				return Reply.Error("ERRSQUAD");
 			}
-			Arena["squad"] = squad;
+			User["battleSquad"] = squad;
 			return Reply.Ok(null);
 		}
 
