@@ -205,7 +205,7 @@ public class FightService : AbstractService
 	}
 
 	/// <summary>
-	/// A battle of the squad against an opponent's defence.
+	/// A battle of the squad against an opponent's defence: one of the day's attempts, and the cooldown starts.
 	/// </summary>
 	public void StartBattle(List<int> units, int? opponentId, int zone, Action<string> onFail, Action<RequestResult> onComplete, Action<RequestResult> onError)
 	{
@@ -215,6 +215,9 @@ public class FightService : AbstractService
 		values["z"] = zone;
 		NetworkHelper.SendReceiveData<RequestResult>("StartBattle", Request(values), delegate(RequestResult result, string data)
 		{
+			User user = Query.instance.CurrentUser;
+			user.battlesCount++;
+			user.battleTime = Query.LocalTimeToServer(Query.GetTimeNow());
 			ProcessAction(onComplete, result);
 		}, onError, onFail);
 	}

@@ -1,3 +1,6 @@
+using System.Collections.Generic;
+using System.Linq;
+using Tanks;
 using UnityEngine;
 
 /// <summary>
@@ -70,11 +73,24 @@ public class MainScreen : UIMenu
 	}
 
 	/// <summary>
-	/// The arena battle itself is the battle code's.
+	/// The arena battle, fought alone by the defenders against the opponent's: started on the server,
+	/// then the mission's map loads.
 	/// </summary>
 	private void OnRatingBattle(UserBattle opponent, NewMission mission)
 	{
-		Debug.Log("Arena battle against " + opponent.userProfile.name + " on " + mission.name);
+		Heap.GameMode = _GameMode.Single;
+		Heap.currentBattleType = BattleType.AsynchronousPvP;
+		Heap.currentNewMission = mission;
+		Heap.currentMapName = mission.name;
+		Heap.selectedUnits = new List<int>(Query.instance.CurrentUser.battleSquad);
+		Heap.selectedSquadTotalPower = Heap.selectedUnits.Sum(id => Query.instance.GetHangarUnitByID(id).power);
+		ActionScreen.Show(Localization.Get("WAIT"));
+		FightService.Instance.StartBattle(Heap.selectedUnits, opponent.userProfile.id, 0, null, delegate
+		{
+			ActionScreen.Hide();
+			AnaliticsManager.ArenaBattleStart(Query.instance.CurrentUser.level, Heap.selectedSquadTotalPower);
+			ProxyScene.TransitionLoadMap(Heap.currentMapName);
+		}, OnError);
 	}
 
 	private void OnSetDefenders(int[] squad)

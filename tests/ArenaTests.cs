@@ -108,6 +108,36 @@ public class ArenaTests : GameTest
 	}
 
 	[Fact]
+	public void AFightLoadsTheArenaMapAndTakesAnAttemptTheLastOneOffersTheRestore()
+	{
+		Action<string> scene = map => { NGUITools.AddChild(Root(), Resources.Load("GUI/battle/RTMScreen") as GameObject); new GameObject("AI", typeof(AI)); };
+		Application.levelLoaded += scene;
+		Player.battleTime = 0;
+		new GameObject("MainScreen").AddComponent<MainScreen>().transform.parent = UnityEngine.Object.FindObjectOfType<UIRoot>().transform;
+		MainScreen.instance.ShowRatingMenu();
+		Until("Konev");
+
+		Click(Opponent(UnityEngine.Object.FindObjectOfType<RatingMenu>(), 0).btnFight);
+		Assert.True(Host.Until(() => Application.loadedLevelName == "Arena"));
+		Application.levelLoaded -= scene;
+
+		Assert.Equal(_GameMode.Single, Heap.GameMode);
+		Assert.Equal(new[] { 1, 2 }, Heap.selectedUnits);
+		Assert.Contains("\"Destroy the defenders of the place you attack.\"", Shown());
+		Assert.False(RTMScreen.instance.powerUpContainer.activeSelf);
+		JObject user = ServerUser();
+		Assert.Equal(5, (int)user["battlesCount"]);
+		Assert.InRange(Query.LocalTimeToServer(Query.GetTimeNow()) - (double)user["battleTime"], -60000, 60000);
+
+		new GameObject("MainScreen").AddComponent<MainScreen>().transform.parent = UnityEngine.Object.FindObjectOfType<UIRoot>().transform;
+		MainScreen.instance.ShowRatingMenu();
+		Until("Konev");
+		Assert.Contains("\"0/5\"", Shown());
+		Click(Opponent(UnityEngine.Object.FindObjectOfType<RatingMenu>(), 0).btnFight);
+		Assert.Contains("Restore today's battles for gold?", Shown());
+	}
+
+	[Fact]
 	public void FightChecksTheAttemptsBeforeTheCooldown()
 	{
 		bool fought = false;

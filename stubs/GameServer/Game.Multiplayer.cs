@@ -202,7 +202,7 @@ namespace GameServer
 			return profile != null && room != null && Players(room).Any(p => Id(p) == (int)profile["i"]) ? room : null;
 		}
 
-		/// <summary>"r" a room of the player: its battle starts and it closes. Or "o" an opponent and "u" the squad: a battle against the opponent's squad, which is answered.</summary>
+		/// <summary>"r" a room of the player: its battle starts and it closes. Or "o" an opponent on the arena's ladder and "u" the squad: a battle against the opponent's defence, which is answered; it takes one of the day's battles and starts the cooldown.</summary>
 		private Reply StartBattle(JObject request)
 		{
 			if (request["o"] != null)
@@ -213,9 +213,14 @@ namespace GameServer
 				{
 					return Reply.Error("ERRSQUAD");
 				}
-				JArray opponentUnits;
-				JObject opponent = Account(new JObject { { "user", request["o"] } }, out opponentUnits);
-				return opponent == null ? Reply.Error("ERRUSER") : Reply.Ok(new JObject { { "userProfile", opponent }, { "squadUnits", opponentUnits } });
+				JObject opponent = (JObject)Arena["ladder"].FirstOrDefault(p => (int)p["userProfile"]["i"] == (int)request["o"]);
+				if (opponent == null)
+				{
+					return Reply.Error("ERRUSER");
+				}
+				User["battlesCount"] = (int)User["battlesCount"] + 1;
+				User["battleTime"] = Now();
+				return Reply.Ok(opponent);
 			}
 			JObject room = PlayersRoom(request);
 			if (room == null)
