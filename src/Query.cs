@@ -46,6 +46,8 @@ public partial class Query
 		public List<UserQuest> quests;
 		public List<UserAction> actions;
 		public List<EventService.MissionEvent> events;
+		public Bonus[] bonuses;
+		public int day;
 	}
 
 	public static Query instance = new Query();
@@ -101,7 +103,7 @@ public partial class Query
 
 	/// <summary>
 	/// The start-up load: the catalogue and the settings (ClientLoaded), then the player
-	/// (UserLoaded), then onComplete.
+	/// (UserLoaded) with the daily rewards shown, then onComplete.
 	/// </summary>
 	public void Load(Action onComplete = null, Action<RequestResult> onError = null, Action<string> onFail = null)
 	{
@@ -111,6 +113,7 @@ public partial class Query
 			NetworkHelper.SendReceiveData<UserData>("LoadUser", "{}", delegate(UserData user, string userStr)
 			{
 				SetUser(user);
+				DailyRewardsMenu.Show(user.bonuses, user.day);
 				if (onComplete != null)
 				{
 					onComplete();

@@ -27,10 +27,11 @@ public abstract class GameTest : IDisposable
 		return File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "seed.json"));
 	}
 
-	/// <summary>Starts the server stand-in from its seed, or from the given one, and points the client at it.</summary>
+	/// <summary>Starts the server stand-in from its seed, or from the given one, and points the client at it; the day's bonus is
+	/// given already, so that a load pays nothing and shows no daily rewards.</summary>
 	protected void Start(string seed = null)
 	{
-		server.Start(0, seed);
+		server.Start(0, (seed ?? Seed()).Replace("\"bonusHours\": 24", "\"bonusHours\": 0"));
 		NetworkHelper.serverUrl = server.url;
 	}
 

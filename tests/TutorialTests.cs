@@ -254,6 +254,27 @@ public class TutorialTests : GameTest
 	}
 
 	[Fact]
+	public void TheDaysFirstLoadShowsTheWeekWithTodaysRewardPaidAndEachLoadUnpausesTheLaunch()
+	{
+		server.Start(0);
+		NetworkHelper.serverUrl = server.url;
+		Load(Query.instance = new Query());
+		Until("\"Today\"\n(glow)\n(gold)\n\"5\"");
+
+		Assert.Equal(125, Player.gold);
+		Assert.True(TutorialLauncher.Instance().launchPaused);
+		Click("claimRewardButton");
+		Until("Your daily reward");
+		Click("buttonOk");
+		Assert.False(TutorialLauncher.Instance().launchPaused);
+
+		TutorialLauncher.Instance().launchPaused = true;
+		Assert.Equal(125, Load().CurrentUser.gold);
+		Assert.False(TutorialLauncher.Instance().launchPaused);
+		Assert.Null(UnityEngine.Object.FindObjectOfType<DailyRewardsMenu>());
+	}
+
+	[Fact]
 	public void BuildingConditionsFollowThePlayersBuildings()
 	{
 		StartAndLoad();

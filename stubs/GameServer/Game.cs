@@ -34,7 +34,7 @@ namespace GameServer
 			}
 		}
 
-		/// <summary>Times in the seed are relative to the start: a building's "seconds" of construction left, an action's or event's "hours" to run, the last arena battle's "battleMinutes" and a battle log's "hours" ago.</summary>
+		/// <summary>Times in the seed are relative to the start: a building's "seconds" of construction left, an action's or event's "hours" to run, the last arena battle's "battleMinutes", the last daily bonus's "bonusHours" and a battle log's "hours" ago.</summary>
 		public Game(string seedJson)
 		{
 			JObject seed = JObject.Parse(seedJson);
@@ -58,6 +58,7 @@ namespace GameServer
 				e["endTime"] = now + (long)((double)e["hours"] * 3600000);
 			}
 			player["user"]["battleTime"] = now - (long)player["user"]["battleMinutes"] * 60000;
+			player["user"]["bonusTime"] = now - (long)player["user"]["bonusHours"] * 3600000;
 			foreach (JObject l in player["arena"]["logs"])
 			{
 				l["time"] = now - (long)((double)l["hours"] * 3600000);
@@ -140,13 +141,33 @@ namespace GameServer
 			return Reply.Ok(data);
 		}
 
-		/// <summary>The player and what they own; offers and events that have ended are left out.</summary>
+		/// <summary>The player and what they own; offers and events that have ended are left out. The day's first load pays the
+		/// day's bonus of the week ("day" the days paid before) and brings the week ("bonuses"); later loads that day bring none.</summary>
 		private Reply LoadUser(JObject request)
 		{
 			long now = Now();
+			JObject user = User;
+			int day = (int)user["bonusDay"];
+			bool bonus = IsNewDay((double)user["bonusTime"]);
+			if (bonus)
+			{
+				JToken today = catalogue["dailyBonuses"][day % 7];
+				if ((int)today["type"] == 1)
+				{
+					user["gold"] = (int)user["gold"] + (int)today["num"];
+				}
+				else
+				{
+					Earn((int)today["num"]);
+				}
+				user["bonusDay"] = day + 1;
+				user["bonusTime"] = now;
+			}
 			JObject data = (JObject)player.DeepClone();
 			data["actions"] = new JArray(player["actions"].Where(a => (long)a["startTime"] <= now && (long)a["endTime"] > now));
 			data["events"] = new JArray(player["events"].Where(e => (long)e["endTime"] > now));
+			data["bonuses"] = bonus ? catalogue["dailyBonuses"].DeepClone() : new JArray();
+			data["day"] = day;
 			return Reply.Ok(data);
 		}
 
