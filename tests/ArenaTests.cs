@@ -108,6 +108,36 @@ public class ArenaTests : GameTest
 	}
 
 	[Fact]
+	public void AFightLoadsTheArenaMapAndTakesAnAttemptTheLastOneOffersTheRestore()
+	{
+		Action<string> scene = map => { NGUITools.AddChild(Root(), Resources.Load("GUI/battle/RTMScreen") as GameObject); new GameObject("AI", typeof(AI)); };
+		Application.levelLoaded += scene;
+		Player.battleTime = 0;
+		new GameObject("MainScreen").AddComponent<MainScreen>().transform.parent = UnityEngine.Object.FindObjectOfType<UIRoot>().transform;
+		MainScreen.instance.ShowRatingMenu();
+		Until("Konev");
+
+		Click(Opponent(UnityEngine.Object.FindObjectOfType<RatingMenu>(), 0).btnFight);
+		Assert.True(Host.Until(() => Application.loadedLevelName == "Arena"));
+		Application.levelLoaded -= scene;
+
+		Assert.Equal(_GameMode.Single, Heap.GameMode);
+		Assert.Equal(new[] { 1, 2 }, Heap.selectedUnits);
+		Assert.Contains("\"Destroy the defenders of the place you attack.\"", Shown());
+		Assert.False(RTMScreen.instance.powerUpContainer.activeSelf);
+		JObject user = ServerUser();
+		Assert.Equal(5, (int)user["battlesCount"]);
+		Assert.InRange(Query.LocalTimeToServer(Query.GetTimeNow()) - (double)user["battleTime"], -60000, 60000);
+
+		new GameObject("MainScreen").AddComponent<MainScreen>().transform.parent = UnityEngine.Object.FindObjectOfType<UIRoot>().transform;
+		MainScreen.instance.ShowRatingMenu();
+		Until("Konev");
+		Assert.Contains("\"0/5\"", Shown());
+		Click(Opponent(UnityEngine.Object.FindObjectOfType<RatingMenu>(), 0).btnFight);
+		Assert.Contains("Restore today's battles for gold?", Shown());
+	}
+
+	[Fact]
 	public void FightChecksTheAttemptsBeforeTheCooldown()
 	{
 		bool fought = false;
@@ -176,6 +206,24 @@ public class ArenaTests : GameTest
 	}
 
 	[Fact]
+	public void ADefenderIsSoldOnlyOnceOffTheLadderAndTheLadderStillOpens()
+	{
+		string error = "";
+		Query.instance.SellTank(Query.instance.Units[0], null, e => error = e);
+		Assert.True(Host.Until(() => error != ""));
+		Assert.Equal("ERRDEFENDER", error);
+
+		bool saved = false;
+		FightService.Instance.SetBattleSquad(new[] { 2 }, () => saved = true);
+		Assert.True(Host.Until(() => saved));
+		error = "";
+		Query.instance.SellTank(Query.instance.Units[0], null, e => error = e);
+		Assert.True(Host.Until(() => error != ""));
+		Assert.Null(error);
+		Assert.Equal(new[] { 2 }, Ask("ListBattleOpponents")["squad"].Select(t => (int)t));
+	}
+
+	[Fact]
 	public void BattleLogListsTheAttacksOnceAndClearsTheBadge()
 	{
 		Open();
@@ -209,7 +257,7 @@ public class ArenaTests : GameTest
 		Assert.Contains("\"2/3\"", Shown());
 		Assert.Contains("\"5\"\n\"400\"\n\"Rommel\"", Shown());
 		Assert.Contains("\"3\"\n\"1000\"\n\"Zhukov\"\n\"Red Guard\"\n\"12\"\n<tank4>", Shown());
-		Assert.Equal(new[] { 2002, 2001, 2005 }, Ask("ListBattleOpponents")["opponents"].Select(o => (int)o["userProfile"]["i"]));
+		Assert.Equal(new[] { 2007, 2001, 2005 }, Ask("ListBattleOpponents")["opponents"].Select(o => (int)o["userProfile"]["i"]));
 		Assert.Equal(120, Player.gold);
 
 		for (int scans = 2; scans < 4; scans++)
