@@ -202,7 +202,7 @@ namespace GameServer
 			return profile != null && room != null && Players(room).Any(p => Id(p) == (int)profile["i"]) ? room : null;
 		}
 
-		/// <summary>"r" a room of the player: its battle starts and it closes. Or "o" an opponent on the arena's ladder and "u" the squad: a battle against the opponent's defence, which is answered; it takes one of the day's battles and starts the cooldown.</summary>
+		/// <summary>"r" a room of the player: its battle starts and it closes. Or "o" an opponent on the arena's ladder (or in a room) and "u" the squad: a battle against the opponent's defence, which is answered; it takes one of the day's battles and starts the cooldown.</summary>
 		private Reply StartBattle(JObject request)
 		{
 			if (request["o"] != null)
@@ -216,7 +216,13 @@ namespace GameServer
 				JObject opponent = (JObject)Arena["ladder"].FirstOrDefault(p => (int)p["userProfile"]["i"] == (int)request["o"]);
 				if (opponent == null)
 				{
-					return Reply.Error("ERRUSER");
+					JArray opponentUnits;
+					JObject account = Account(new JObject { { "user", request["o"] } }, out opponentUnits);
+					if (account == null)
+					{
+						return Reply.Error("ERRUSER");
+					}
+					opponent = new JObject { { "userProfile", account }, { "squadUnits", opponentUnits } };
 				}
 				User["battlesCount"] = (int)User["battlesCount"] + 1;
 				User["battleTime"] = Now();
