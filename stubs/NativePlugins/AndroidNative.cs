@@ -86,7 +86,7 @@ public class AndroidGPManager
 	}
 }
 
-/// <summary>Local notifications are kept in a list, as the device would hold them.</summary>
+/// <summary>Local notifications are kept in a list, as the device would hold them, and printed as it would show them.</summary>
 public class AndroidNotificationManager
 {
 	public class Notification
@@ -107,6 +107,7 @@ public class AndroidNotificationManager
 	{
 		Notification n = new Notification { id = ++lastId, title = title, message = message, seconds = seconds };
 		scheduled.Add(n);
+		Console.WriteLine("[Notification in " + seconds + " s] " + title + ": " + message);
 		return n.id;
 	}
 
