@@ -67,9 +67,7 @@ public class TutorialTests : GameTest
 
 	private static TutorialMenu Menu()
 	{
-		TutorialMenu menu = new GameObject("TutorialMenu").AddComponent<TutorialMenu>();
-		menu.portrait = Child(menu.gameObject, "portrait").AddComponent<UISprite>();
-		return menu;
+		return UnityEngine.Object.Instantiate(Resources.Load("GUI/Tutorial/TutorialMenu") as GameObject).GetComponent<TutorialMenu>();
 	}
 
 	private static GameObject Child(GameObject parent, string name, bool active = true)
