@@ -8,10 +8,18 @@ using System.Text.RegularExpressions;
 using UnityEngine;
 
 // The host's part: the objects of the first scene (with the main screen and the network lobby), then the frame loop driven by typed lines:
-//   show <Screen> [args...]   the screen's static Show (TopMenu: the scene's bar); callbacks print when they run
+//   show <Screen> [args...]   the screen's static Show (TopMenu: the scene's bar); callbacks print when they run;
+//                             a data word in JSON ({...}, [...]) is read with JsonHelper
+//   call <Type>.<Method> [args...]  a public method of the scene's object of the type or of the service's instance,
+//                             words as for show; the result printed
 //   hide <Screen>             the screen's static Hide (Message, ActionScreen)
 //   click <Handler>           a public handler of the top screen, as its bound button would call it
-//                             (else the button of that name or caption, clicked)
+//                             (else the button of that name or caption, a path a/b or the n-th of a name, name#n, clicked)
+//   type <input> [text]       typing into the input of that name (path or name#n): its onChange runs
+//   place <prefab or Type>    a widget from its prefab under the UI Root
+//   pause on|off              the engine's OnApplicationPause
+//   tree <id> <Task> field=value ... ; <Task> ...  a tutorial tree handed to the scene's TutorialLauncher
+//                             (a part "SharedTransform Name=object" sets a tree variable)
 //   frames <n>, seconds <t>   run the loop
 //   wait <t>                  run the loop for t seconds of real time, as the server's answers need
 //   print                     the active user interface as text
@@ -24,11 +32,8 @@ public static class Program
 	{
 		GameObject manager = new GameObject("ApplicationManager");
 		manager.AddComponent<ApplicationManager>();
-		GameObject root = new GameObject("UI Root");
-		root.AddComponent<UIRoot>();
-		new GameObject("Camera", typeof(Camera)).transform.parent = root.transform;
-		UIMenu.Create<UIRoot, TopMenu>("GUI/TopMenu");
-		UIMenu.Create<UIRoot, MainScreen>("GUI/MainScreen");
+		Scene.Build("MainScene");
+		Application.levelLoaded += Scene.Build;
 		UnityEngine.Object.DontDestroyOnLoad(new GameObject("NetworkMenu", typeof(PhotonView), typeof(NetworkMenu), typeof(NetworkInterface)));
 		Host.Frame();
 
@@ -51,6 +56,7 @@ public static class Program
 			}
 			catch (Exception e)
 			{
+				e = e.InnerException ?? e;
 				Console.WriteLine(e.GetType().Name + ": " + e.Message);
 			}
 		}
@@ -61,11 +67,38 @@ public static class Program
 		switch (command)
 		{
 			case "show":
-				Show(args[0], args.Skip(1).ToList());
+				Call(args[0], "Show", args.Skip(1).ToList());
+				Host.Frame();
+				break;
+			case "call":
+				int dot = args[0].LastIndexOf('.');
+				Call(args[0].Substring(0, dot), args[0].Substring(dot + 1), args.Skip(1).ToList());
 				Host.Frame();
 				break;
 			case "hide":
-				typeof(UIMenu).Assembly.GetType(args[0]).GetMethod("Hide", BindingFlags.Public | BindingFlags.Static).Invoke(null, null);
+				MethodInfo hide = FindType(args[0]).GetMethod("Hide", BindingFlags.Public | BindingFlags.Static);
+				if (hide == null)
+				{
+					Console.WriteLine(args[0] + " has no static Hide");
+					break;
+				}
+				hide.Invoke(null, null);
+				Host.Frame();
+				break;
+			case "type":
+				Pick(args[0]).GetComponent<UIInput>().value = string.Join(" ", args.Skip(1));
+				Host.Frame();
+				break;
+			case "place":
+				Scene.Place(args[0]);
+				Host.Frame();
+				break;
+			case "pause":
+				Host.Pause(args[0] == "on");
+				Host.Frame();
+				break;
+			case "tree":
+				Scene.Tree(args[0], args.Skip(1).ToList());
 				Host.Frame();
 				break;
 			case "click":
@@ -108,32 +141,45 @@ public static class Program
 		return true;
 	}
 
-	/// <summary>
-	/// The words fill the parameters that are not callbacks, in order; callbacks print their call.
-	/// </summary>
-	private static void Show(string screen, List<string> words)
+	public static Type FindType(string name)
 	{
-		Type type = typeof(UIMenu).Assembly.GetType(screen);
+		IEnumerable<Type> types = new[] { typeof(UIMenu).Assembly, typeof(GameObject).Assembly }.SelectMany(a => a.GetTypes());
+		return types.FirstOrDefault(t => t.FullName == name) ?? types.FirstOrDefault(t => t.Name == name);
+	}
+
+	/// <summary>
+	/// A static method, else one of the scene's object of the type (a service: its Instance). The words fill the parameters
+	/// that are not callbacks, in order; callbacks print their call; a result is printed.
+	/// </summary>
+	private static void Call(string typeName, string name, List<string> words)
+	{
+		Type type = FindType(typeName);
 		if (type == null)
 		{
-			Console.WriteLine("no screen " + screen);
+			Console.WriteLine("no type " + typeName);
 			return;
 		}
 		BindingFlags flags = BindingFlags.Public | BindingFlags.Static;
 		object target = null;
-		if (type.GetMethods(flags).All(m => m.Name != "Show"))
+		if (type.GetMethods(flags).All(m => m.Name != name))
 		{
 			flags = BindingFlags.Public | BindingFlags.Instance;
-			target = UnityEngine.Object.FindObjectOfType(type);
+			target = typeof(Component).IsAssignableFrom(type) ? UnityEngine.Object.FindObjectOfType(type)
+				: type.GetProperty("Instance", BindingFlags.Public | BindingFlags.Static).GetValue(null);
+			if (target == null)
+			{
+				Console.WriteLine("no " + typeName + " in the scene");
+				return;
+			}
 		}
-		MethodInfo show = type.GetMethods(flags).Where(m => m.Name == "Show").FirstOrDefault(m =>
+		MethodInfo show = type.GetMethods(flags).Where(m => m.Name == name).FirstOrDefault(m =>
 		{
 			ParameterInfo[] values = m.GetParameters().Where(p => !IsCallback(p.ParameterType)).ToArray();
 			return words.Count <= values.Length && words.Count >= values.Count(p => !p.HasDefaultValue);
 		});
 		if (show == null)
 		{
-			Console.WriteLine("no " + screen + ".Show for " + words.Count + " arguments");
+			Console.WriteLine("no " + typeName + "." + name + " for " + words.Count + " arguments");
 			return;
 		}
 		List<object> values = new List<object>();
@@ -153,7 +199,11 @@ public static class Program
 				values.Add(p.DefaultValue);
 			}
 		}
-		show.Invoke(target, values.ToArray());
+		object result = show.Invoke(target, values.ToArray());
+		if (show.ReturnType != typeof(void) && name != "Show")
+		{
+			Console.WriteLine("= " + Text(result));
+		}
 	}
 
 	private static bool IsCallback(Type type)
@@ -161,7 +211,7 @@ public static class Program
 		return typeof(Delegate).IsAssignableFrom(type);
 	}
 
-	private static object Convert(string word, Type type)
+	public static object Convert(string word, Type type)
 	{
 		type = Nullable.GetUnderlyingType(type) ?? type;
 		if (type == typeof(string))
@@ -196,6 +246,10 @@ public static class Program
 		if (type.IsPrimitive)
 		{
 			return System.Convert.ChangeType(word, type, CultureInfo.InvariantCulture);
+		}
+		if (word.StartsWith("{") || word.StartsWith("["))
+		{
+			return typeof(JsonHelper).GetMethod("JsonTo").MakeGenericMethod(type).Invoke(null, new object[] { word });
 		}
 		return Find(word, type);
 	}
@@ -237,7 +291,17 @@ public static class Program
 
 	private static void Called(string name, object[] args)
 	{
-		Console.WriteLine("callback " + name + "(" + string.Join(", ", args.Select(a => a == null ? "null" : a.ToString())) + ")");
+		Console.WriteLine("callback " + name + "(" + string.Join(", ", args.Select(Text)) + ")");
+	}
+
+	/// <summary>A value as text: data as JSON.</summary>
+	private static string Text(object value)
+	{
+		if (value == null || value is string || value.GetType().IsPrimitive || value is Enum || value is UnityEngine.Object)
+		{
+			return value == null ? "null" : value.ToString();
+		}
+		return JsonHelper.ToJson(value);
 	}
 
 	/// <summary>
@@ -253,12 +317,26 @@ public static class Program
 			Host.Invoke(screen, handler);
 			return;
 		}
-		GameObject button = UIPrinter.FindButton(handler);
+		GameObject button = handler.Contains("/") || handler.Contains("#") ? Pick(handler) : UIPrinter.FindButton(handler);
 		if (button == null)
 		{
 			Console.WriteLine("no handler or button " + handler);
 			return;
 		}
 		Host.Click(button);
+	}
+
+	/// <summary>The active object under the UI roots (the latest first) whose path ends with the words (a/b), or the n-th of them (name#n).</summary>
+	private static GameObject Pick(string name)
+	{
+		string[] parts = name.Split('#');
+		return Host.RootObjects().Reverse().Where(r => r.activeInHierarchy && r.GetComponentsInChildren<UIRoot>().Length > 0)
+			.SelectMany(r => r.GetComponentsInChildren<Transform>()).Select(t => t.gameObject)
+			.Where(go => PathOf(go).EndsWith("/" + parts[0])).Skip(parts.Length > 1 ? int.Parse(parts[1]) - 1 : 0).FirstOrDefault();
+	}
+
+	private static string PathOf(GameObject go)
+	{
+		return (go.transform.parent == null ? string.Empty : PathOf(go.transform.parent.gameObject)) + "/" + go.name;
 	}
 }
