@@ -7,7 +7,8 @@ using System.Reflection;
 using System.Text.RegularExpressions;
 using UnityEngine;
 
-// The host's part: the objects of the first scene (with the main screen and the network lobby), then the frame loop driven by typed lines:
+// The host's part: the objects of the first scene (with the main screen and the network lobby) and of each scene loaded (Scene),
+// then the frame loop driven by typed lines:
 //   show <Screen> [args...]   the screen's static Show (TopMenu: the scene's bar); callbacks print when they run;
 //                             a data word in JSON ({...}, [...]) is read with JsonHelper
 //   call <Type>.<Method> [args...]  a public method of the scene's object of the type or of the service's instance,
@@ -32,7 +33,8 @@ public static class Program
 	{
 		GameObject manager = new GameObject("ApplicationManager");
 		manager.AddComponent<ApplicationManager>();
-		Scene.Build("MainScene");
+		Application.loadedLevelName = "MainScene";
+		Scene.Build(Application.loadedLevelName);
 		Application.levelLoaded += Scene.Build;
 		UnityEngine.Object.DontDestroyOnLoad(new GameObject("NetworkMenu", typeof(PhotonView), typeof(NetworkMenu), typeof(NetworkInterface)));
 		Host.Frame();
@@ -76,7 +78,8 @@ public static class Program
 				Host.Frame();
 				break;
 			case "hide":
-				MethodInfo hide = FindType(args[0]).GetMethod("Hide", BindingFlags.Public | BindingFlags.Static);
+				Type screen = FindType(args[0]);
+				MethodInfo hide = screen == null ? null : screen.GetMethod("Hide", BindingFlags.Public | BindingFlags.Static);
 				if (hide == null)
 				{
 					Console.WriteLine(args[0] + " has no static Hide");
@@ -164,27 +167,26 @@ public static class Program
 		if (type.GetMethods(flags).All(m => m.Name != name))
 		{
 			flags = BindingFlags.Public | BindingFlags.Instance;
-			target = typeof(Component).IsAssignableFrom(type) ? UnityEngine.Object.FindObjectOfType(type)
-				: type.GetProperty("Instance", BindingFlags.Public | BindingFlags.Static).GetValue(null);
+			target = typeof(Component).IsAssignableFrom(type) ? UnityEngine.Object.FindObjectOfType(type) : Instance(type);
 			if (target == null)
 			{
 				Console.WriteLine("no " + typeName + " in the scene");
 				return;
 			}
 		}
-		MethodInfo show = type.GetMethods(flags).Where(m => m.Name == name).FirstOrDefault(m =>
+		MethodInfo method = type.GetMethods(flags).Where(m => m.Name == name).FirstOrDefault(m =>
 		{
 			ParameterInfo[] values = m.GetParameters().Where(p => !IsCallback(p.ParameterType)).ToArray();
 			return words.Count <= values.Length && words.Count >= values.Count(p => !p.HasDefaultValue);
 		});
-		if (show == null)
+		if (method == null)
 		{
 			Console.WriteLine("no " + typeName + "." + name + " for " + words.Count + " arguments");
 			return;
 		}
 		List<object> values = new List<object>();
 		int next = 0;
-		foreach (ParameterInfo p in show.GetParameters())
+		foreach (ParameterInfo p in method.GetParameters())
 		{
 			if (IsCallback(p.ParameterType))
 			{
@@ -199,11 +201,19 @@ public static class Program
 				values.Add(p.DefaultValue);
 			}
 		}
-		object result = show.Invoke(target, values.ToArray());
-		if (show.ReturnType != typeof(void) && name != "Show")
+		object result = method.Invoke(target, values.ToArray());
+		if (method.ReturnType != typeof(void) && name != "Show")
 		{
 			Console.WriteLine("= " + Text(result));
 		}
+	}
+
+	/// <summary>A service's single instance: its static Instance property or instance field.</summary>
+	private static object Instance(Type type)
+	{
+		PropertyInfo property = type.GetProperty("Instance", BindingFlags.Public | BindingFlags.Static);
+		FieldInfo field = type.GetField("instance", BindingFlags.Public | BindingFlags.Static);
+		return property != null ? property.GetValue(null) : field != null ? field.GetValue(null) : null;
 	}
 
 	private static bool IsCallback(Type type)
