@@ -67,7 +67,7 @@ static class Scene
 				parts.Last().Add(word);
 			}
 		}
-		foreach (List<string> part in parts)
+		foreach (List<string> part in parts.Where(p => p.Count > 0))
 		{
 			Type type = Program.FindType(part[0]);
 			if (type == null)
@@ -79,10 +79,13 @@ static class Scene
 			foreach (string[] pair in part.Skip(1).Select(w => w.Split(new[] { '=' }, 2)))
 			{
 				Type fieldType = target == null ? type : type.GetField(pair[0]).FieldType;
-				object value = typeof(SharedVariable).IsAssignableFrom(fieldType) ? Activator.CreateInstance(fieldType) : Program.Convert(pair[1], fieldType);
-				if (value is SharedVariable)
+				bool shared = typeof(SharedVariable).IsAssignableFrom(fieldType);
+				object value = Program.Convert(pair[1], shared ? fieldType.GetProperty("Value").PropertyType : fieldType);
+				if (shared)
 				{
-					((SharedVariable)value).SetValue(Program.Convert(pair[1], fieldType.GetProperty("Value").PropertyType));
+					SharedVariable variable = (SharedVariable)Activator.CreateInstance(fieldType);
+					variable.SetValue(value);
+					value = variable;
 				}
 				if (target == null)
 				{
