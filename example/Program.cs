@@ -22,7 +22,7 @@ using UnityEngine;
 //   tree <id> <Task> field=value ... ; <Task> ...  a tutorial tree handed to the scene's TutorialLauncher
 //                             (a part "SharedTransform Name=object" sets a tree variable)
 //   frames <n>, seconds <t>   run the loop
-//   wait <t>                  run the loop for t seconds of real time, as the server's answers need
+//   wait <t>                  run the loop for t seconds of real time at the frames' pace, as the server's answers need
 //   print                     the active user interface as text
 //   login <url>               loads the player from the game server
 //   layer <id> <objects...>   a screen's tutorial layer, as its prefab carries it, shown under the UI Root
@@ -115,7 +115,7 @@ public static class Program
 				Host.Seconds(float.Parse(args[0], CultureInfo.InvariantCulture));
 				break;
 			case "wait":
-				Host.Until(() => false, float.Parse(args[0], CultureInfo.InvariantCulture));
+				Host.Until(() => { System.Threading.Thread.Sleep((int)(Host.frameSeconds * 1000f)); return false; }, float.Parse(args[0], CultureInfo.InvariantCulture));
 				break;
 			case "print":
 				string shown = UIPrinter.Print();
