@@ -311,7 +311,14 @@ public static class Program
 		{
 			return value == null ? "null" : value.ToString();
 		}
-		return JsonHelper.ToJson(value);
+		try
+		{
+			return JsonHelper.ToJson(value);
+		}
+		catch (Exception)
+		{
+			return value.ToString();
+		}
 	}
 
 	/// <summary>

@@ -12,13 +12,13 @@ using UnityEngine;
 /// </summary>
 static class Scene
 {
-	/// <summary>The UI Root of a scene: the main one with its screens and the narrator window, a map's with the battle HUD and the AI.</summary>
+	/// <summary>The UI Root of a scene: the main one (the start, also for Login) with its screens and the narrator window, a map's with the battle HUD and the AI.</summary>
 	public static void Build(string name)
 	{
 		GameObject root = new GameObject("UI Root");
 		root.AddComponent<UIRoot>();
 		new GameObject("Camera", typeof(Camera)).transform.parent = root.transform;
-		if (name != "MainScene")
+		if (name != "MainScene" && name != "Login")
 		{
 			new GameObject("AI").AddComponent<AI>();
 			NGUITools.AddChild(root, Resources.Load("GUI/battle/RTMScreen") as GameObject);
