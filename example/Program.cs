@@ -17,7 +17,8 @@ using UnityEngine;
 //   click <Handler>           a public handler of the top screen, as its bound button would call it
 //                             (else the button of that name or caption, a path a/b or the n-th of a name, name#n, clicked)
 //   type <input> [text]       typing into the input of that name (path or name#n): its onChange runs
-//   place <prefab or Type>    a widget from its prefab under the UI Root
+//   place <prefab or Type> [field=value...]  a widget from its prefab under the UI Root (a type with no prefab:
+//                             its object with those fields)
 //   pause on|off              the engine's OnApplicationPause
 //   tree <id> <Task> field=value ... ; <Task> ...  a tutorial tree handed to the scene's TutorialLauncher
 //                             (a part "SharedTransform Name=object" sets a tree variable)
@@ -93,7 +94,7 @@ public static class Program
 				Host.Frame();
 				break;
 			case "place":
-				Scene.Place(args[0]);
+				Scene.Place(args[0], args.Skip(1).ToList());
 				Host.Frame();
 				break;
 			case "pause":
@@ -151,7 +152,7 @@ public static class Program
 	}
 
 	/// <summary>
-	/// A static method, else one of the scene's object of the type (a service: its Instance). The words fill the parameters
+	/// A static method, else one of the scene's object of the type (an active one first; a service: its Instance). The words fill the parameters
 	/// that are not callbacks, in order; callbacks print their call; a result is printed.
 	/// </summary>
 	private static void Call(string typeName, string name, List<string> words)
@@ -167,7 +168,8 @@ public static class Program
 		if (type.GetMethods(flags).All(m => m.Name != name))
 		{
 			flags = BindingFlags.Public | BindingFlags.Instance;
-			target = typeof(Component).IsAssignableFrom(type) ? UnityEngine.Object.FindObjectOfType(type) : Instance(type);
+			target = typeof(Component).IsAssignableFrom(type) ? UnityEngine.Object.FindObjectOfType(type)
+				?? Host.RootObjects().SelectMany(go => go.GetComponentsInChildren<Component>(true)).FirstOrDefault(type.IsInstanceOfType) : Instance(type);
 			if (target == null)
 			{
 				Console.WriteLine("no " + typeName + " in the scene");

@@ -29,8 +29,11 @@ static class Scene
 		NGUITools.AddChild(root, Resources.Load("GUI/Tutorial/TutorialMenu") as GameObject).name = "TutorialMenu";
 	}
 
-	/// <summary>A widget under the UI Root from its prefab path, or from the prefab whose root carries the type.</summary>
-	public static void Place(string name)
+	/// <summary>
+	/// A widget under the UI Root from its prefab path, or from the prefab whose root carries the type; an object of a
+	/// type with no prefab is wired as the editor wires it, the words being its prefab lines (field=value).
+	/// </summary>
+	public static void Place(string name, List<string> lines)
 	{
 		GameObject prefab = Resources.Load(name) as GameObject;
 		if (prefab == null)
@@ -38,6 +41,10 @@ static class Scene
 			string file = Directory.EnumerateFiles(Resources.root, "*.prefab", SearchOption.AllDirectories)
 				.FirstOrDefault(f => File.ReadLines(f).First().Split(',', '-')[0].Trim() == name);
 			prefab = file == null ? null : Resources.Load(Path.ChangeExtension(Path.GetRelativePath(Resources.root, file), null).Replace('\\', '/')) as GameObject;
+		}
+		if (prefab == null && Program.FindType(name) != null)
+		{
+			prefab = PrefabLoader.Load(name, new[] { name }.Concat(lines).ToArray());
 		}
 		if (prefab == null)
 		{

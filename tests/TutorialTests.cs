@@ -466,10 +466,9 @@ public class TutorialTests : GameTest
 	[Fact]
 	public void CursorPlayTapShowsAndAnimatesTheTapAndDisablingResetsIt()
 	{
-		GameObject cursor = new GameObject("cursor", typeof(Animation));
-		MeshRenderer arrow = Child(cursor, "Cylinder002").AddComponent<MeshRenderer>();
-		arrow.material = new Material(Shader.Find("Unlit/Transparent"));
-		CursorAnimate tap = cursor.AddComponent<CursorAnimate>();
+		GameObject cursor = UnityEngine.Object.Instantiate(Resources.Load("Effects/CursorAnimate")) as GameObject;
+		MeshRenderer arrow = cursor.GetComponentInChildren<MeshRenderer>(true);
+		CursorAnimate tap = cursor.GetComponent<CursorAnimate>();
 		Assert.False(cursor.activeSelf);
 
 		tap.PlayTap();
