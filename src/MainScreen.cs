@@ -98,6 +98,7 @@ public class MainScreen : UIMenu
 	public void ShowCampaignMapAndSwitchToZone(int zoneId)
 	{
 		campaignZone = zoneId;
+		ShowCampaignMap();
 	}
 
 	public void StartSelectionUnits()

@@ -369,7 +369,7 @@ public class BuildingsTests : GameTest
 	[Fact]
 	public void CompleteCampaignSwitchesTheCampaignMapToTheZone()
 	{
-		new GameObject("MainScreen").AddComponent<MainScreen>();
+		MainScreen.Show();
 		BuildingUnlockSlotPopup.Show(2, Refresh);
 		Host.Frame();
 		Assert.Contains("\"or\"\n[button complete] \"Complete campaign\"", Shown());
@@ -377,6 +377,7 @@ public class BuildingsTests : GameTest
 		Click("complete");
 
 		Assert.Equal(2, MainScreen.instance.campaignZone);
+		Assert.True(MainScreen.instance.campaignMap.activeSelf);
 		Assert.DoesNotContain("Complete campaign", Shown());
 	}
 
