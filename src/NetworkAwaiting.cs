@@ -221,6 +221,7 @@ public class NetworkAwaiting : MonoBehaviour
         SelectionUnits.instance.UpdateSelectedPowerUps(selectedPowerUpGrid, true);
 
 		Heap.menu = _Menu.NetworkAwait;
+		NetworkMenu.instance.onRoomChanged += UpdateDescription;
 		
 		gameObject.SetActive(true);
 
@@ -257,6 +258,10 @@ public class NetworkAwaiting : MonoBehaviour
 		selectedTankGridScrollView.ResetPosition();
 		mapDescrScrollView.ResetPosition();
 		hintDescrScrollView.ResetPosition();
+	}
+
+	void OnDisable() {
+		NetworkMenu.instance.onRoomChanged -= UpdateDescription;
 	}
 
 	IEnumerator UpdateMapDescrScroll() {

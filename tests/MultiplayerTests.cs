@@ -208,6 +208,15 @@ public class MultiplayerTests : GameTest
 	}
 
 	[Fact]
+	public void TheWaitingScreenDescribesTheRoomsMapOnceItArrives()
+	{
+		SearchDeathmatch();
+		Assert.Contains("\"Crossroads\"", Shown());
+		Assert.Contains("\"Two roads cross in a ruined village.\"", Shown());
+		Assert.Contains("\"Destroy every enemy tank.\"", Shown());
+	}
+
+	[Fact]
 	public void AfterTheDeathmatchWaitTheBattleGoesOnAgainstABot()
 	{
 		SearchDeathmatch();
