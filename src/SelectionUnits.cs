@@ -164,6 +164,10 @@ public class SelectionUnits : UIMenu
 		{
 			Heap.GameMode = _GameMode.none;
 		});
+		if (Heap.currentBattleType == BattleType.Tournament)
+		{
+			NetworkMenu.instance.ReadyToBattle(Heap.selectedSquadTotalPower, MissionType.PvPBaseVsBase, 0);
+		}
 	}
 
 	public void OnBtnClickBack()

@@ -290,6 +290,26 @@ public class MultiplayerTests : GameTest
 		Assert.All(room.players, p => Assert.Equal(_PlayerSide.SideA, p.side));
 		Assert.Equal("Battle#" + room.id, PhotonNetwork.room.name);
 	}
+
+	[Fact]
+	public void BaseVsBaseWaitsInATeamRoomWhoseWaitCanBeCancelled()
+	{
+		Heap.currentMultiPlayerBattleType = MultiPlayerBattleType.BaseVSBase;
+		SelectionUnits.Show();
+		Host.Frame();
+		Click("Fight");
+
+		Assert.True(Host.Until(() => PhotonNetwork.room != null));
+		int id = NetworkMenu.receivedRoom.id;
+		Assert.Equal(4, PhotonNetwork.room.maxPlayers);
+		Assert.Equal((int)MissionType.PvPBaseVsBase, PhotonNetwork.room.customProperties["type"]);
+		Assert.Equal(id, JsonHelper.JsonTo<GameRoom>(Post("TeamPrepare", "{\"user\":" + OPPONENT + ",\"t\":2,\"u\":[31,32],\"a\":0}").Data).id);
+		Host.Frame();
+		Click("buttonCancel");
+		Assert.True(Host.Until(() => !NetworkAwaiting.instance.gameObject.activeSelf));
+		Assert.DoesNotContain("\"Commander\"", Post("GetRoomState", "{\"r\":" + id + "}").Data);
+	}
+
 	[Fact]
 	public void APlayerWhoDropsOutIsDrivenByTheMasterUntilBack()
 	{

@@ -302,14 +302,15 @@ namespace GameServer
 			return Reply.Ok(null);
 		}
 
-		/// <summary>"t" the type, "u" the squad, "a" the ally: a new room where the player and the ally (with all their tanks) are one team.</summary>
+		/// <summary>"t" the type, "u" the squad, "a" the ally: a new room where the player and the ally (with all their tanks) are one team; with no ally (0) the player joins an open room of the type (or a new one) like any other.</summary>
 		private Reply TeamPrepare(JObject request)
 		{
 			JArray units;
 			JObject profile = Account(request, out units);
-			JArray allyUnits;
-			JObject ally = Account(new JObject { { "user", request["a"] } }, out allyUnits);
-			if (profile == null || ally == null || (int)ally["i"] == (int)profile["i"])
+			int allyId = (int?)request["a"] ?? 0;
+			JArray allyUnits = null;
+			JObject ally = allyId == 0 ? null : Account(new JObject { { "user", allyId } }, out allyUnits);
+			if (profile == null || allyId != 0 && (ally == null || allyId == (int)profile["i"]))
 			{
 				return Reply.Error("ERRUSER");
 			}
@@ -318,7 +319,7 @@ namespace GameServer
 			{
 				return Reply.Error("ERRSQUAD");
 			}
-			foreach (int id in new[] { (int)profile["i"], (int)ally["i"] })
+			foreach (int id in new[] { (int)profile["i"], allyId })
 			{
 				JObject old = RoomOf(id);
 				if (old != null && !(bool)old["started"])
@@ -326,7 +327,15 @@ namespace GameServer
 					Leave(old, id);
 				}
 			}
-			JObject room = NewRoom((int?)request["t"] ?? PVP_BASE_VS_BASE, 0);
+			int type = (int?)request["t"] ?? PVP_BASE_VS_BASE;
+			if (ally == null)
+			{
+				entry["side"] = null;
+				JObject open = rooms.FirstOrDefault(r => (bool)r["open"] && (int)r["type"] == type) ?? NewRoom(type, 0);
+				Join(open, entry);
+				return Reply.Ok(open);
+			}
+			JObject room = NewRoom(type, 0);
 			Join(room, entry);
 			Join(room, Entry(ally, allyUnits, allyUnits.Select(u => (int)u["i"]), SIDE_A));
 			return Reply.Ok(room);
