@@ -15,8 +15,9 @@ public class RTMPowerUpRenderer : MonoBehaviour
 	public void Set(UserItem item)
 	{
 		this.item = item;
-		PowerUp powerUp = Query.instance.GetPowerUp(item.itemId);
-		icon.spriteName = "powerup_" + item.itemId;
+		int powerUpId = ItemService.Instance.GetItemCustomIdByItemId(item.itemId);
+		PowerUp powerUp = Query.instance.GetPowerUp(powerUpId);
+		icon.spriteName = "powerup_" + powerUpId;
 		nameLabel.text = powerUp != null ? powerUp.name : string.Empty;
 		countLabel.text = item.amount.ToString();
 	}

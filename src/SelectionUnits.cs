@@ -43,7 +43,7 @@ public class SelectionUnits : UIMenu
 	private void SetData()
 	{
 		Heap.selectedUnits = Query.instance.GetHangar().Take(slotsCount).Select(u => u.id).ToList();
-		Heap.selectedPowerUps = Query.instance.userPowerUps.Select(p => new UserItem(Query.instance.CurrentUser.id, p.id, p.power.id, p.num)).ToList();
+		Heap.selectedPowerUps = Query.instance.userPowerUps.Select(p => new UserItem(Query.instance.CurrentUser.id, p.id, ItemService.Instance.items.FirstOrDefault(i => i.Value.customId == p.power.id).Key, p.num)).ToList();
 		gameTypeLabel.text = GetLocaleGameType();
 		UpdateSelectedPowerUps(powerUpGrid, true);
 		Refresh();

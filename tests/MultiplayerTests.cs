@@ -93,7 +93,7 @@ public class MultiplayerTests : GameTest
 	{
 		Heap.GameMode = _GameMode.Multi;
 		Heap.currentBattleType = type;
-		Heap.selectedPowerUps = new List<UserItem> { new UserItem(1001, 1, 1, 6) };
+		Heap.selectedPowerUps = new List<UserItem> { new UserItem(1001, 1, 5, 6) };
 		Heap.CreateResultUsers(2);
 		Heap.FillCurrentUserResult(_PlayerSide.SideA);
 		BattleScene("crossroads");

@@ -295,6 +295,15 @@ public class TutorialTests : GameTest
 	}
 
 	[Fact]
+	public void HasPowerUpsSeesThePowerUpChosenForBattle()
+	{
+		StartAndLoad();
+		SelectionUnits.Show();
+		Assert.Equal(TaskStatus.Success, Run(new HasPowerUps { powerUpId = 1 }));
+		Assert.Contains("(powerup_1)\n\"Repair kit\"\n\"3\"", Shown());
+	}
+
+	[Fact]
 	public void HasVehicleLooksForTheTankByName()
 	{
 		StartAndLoad();
