@@ -114,6 +114,7 @@ public class MainScreen : UIMenu
 	public void ShowCampaignMapAndSwitchToZone(int zoneId)
 	{
 		campaignZone = zoneId;
+		ShowCampaignMap();
 	}
 
 	public void StartSelectionUnits()

@@ -93,7 +93,7 @@ public class MultiplayerTests : GameTest
 	{
 		Heap.GameMode = _GameMode.Multi;
 		Heap.currentBattleType = type;
-		Heap.selectedPowerUps = new List<UserItem> { new UserItem(1001, 1, 1, 6) };
+		Heap.selectedPowerUps = new List<UserItem> { new UserItem(1001, 1, 5, 6) };
 		Heap.CreateResultUsers(2);
 		Heap.FillCurrentUserResult(_PlayerSide.SideA);
 		BattleScene("crossroads");
@@ -208,6 +208,15 @@ public class MultiplayerTests : GameTest
 	}
 
 	[Fact]
+	public void TheWaitingScreenDescribesTheRoomsMapOnceItArrives()
+	{
+		SearchDeathmatch();
+		Assert.Contains("\"Crossroads\"", Shown());
+		Assert.Contains("\"Two roads cross in a ruined village.\"", Shown());
+		Assert.Contains("\"Destroy every enemy tank.\"", Shown());
+	}
+
+	[Fact]
 	public void AfterTheDeathmatchWaitTheBattleGoesOnAgainstABot()
 	{
 		SearchDeathmatch();
@@ -281,6 +290,26 @@ public class MultiplayerTests : GameTest
 		Assert.All(room.players, p => Assert.Equal(_PlayerSide.SideA, p.side));
 		Assert.Equal("Battle#" + room.id, PhotonNetwork.room.name);
 	}
+
+	[Fact]
+	public void BaseVsBaseWaitsInATeamRoomWhoseWaitCanBeCancelled()
+	{
+		Heap.currentMultiPlayerBattleType = MultiPlayerBattleType.BaseVSBase;
+		SelectionUnits.Show();
+		Host.Frame();
+		Click("Fight");
+
+		Assert.True(Host.Until(() => PhotonNetwork.room != null));
+		int id = NetworkMenu.receivedRoom.id;
+		Assert.Equal(4, PhotonNetwork.room.maxPlayers);
+		Assert.Equal((int)MissionType.PvPBaseVsBase, PhotonNetwork.room.customProperties["type"]);
+		Assert.Equal(id, JsonHelper.JsonTo<GameRoom>(Post("TeamPrepare", "{\"user\":" + OPPONENT + ",\"t\":2,\"u\":[31,32],\"a\":0}").Data).id);
+		Host.Frame();
+		Click("buttonCancel");
+		Assert.True(Host.Until(() => !NetworkAwaiting.instance.gameObject.activeSelf));
+		Assert.DoesNotContain("\"Commander\"", Post("GetRoomState", "{\"r\":" + id + "}").Data);
+	}
+
 	[Fact]
 	public void APlayerWhoDropsOutIsDrivenByTheMasterUntilBack()
 	{
