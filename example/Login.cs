@@ -23,6 +23,7 @@ static class Login
 			Console.WriteLine("Login failed: " + failure);
 			return false;
 		}
+		Host.Frame();
 		User user = Query.instance.CurrentUser;
 		Console.WriteLine("Logged in: " + user.name + ", level " + user.level + ", money " + user.money + ", gold " + user.gold);
 		return true;
