@@ -65,7 +65,7 @@ public class CrewsTests : GameTest
 		JObject state = Ask("LoadUser");
 		Assert.Equal(5, (int)state["units"][0]["u"]);
 		Assert.Equal(22000, (int)state["user"]["money"]);
-		Assert.Equal(0, (int)state["items"][2]["amount"]);
+		Assert.Equal(0, Load().userItems.Single(i => i.itemId == 4).amount);
 	}
 
 	[Fact]

@@ -100,7 +100,7 @@ namespace GameServer
 				else
 				{
 					JObject item = Find(player["items"], "itemId", c.Key.Split(':')[1]);
-					item["amount"] = (double)item["amount"] - c.Value;
+					item["amount"] = (int)item["amount"] - (int)c.Value;
 				}
 			}
 			user["gold"] = (int)user["gold"] - gold;
