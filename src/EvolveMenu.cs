@@ -130,7 +130,10 @@ public class EvolveMenu : UIMenu
     /// </summary>
     void OnResourcesChanged()
     {
-        UpdateCurrentUnitRequirements(nextSelectedUnit, currentUnit.unit);
+        if (nextSelectedUnit != null)
+        {
+            UpdateCurrentUnitRequirements(nextSelectedUnit, currentUnit.unit);
+        }
     }
 
 	private void PreInit(Tanks.HangarUnit hangarUnit)
@@ -221,7 +224,7 @@ public class EvolveMenu : UIMenu
         {
             ChangeModification();
         }
-        else
+        else if (nextSelectedUnit != null)
         {
             ChangeTier(nextSelectedUnit);
         }

@@ -107,6 +107,11 @@ public class CrewsTests : GameTest
 		JObject state = Ask("LoadUser");
 		Assert.Equal(7, (int)state["units"][1]["u"]);
 		Assert.Equal(19000, (int)state["user"]["money"]);
+
+		// Panther is at the top tier: no offer, so nothing to improve to or to count again.
+		Host.Invoke(UnityEngine.Object.FindObjectOfType<EvolveMenu>(), "OnBtnClickImprove");
+		Query.instance.MoneyChanged();
+		Assert.Null(UnityEngine.Object.FindObjectOfType<ActionScreen>());
 	}
 
 	[Fact]
