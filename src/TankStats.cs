@@ -160,9 +160,6 @@ public static class TankStats
 		return tank.extra_shell_type.range;
 	}
 
-	/// <summary>Ranges are kept in cells; the longest gun reaches 10.</summary>
-	private const float MaxRange = 10f;
-
 	/// <summary>
 	/// Shots a minute, raised by the bonus (0.1 for 10 percent).
 	/// </summary>
@@ -172,11 +169,11 @@ public static class TankStats
 	}
 
 	/// <summary>
-	/// The hit chance in percent at a distance in cells: max accuracy close by, min at MaxRange.
+	/// The hit chance in percent, by the hangar's rule at any distance.
 	/// </summary>
 	public static float GetAccuracy(float distance, float minAccuracy, float maxAccuracy)
 	{
-		return Mathf.RoundToInt(Mathf.Lerp(maxAccuracy, minAccuracy, distance / MaxRange) * 100f);
+		return HangarTankStats.GetAccuracy(minAccuracy, maxAccuracy);
 	}
 
 	/// <summary>

@@ -478,18 +478,21 @@ public class BuildingsTests : GameTest
 		Assert.Contains("(bonus_parts)\n(resource_process)", Shown());
 	}
 
-	[Fact]
-	public void UpgradeForGoldScreenPricesTheMissingPartsAndShowsTheIncrement()
+	[Theory]
+	[InlineData(1, UpgradeType.range, "\"Range +15\"\n[button upgrade] \"Upgrade for gold:\"\n\"1\"")]
+	[InlineData(1, UpgradeType.minAccuracy, "\"Accuracy +6.9%\"\n[button upgrade] \"Upgrade for gold:\"\n\"5\"")]
+	[InlineData(2, UpgradeType.speed, "\"Speed +3\"\n[button upgrade] \"Upgrade for gold:\"\n\"14\"")]
+	public void UpgradeForGoldScreenPricesTheMissingPartsAndShowsTheIncrement(int unit, UpgradeType type, string shown)
 	{
 		bool used = false;
-		UpgradeForGoldScreen.Show(Query.instance.Units.Find(u => u.id == 1), UpgradeType.range, () => used = true);
+		UpgradeForGoldScreen.Show(Query.instance.Units.Find(u => u.id == unit), type, () => used = true);
 		Host.Frame();
-		Assert.Contains("\"Range +15\"\n[button upgrade] \"Upgrade for gold:\"\n\"1\"", Shown());
+		Assert.Contains(shown, Shown());
 
 		Click("upgrade");
 
 		Assert.True(used);
-		Assert.DoesNotContain("Range", Shown());
+		Assert.DoesNotContain("Upgrade for gold", Shown());
 	}
 
 	[Fact]
