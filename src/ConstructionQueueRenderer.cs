@@ -95,13 +95,14 @@ public class ConstructionQueueRenderer : MonoBehaviour
 		if (!(building == null) && !(fxUpdateTime < 1f))
 		{
 			fxUpdateTime -= 1f;
-			labelTime.text = BuildingHelper.FormatTime(building.SecondsLeftToNextLevel() * 1000.0);
-			progress.UpdateProgress(1f - (float)building.SecondsLeftToNextLevel() / (float)(building.GetBuildingNextLevel().buildingTime * 60.0));
 			if (!building.IsUnderConstruction())
 			{
 				// When construction ends the row clears itself and hides.
 				SetData(null);
+				return;
 			}
+			labelTime.text = BuildingHelper.FormatTime(building.SecondsLeftToNextLevel() * 1000.0);
+			progress.UpdateProgress(1f - (float)building.SecondsLeftToNextLevel() / (float)(building.GetBuildingNextLevel().buildingTime * 60.0));
 		}
 	}
 

@@ -433,6 +433,20 @@ public class BuildingsTests : GameTest
 	}
 
 	[Fact]
+	public void AQueueRowHidesWhenItsBuildingReachesTheTopLevel()
+	{
+		Build(1, BuildingType.HeadQuarters);
+		ConstructionQueueRenderer row = Add<ConstructionQueueRenderer>("GUI/elements/buildings/ConstructionQueueRenderer");
+		row.SetData(Building(1));
+		string result = "none";
+		Query.instance.Accelerate(Building(1), r => result = r);
+		Until(() => result == null);
+		Host.Seconds(1.1f);
+
+		Assert.False(row.gameObject.activeSelf);
+	}
+
+	[Fact]
 	public void MapTileOfACampaignZoneShowsTheZoneAndItsLevel()
 	{
 		int zone = 0;
