@@ -11,7 +11,7 @@ public class UserUnitConverter : AbstractJsonConverter
 
 	/// <summary>
 	/// "u" is the catalogue tank, "up" the upgrade levels, "c" the crew in it (0 for none),
-	/// "s" and "es" its shell and extra shell (0 for none).
+	/// "s" and "es" its shell and extra shell (0 for none), "esn" the number of extra shells.
 	/// </summary>
 	public override object ReadJson(Type type, Dictionary<string, object> values)
 	{
@@ -24,7 +24,7 @@ public class UserUnitConverter : AbstractJsonConverter
 		result.crew     = (int)SafeCastInt(values, "c", 0);
 		result.shell    = (int)SafeCastInt(values, "s", 0);
 		result.extraShell = (int)SafeCastInt(values, "es", 0);
-		result.extra_shell_num = (int)SafeCastInt(values, "es", 0);
+		result.extra_shell_num = (int)SafeCastInt(values, "esn", 0);
 		return result;
 	}
 }

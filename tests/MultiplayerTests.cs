@@ -221,6 +221,8 @@ public class MultiplayerTests : GameTest
 		Assert.Equal(-2002, bot.user.ID);
 		Assert.Equal("Rival", bot.user.Name);
 		Assert.Equal("M4 Sherman", Heap.enemyUnits.Single().unit.name);
+		Assert.Equal("HE", Heap.enemyUnits.Single().extra_shell_type.name);
+		Assert.Equal(5, bot.units.Single().extraShells);
 		Assert.NotNull(Heap.enemyUnits.Single().crew);
 		Assert.Equal("Rival", Query.instance.usersResult[1].user.Name);
 	}
