@@ -29,7 +29,7 @@ public class LogInfoMenu : UIMenu
 			UILabel label = NGUITools.AddChild(unitsTable.gameObject, labelPrefab.gameObject).GetComponent<UILabel>();
 			label.text = string.Format(Localization.Get("logInfoMenu.unit"), unit.Value2.name, unit.Value1);
 			LogMenuTierRenderer tier = NGUITools.AddChild(unitsTable.gameObject, tierPrefab.gameObject).GetComponent<LogMenuTierRenderer>();
-			tier.SetData((TankType)unit.Value2.type, unit.Value2.tier, unit.Value3);
+			tier.SetData((TankType)unit.Value2.type, unit.Value2.tier, unit.Value2.premium);
 		}
 		unitsTable.Reposition();
 		background.height = rowHeight * (units.Count + 1);

@@ -34,7 +34,7 @@ public class LogMenu : UIMenu
 			{
 				DefaultUnit tank = Query.instance.GetDefaultUnit(unit.unit);
 				LogMenuTierRenderer tier = NGUITools.AddChild(logTable.gameObject, tierPrefab.gameObject).GetComponent<LogMenuTierRenderer>();
-				tier.SetData((TankType)tank.type, tank.tier, unit.GetUpgradesSet());
+				tier.SetData((TankType)tank.type, tank.tier, tank.premium);
 			}
 		}
 		emptyLabel.gameObject.SetActive(logs.Count == 0);

@@ -133,14 +133,17 @@ public class ArenaTests : GameTest
 	[Fact]
 	public void OpponentInfoListsTheirTanksAndOnlyOneStaysOpen()
 	{
+		Player.battleTime = 0;
 		RatingMenu menu = Open();
+		Click("rescanButtonContainer");
+		Until("New opponents found");
+
+		Click(UIPrinter.FindButton(Opponent(menu, 1).gameObject, "btnInfo"));
+		Assert.Contains("\"3\"\n\"Zhukov\"\n\"Red Guard\"\n\"12\"\n\"1000\"\n\"IS-2: power 520\"\n\"II\"\n\"Heavy tank\"\n(tier_03)\n\"Tiger: power 480\"\n\"II\"\n\"Heavy tank\"\n(tier_01)", Shown());
 
 		Click(UIPrinter.FindButton(Opponent(menu, 2).gameObject, "btnInfo"));
-		Assert.Contains("\"6\"\n\"Patton\"\n\"Third Army\"\n\"9\"\n\"540\"\n\"M4 Sherman: power 210\"\n\"I\"\n\"Medium tank\"\n(tier_02)\n\"IS-2: power 330\"\n\"II\"\n\"Heavy tank\"\n(tier_02)", Shown());
-
-		Click(UIPrinter.FindButton(Opponent(menu, 0).gameObject, "btnInfo"));
 		Assert.Contains("\"Konev\"", Shown());
-		Assert.DoesNotContain("Patton: ", Shown());
+		Assert.DoesNotContain("IS-2: power 520", Shown());
 		Assert.Single(UnityEngine.Object.FindObjectsOfType<RatingOpponentInfo>());
 	}
 
@@ -183,7 +186,7 @@ public class ArenaTests : GameTest
 		Click("btnLog");
 		Until("attacked you");
 
-		Assert.Contains("\"Konev attacked you 3h ago: your defenders held\"\n\"I\"\n\"Medium tank\"\n(tier_01)\n\"I\"\n\"Medium tank\"\n(tier_02)\n"
+		Assert.Contains("\"Konev attacked you 3h ago: your defenders held\"\n\"I\"\n\"Medium tank\"\n(tier_01)\n\"I\"\n\"Medium tank\"\n(tier_01)\n"
 			+ "\"Montgomery attacked you 20h ago and won: your place is now 12\"\n\"I\"\n\"Medium tank\"\n(tier_01)", Shown());
 		Assert.DoesNotContain("No attacks yet", Shown());
 		Assert.Equal(0, Heap.newLogsCount);

@@ -12,10 +12,10 @@ namespace Tanks
 		public int power;
 		public int crew;
 
-		/// <summary>The level that all of the tank's upgrades have reached.</summary>
+		/// <summary>The upgrade levels the tank has taken in all, as HangarUnit counts them.</summary>
 		public int GetUpgradesSet()
 		{
-			return upgrades.Length == 0 ? 0 : System.Linq.Enumerable.Min(upgrades);
+			return System.Linq.Enumerable.Sum(upgrades);
 		}
 		public int shell;
 		public int extraShell;
