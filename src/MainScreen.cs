@@ -84,6 +84,7 @@ public class MainScreen : UIMenu
 		Heap.currentMapName = mission.name;
 		Heap.selectedUnits = new List<int>(Query.instance.CurrentUser.battleSquad);
 		Heap.selectedSquadTotalPower = Heap.selectedUnits.Sum(id => Query.instance.GetHangarUnitByID(id).power);
+		Heap.selectedPowerUps = new List<UserItem>();
 		ActionScreen.Show(Localization.Get("WAIT"));
 		FightService.Instance.StartBattle(Heap.selectedUnits, opponent.userProfile.id, 0, null, delegate
 		{
