@@ -9,11 +9,8 @@ public class HasShopOrder : Conditional
     public string orderId;
     public int count;
 
-    /// <summary>
-    /// Always fails, whatever orderId and count are set to.
-    /// </summary>
     public override TaskStatus OnUpdate()
     {
-        return TaskStatus.Failure;
+        return Query.instance.GetBlindBuyOrdersCount(this.orderId) >= this.count ? TaskStatus.Success : TaskStatus.Failure;
     }
 }

@@ -85,6 +85,12 @@ public class MainScreen : UIMenu
 		Heap.selectedUnits = new List<int>(Query.instance.CurrentUser.battleSquad);
 		Heap.selectedSquadTotalPower = Heap.selectedUnits.Sum(id => Query.instance.GetHangarUnitByID(id).power);
 		Heap.selectedPowerUps = new List<UserItem>();
+		Heap.CreateResultUsers(2);
+		Heap.FillCurrentUserResult(Heap.side);
+		UserBattleResult.UserInfo rival = Query.instance.usersResult[1].user;
+		rival.ID = opponent.userProfile.id;
+		rival.Name = opponent.userProfile.name;
+		rival.Level = opponent.userProfile.level;
 		ActionScreen.Show(Localization.Get("WAIT"));
 		FightService.Instance.StartBattle(Heap.selectedUnits, opponent.userProfile.id, 0, null, delegate
 		{

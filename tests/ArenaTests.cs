@@ -124,6 +124,7 @@ public class ArenaTests : GameTest
 		Assert.Equal(_GameMode.Single, Heap.GameMode);
 		Assert.Equal(new[] { 1, 2 }, Heap.selectedUnits);
 		Assert.Contains("\"Destroy the defenders of the place you attack.\"", Shown());
+		Until("\"Commander, level 5\\nKonev, level 7\"");
 		Assert.False(RTMScreen.instance.powerUpContainer.activeSelf);
 		JObject user = ServerUser();
 		Assert.Equal(5, (int)user["battlesCount"]);
@@ -131,8 +132,7 @@ public class ArenaTests : GameTest
 
 		new GameObject("MainScreen").AddComponent<MainScreen>().transform.parent = UnityEngine.Object.FindObjectOfType<UIRoot>().transform;
 		MainScreen.instance.ShowRatingMenu();
-		Until("Konev");
-		Assert.Contains("\"0/5\"", Shown());
+		Until("\"0/5\"");
 		Click(Opponent(UnityEngine.Object.FindObjectOfType<RatingMenu>(), 0).btnFight);
 		Assert.Contains("Restore today's battles for gold?", Shown());
 	}

@@ -310,7 +310,8 @@ public class TutorialTests : GameTest
 		smoke.amount = 0;
 		Assert.Equal(TaskStatus.Failure, Run(new HasPowerUps { powerUpId = 2 }));
 
-		Assert.Equal(TaskStatus.Failure, Run(new HasShopOrder { orderId = "basic_tank_1", count = 0 }));
+		Assert.Equal(TaskStatus.Success, Run(new HasShopOrder { orderId = "order_tank_3", count = 1 }));
+		Assert.Equal(TaskStatus.Failure, Run(new HasShopOrder { orderId = "order_tank_3", count = 2 }));
 	}
 
 	[Fact]
