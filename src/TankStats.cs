@@ -3,7 +3,8 @@ using Tanks;
 using UnityEngine;
 
 /// <summary>
-/// A tank's figures from its catalogue tank and shells. The four summary stats run from 0 to 100.
+/// A tank's figures from its catalogue tank and shells; a player's tank's speed, range, view and
+/// accuracy with its upgrades. The four summary stats run from 0 to 100.
 /// </summary>
 public static class TankStats
 {
@@ -75,24 +76,32 @@ public static class TankStats
 		return tank.unit.rate;
 	}
 
+	/// <summary>
+	/// The tank's upgrade levels of the stat times the stat's gain a level.
+	/// </summary>
+	private static float GetUpgradeGain(HangarUnit tank, UpgradeType type)
+	{
+		return tank.upgradesSet[(int)type] * Query.instance.UpgradeGet((int)tank.unit.type, tank.unit.tier).increments[(int)type];
+	}
+
 	public static float GetMinAccuracy(HangarUnit tank)
 	{
-		return tank.unit.min_accuracy;
+		return tank.unit.min_accuracy + GetUpgradeGain(tank, UpgradeType.minAccuracy);
 	}
 
 	public static float GetMaxAccuracy(HangarUnit tank)
 	{
-		return tank.unit.max_accuracy;
+		return tank.unit.max_accuracy + GetUpgradeGain(tank, UpgradeType.maxAccuracy);
 	}
 
 	public static float GetVisibilityRadius(HangarUnit tank)
 	{
-		return tank.unit.visiblityRadius;
+		return tank.unit.visiblityRadius + GetUpgradeGain(tank, UpgradeType.visibilityRadius);
 	}
 
 	public static float GetSpeed(HangarUnit tank)
 	{
-		return tank.unit.speed;
+		return tank.unit.speed + GetUpgradeGain(tank, UpgradeType.speed);
 	}
 
 	public static float GetFrontArmor(HangarUnit tank)
@@ -152,12 +161,12 @@ public static class TankStats
 
 	public static float GetPrimaryRange(HangarUnit tank)
 	{
-		return tank.shell_type.range;
+		return tank.shell_type.range + GetUpgradeGain(tank, UpgradeType.range);
 	}
 
 	public static float GetSecondaryRange(HangarUnit tank)
 	{
-		return tank.extra_shell_type.range;
+		return tank.extra_shell_type.range + GetUpgradeGain(tank, UpgradeType.range);
 	}
 
 	/// <summary>

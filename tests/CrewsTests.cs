@@ -330,6 +330,17 @@ public class CrewsTests : GameTest
 		Assert.Equal("55 / 45 / 20", stats.armor.text);
 	}
 
+	[Fact]
+	public void HangarTankStatsAddTheTanksUpgradeGains()
+	{
+		HangarTankStats stats = Add<HangarTankStats>("GUI/popups/hangar/HangarTankStats");
+		stats.SetTank(Unit(2));
+		Assert.Equal("301 7.5", stats.rangePrimary.text + " " + stats.view.text);
+		Unit(2).upgradesSet = new int[5];
+		stats.SetTank(Unit(2));
+		Assert.Equal("300 7", stats.rangePrimary.text + " " + stats.view.text);
+	}
+
 	[Theory]
 	[InlineData(1, "T-34", true)]
 	[InlineData(2, "Old Bessie", false)]

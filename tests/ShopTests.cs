@@ -175,6 +175,28 @@ public class ShopTests : GameTest
 	}
 
 	[Fact]
+	public void ACrewHiredForGoldStartsAtItsTiersFirstLevel()
+	{
+		bool bought = false;
+		BlindBuyService.Instance.BuyCrew("crew_veteran_1", () => bought = true);
+		Assert.True(Host.Until(() => bought));
+		CrewInfoScreen.Show(Query.instance.userCrews.Last());
+		Host.Frame();
+		Assert.Equal("1", UnityEngine.Object.FindObjectOfType<CrewInfoScreen>().crewInfo.levelLabel.text);
+	}
+
+	[Fact]
+	public void AnOrderedTankShowsItsUpgradeForGold()
+	{
+		bool bought = false;
+		BlindBuyService.Instance.PurchaseBlindBuy("order_tank_3", string.Empty, () => bought = true);
+		Assert.True(Host.Until(() => bought));
+		UpgradeForGoldScreen.Show(Load().Units.Last(), UpgradeType.minAccuracy);
+		Host.Frame();
+		Assert.Contains("[button upgrade] \"Upgrade for gold:\"", Shown());
+	}
+
+	[Fact]
 	public void BuyingACrewChecksTheLimitThePriceShownAndTheMoney()
 	{
 		ShopMenu shop = OpenShop("filterButtonCrews");

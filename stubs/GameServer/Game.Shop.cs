@@ -78,7 +78,7 @@ namespace GameServer
 				{ "i", NextId(Mine("units"), "i") },
 				{ "u", tank["id"] },
 				{ "n", string.Empty },
-				{ "up", upgrades ?? new JArray(0, 0, 0) },
+				{ "up", upgrades ?? new JArray(0, 0, 0, 0, 0) },
 				{ "p", tank["cost"] ?? 0 },
 				{ "c", 0 },
 			};
@@ -93,7 +93,7 @@ namespace GameServer
 				{ "i", NextId(Mine("crews"), "i") },
 				{ "c", config["id"] },
 				{ "n", config["name"] },
-				{ "l", 1 },
+				{ "l", ((int)config["tier"] - 1) * 10 + 1 },
 				{ "t", config["tier"] },
 				{ "s", config["side"] },
 			};
