@@ -12,7 +12,7 @@ using UnityEngine;
 /// </summary>
 static class Scene
 {
-	/// <summary>The UI Root of a scene: the main one (the start, also for Login) with its screens and the narrator window, a map's with the battle HUD and the AI.</summary>
+	/// <summary>The UI Root of a scene: the main one (the start, also for Login) with its screens, the narrator window and the base's scroll view, a map's with the battle HUD and the AI.</summary>
 	public static void Build(string name)
 	{
 		GameObject root = new GameObject("UI Root");
@@ -27,6 +27,9 @@ static class Scene
 		UIMenu.Create<UIRoot, TopMenu>("GUI/TopMenu");
 		UIMenu.Create<UIRoot, MainScreen>("GUI/MainScreen");
 		NGUITools.AddChild(root, Resources.Load("GUI/Tutorial/TutorialMenu") as GameObject).name = "TutorialMenu";
+		GameObject mainBase = new GameObject("MainBase", typeof(UIScrollView));
+		mainBase.transform.parent = root.transform;
+		mainBase.AddComponent<TutorialElement>().id = "MainBase_ScrollView";
 	}
 
 	/// <summary>

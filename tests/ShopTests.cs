@@ -401,6 +401,17 @@ public class ShopTests : GameTest
 	}
 
 	[Fact]
+	public void EveryCatalogueItemShowsItsNameTitleAndDescription()
+	{
+		foreach (int id in ItemService.Instance.items.Keys)
+		{
+			ComponentShopPurchaseConfirmationPopup.Show(new UserMarket { itemId = id, count = 1, money = 100 }, null);
+			Host.Frame();
+			Assert.DoesNotContain("\"item.", Shown());
+		}
+	}
+
+	[Fact]
 	public void BlindBuyServiceBuysByIdentAndTheCrewPriceGrowsWithTheDaysAttempts()
 	{
 		BlindBuy.Result result = null;
