@@ -1009,9 +1009,10 @@ public class NetworkMenu : Photon.MonoBehaviour
 	{
 		tryReconnectInBattle = false;
 
-		// No disconnect handling while waiting in the menu. Only the server room is left further
-		// down.
+		// While waiting in the menu the waiting screen is closed as cancelled; the server room is
+		// left further down.
 		if (Heap.menu == _Menu.NetworkAwait) { 
+			Heap.resetPvP = true;
 		} else if (Heap.menu == _Menu.Battle
 		           && Heap.GameMode == _GameMode.Multi
 		           && !disconnectedFromPhoton) {

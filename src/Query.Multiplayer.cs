@@ -156,6 +156,7 @@ public partial class Query
 	public void LeaveGame(int userId, bool started)
 	{
 		Heap.awaitingPlayers = false;
+		NetworkMenu.instance.StopCoroutines();
 		FightService.Instance.LeaveRoom(roomID, started);
 	}
 

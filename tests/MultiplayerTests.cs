@@ -208,6 +208,19 @@ public class MultiplayerTests : GameTest
 	}
 
 	[Fact]
+	public void ACancelledSearchStopsPollingForARoom()
+	{
+		SearchDeathmatch();
+		Click("buttonCancel");
+		bool polled = false;
+		Application.LogCallback listen = delegate(string text, string trace, LogType type) { polled |= text == "Find others"; };
+		Application.logMessageReceived += listen;
+		Host.Seconds(4f);
+		Application.logMessageReceived -= listen;
+		Assert.False(polled);
+	}
+
+	[Fact]
 	public void TheWaitingScreenDescribesTheRoomsMapOnceItArrives()
 	{
 		SearchDeathmatch();
@@ -310,6 +323,24 @@ public class MultiplayerTests : GameTest
 		Click("buttonCancel");
 		Assert.True(Host.Until(() => !NetworkAwaiting.instance.gameObject.activeSelf));
 		Assert.DoesNotContain("\"Commander\"", Post("GetRoomState", "{\"r\":" + id + "}").Data);
+	}
+
+	[Fact]
+	public void ATeamSearchThatFindsNobodyClosesItsWaitAfterTheLastRetry()
+	{
+		Heap.GameMode = _GameMode.Multi;
+		NetworkMenu.instance.ConnectToPhoton();
+		Assert.True(Host.Until(() => PhotonNetwork.insideLobby));
+		Heap.currentMultiPlayerBattleType = MultiPlayerBattleType.ControlPoints;
+		SelectionUnits.Show();
+		Host.Frame();
+		Click("Fight");
+		Assert.True(Host.Until(() => PhotonNetwork.room != null));
+		typeof(NetworkMenu).GetField("tryRNDGameCount", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(NetworkMenu.instance, 4);
+
+		Host.Seconds(NetworkMenu.GetMaxAwaitingTime());
+		Assert.True(Host.Until(() => !NetworkAwaiting.instance.gameObject.activeSelf));
+		Assert.Equal(_GameMode.none, Heap.GameMode);
 	}
 
 	[Fact]
