@@ -176,6 +176,7 @@ public class NetworkMenu : Photon.MonoBehaviour
 			ConnectToPhoton();
 		}
 		if (PhotonNetwork.networkingPeer.State != PeerState.JoinedLobby) {
+			if (waitForlobby != null) StopCoroutine(waitForlobby);
 			waitForlobby = StartCoroutine(WaitForLobby());
 		}
 	}

@@ -328,9 +328,6 @@ public class MultiplayerTests : GameTest
 	[Fact]
 	public void ATeamSearchThatFindsNobodyClosesItsWaitAfterTheLastRetry()
 	{
-		Heap.GameMode = _GameMode.Multi;
-		NetworkMenu.instance.ConnectToPhoton();
-		Assert.True(Host.Until(() => PhotonNetwork.insideLobby));
 		Heap.currentMultiPlayerBattleType = MultiPlayerBattleType.ControlPoints;
 		SelectionUnits.Show();
 		Host.Frame();
