@@ -71,6 +71,16 @@ public class MultiplayerTests : GameTest
 		Host.Frame();
 	}
 
+	/// <summary>A team search of the type from the squad selection, until its room is entered.</summary>
+	private static void SearchTeam(MultiPlayerBattleType type)
+	{
+		Heap.currentMultiPlayerBattleType = type;
+		SelectionUnits.Show();
+		Host.Frame();
+		Click("Fight");
+		Assert.True(Host.Until(() => PhotonNetwork.room != null));
+	}
+
 	/// <summary>The found deathmatch against the opponent, up to the battle's scene.</summary>
 	private static PhotonPlayer StartDeathmatch()
 	{
@@ -309,12 +319,7 @@ public class MultiplayerTests : GameTest
 	[Fact]
 	public void BaseVsBaseWaitsInATeamRoomWhoseWaitCanBeCancelled()
 	{
-		Heap.currentMultiPlayerBattleType = MultiPlayerBattleType.BaseVSBase;
-		SelectionUnits.Show();
-		Host.Frame();
-		Click("Fight");
-
-		Assert.True(Host.Until(() => PhotonNetwork.room != null));
+		SearchTeam(MultiPlayerBattleType.BaseVSBase);
 		int id = NetworkMenu.receivedRoom.id;
 		Assert.Equal(4, PhotonNetwork.room.maxPlayers);
 		Assert.Equal((int)MissionType.PvPBaseVsBase, PhotonNetwork.room.customProperties["type"]);
@@ -328,11 +333,7 @@ public class MultiplayerTests : GameTest
 	[Fact]
 	public void ATeamSearchThatFindsNobodyClosesItsWaitAfterTheLastRetry()
 	{
-		Heap.currentMultiPlayerBattleType = MultiPlayerBattleType.ControlPoints;
-		SelectionUnits.Show();
-		Host.Frame();
-		Click("Fight");
-		Assert.True(Host.Until(() => PhotonNetwork.room != null));
+		SearchTeam(MultiPlayerBattleType.ControlPoints);
 		typeof(NetworkMenu).GetField("tryRNDGameCount", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(NetworkMenu.instance, 4);
 
 		Host.Seconds(NetworkMenu.GetMaxAwaitingTime());
