@@ -3,8 +3,8 @@ using Tanks;
 using UnityEngine;
 
 /// <summary>
-/// A tank's figures from its catalogue tank and shells; a player's tank's speed, range, view and
-/// accuracy with its upgrades. The four summary stats run from 0 to 100.
+/// A tank's figures from its catalogue tank and shells; a player's tank's speed, range (a range
+/// level's gain is in cells, 30 m each), view and accuracy with its upgrades. The four summary stats run from 0 to 100.
 /// </summary>
 public static class TankStats
 {
@@ -47,7 +47,7 @@ public static class TankStats
 
 	public static double GetAimingStat(HangarUnit tank)
 	{
-		return GetAimingStat(tank.unit);
+		return HangarTankStats.GetAccuracy(GetMinAccuracy(tank), GetMaxAccuracy(tank));
 	}
 
 	/// <summary>
@@ -60,7 +60,7 @@ public static class TankStats
 
 	public static double GetManevStat(HangarUnit tank)
 	{
-		return GetManevStat(tank.unit);
+		return Math.Min(100d, GetSpeed(tank) * 2d);
 	}
 
 	public static int GetMaxHP(HangarUnit tank)
@@ -161,12 +161,12 @@ public static class TankStats
 
 	public static float GetPrimaryRange(HangarUnit tank)
 	{
-		return tank.shell_type.range + GetUpgradeGain(tank, UpgradeType.range);
+		return tank.shell_type.range + GetUpgradeGain(tank, UpgradeType.range) * 30f;
 	}
 
 	public static float GetSecondaryRange(HangarUnit tank)
 	{
-		return tank.extra_shell_type.range + GetUpgradeGain(tank, UpgradeType.range);
+		return tank.extra_shell_type.range + GetUpgradeGain(tank, UpgradeType.range) * 30f;
 	}
 
 	/// <summary>

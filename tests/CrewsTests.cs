@@ -334,8 +334,10 @@ public class CrewsTests : GameTest
 	public void HangarTankStatsAddTheTanksUpgradeGains()
 	{
 		HangarTankStats stats = Add<HangarTankStats>("GUI/popups/hangar/HangarTankStats");
+		stats.SetTank(Unit(1));
+		Assert.Equal("315 265 63.9 64", stats.rangePrimary.text + " " + stats.rangeSecondary.text + " " + stats.accuracy.text + " " + stats.barAiming.labelValue.text);
 		stats.SetTank(Unit(2));
-		Assert.Equal("301 7.5", stats.rangePrimary.text + " " + stats.view.text);
+		Assert.Equal("330 7.5", stats.rangePrimary.text + " " + stats.view.text);
 		Unit(2).upgradesSet = new int[5];
 		stats.SetTank(Unit(2));
 		Assert.Equal("300 7", stats.rangePrimary.text + " " + stats.view.text);
