@@ -303,7 +303,7 @@ public class BuildingFinishUpgradePopup : UIMenu {
 			               + " " + Localization.Get(BuildingHelper.GetBuildingBonusByBuildingType(building.type).ToString()));
 			
 			// Forces an immediate refresh of the bars instead of waiting for the next timer tick.
-			Update();
+			UpdateTimeAndProduction();
 		}
 		else
 		{

@@ -226,7 +226,7 @@ public class BuildingUpgradePopup : UIMenu
 		if (result == null)
 		{
 			FastPopup.Show(Localization.Get("COLLECTED") + " " + collectedResources + " " + Localization.Get(BuildingHelper.GetBuildingBonusByBuildingType(building.type).ToString()), string.Empty, null, null, null, 0.5f);
-			Update();
+			UpdateProduction();
 		}
 		else
 		{

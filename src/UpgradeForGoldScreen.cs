@@ -60,7 +60,7 @@ public class UpgradeForGoldScreen : UIMenu
         if(onUse != null)
         {
             onUse();
-            Close();
         }
+        Close();
     }
 }
