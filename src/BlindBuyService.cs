@@ -34,12 +34,12 @@ public class BlindBuyService : AbstractService
     {
       Tanks.BlindBuy blindBuyByIdent = Query.instance.GetBlindBuyByIdent(ident);
       Tanks.HangarUnit tank = (Tanks.HangarUnit) null;
-      if (receivedData.tank != null)
+      if (receivedData != null && receivedData.tank != null)
       {
         tank = Query.instance.UnitConvert(receivedData.tank);
         this.OnTankPurchased(blindBuyByIdent, tank);
       }
-      if (receivedData.crew != null)
+      if (receivedData != null && receivedData.crew != null)
       {
         double num = 1.0;
         bool purshasedWithTank = false;
@@ -60,7 +60,7 @@ public class BlindBuyService : AbstractService
         this.OnCrewPurchased(receivedData.crew, blindBuyByIdent, (int) Math.Ceiling((double) blindBuyByIdent.gold * num), Instance.GetCrewBlindBuyMoneyPrice(blindBuyByIdent, Query.instance.CurrentUser.GetBlindByAttemts()), receivedData.tank != null, purshasedWithTank);
       }
       // Both the tank and the crew are already in Units and userCrews before they are linked here.
-      if (receivedData.tank != null && receivedData.crew != null)
+      if (receivedData != null && receivedData.tank != null && receivedData.crew != null)
         Query.instance.AssignCrewInTank(tank, receivedData.crew);
       // onComplete always runs before onPurchase.
       if (onComplete != null)
@@ -144,7 +144,7 @@ public class BlindBuyService : AbstractService
     NetworkHelper.SendReceiveData<Tanks.BlindBuy.Result>("PurchaseBlindBuy", JsonHelper.ToJson<Dictionary<string, string>>(dictionary), (Action<Tanks.BlindBuy.Result, string>)((receivedData, str) =>
     {
       Tanks.BlindBuy blindBuyByIdent = Query.instance.GetBlindBuyByIdent(ident);
-      if (receivedData.crew != null)
+      if (receivedData != null && receivedData.crew != null)
       {
         double num = 1.0;
         Tanks.UserAction userActionByIdent = Query.instance.GetUserActionByIdent(blindBuyByIdent.ident);

@@ -19,6 +19,9 @@ public class PurchasedBeginnerPack : MonoBehaviour
         var beginnerOffer = offers.Find(offer => offer.name == PaymentManager.BEGINNER);
        
         UIUtility.ClearUIGridOrTable(bonusGrid.transform);
+        // Without a beginner offer there is nothing to list, so the grid stays empty.
+        if (beginnerOffer == null)
+            return;
 
         // Gold shown is base plus bonus; for example 500 goods and 100 bonus give 600.
         int goldSum = (int)beginnerOffer.goodsNum + (int)beginnerOffer.goodsBonus;

@@ -108,6 +108,7 @@ public class ShopTankRenderer: MonoBehaviour {
         }
         else
         {
+            this.discountData = null;
             SetPrice(unit, bought, user);
         }
 
@@ -122,7 +123,7 @@ public class ShopTankRenderer: MonoBehaviour {
             TweenEventByState tween = TweenEventByState.Begin(timeDiscountContainer, 5, delegate
             {
                 labelDiscountTime.gameObject.SetActive(true);
-                TweenAlpha.Begin(labelDiscountTime.gameObject, 1f, 0f);
+                TweenAlpha.Begin(labelDiscountTime.gameObject, 1f, 1f);
                 return;
             }, delegate
             {
