@@ -93,16 +93,16 @@ public class ClanProfileInfoContainerRenderer : MonoBehaviour
                 GameObject go = NGUITools.AddChild(gridClanPlayers, clanMemberPrefab);
                 ClanProfileClanMemberRenderer clanProfileClanMemberRenderer = go.GetComponent<ClanProfileClanMemberRenderer>();
                 clanProfileClanMemberRenderer.SetData(member, clanMembers.Length, actionsEnabled, OnKickMember, onLeaveClan, null, delegate {
-                    // Each expand toggles the previous renderer first, then the tapped one.
-                    // Re-laying out the grid is needed because renderer heights change when
-                    // expanded.
-                    if (lastClanMemberRenderer != null) {
+                    // Each expand collapses the previously expanded renderer first, then toggles
+                    // the tapped one. Re-laying out the grid is needed because renderer heights
+                    // change when expanded.
+                    if (lastClanMemberRenderer != null && lastClanMemberRenderer != clanProfileClanMemberRenderer) {
                         lastClanMemberRenderer.Expand();
                     }
 
                     clanProfileClanMemberRenderer.Expand();
                     RepositeGrid();
-                    lastClanMemberRenderer = clanProfileClanMemberRenderer;
+                    lastClanMemberRenderer = clanProfileClanMemberRenderer.actions.activeSelf ? clanProfileClanMemberRenderer : null;
                 }, onChangeClanOwner);
             }
             RepositeGrid();

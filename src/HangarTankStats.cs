@@ -26,10 +26,9 @@ public class HangarTankStats : MonoBehaviour {
 	public ProgressBar barMovement;
 	
 	/// <summary>
-	/// Static, so every HangarTankStats instance shares one tank and SetTank on any of them rebinds
-	/// all.
+	/// Each panel follows its own tank.
 	/// </summary>
-	private static HangarUnit tank;
+	private HangarUnit tank;
 
 	void OnDestroy() {
 		SetTank (null);

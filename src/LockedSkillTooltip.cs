@@ -55,6 +55,8 @@ public class LockedSkillTooltip : UIMenu
         {
             // For non-active skills each parameter gets one line in the description and a matching
             // line in statValues, e.g. a value of 5 shows as "+5" and -3 as "-3".
+            skillDescLabel.text = string.Empty;
+            statValues.text = string.Empty;
             if (skill.param1 != Skills.ParamType.None)
             {
                 skillDescLabel.text = Localization.Get("skillParam_" + skill.param1);
@@ -62,9 +64,10 @@ public class LockedSkillTooltip : UIMenu
             }
             if (skill.param2 != Skills.ParamType.None)
             {
-                // This appends to text left over from the prefab when param1 is None.
-                skillDescLabel.text += "\n" + Localization.Get("skillParam_" + skill.param2);
-                statValues.text += "\n" + (skill.value2 >= 0 ? "+" + skill.value2 : skill.value2.ToString());
+                // The second line follows the first parameter's line, if there is one.
+                string newLine = skill.param1 != Skills.ParamType.None ? "\n" : string.Empty;
+                skillDescLabel.text += newLine + Localization.Get("skillParam_" + skill.param2);
+                statValues.text += newLine + (skill.value2 >= 0 ? "+" + skill.value2 : skill.value2.ToString());
             }
         }
         else

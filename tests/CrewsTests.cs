@@ -321,6 +321,7 @@ public class CrewsTests : GameTest
 		stats.SetTank(Unit(1));
 		Assert.Equal("25-45", stats.damageSecondary.text);
 		Assert.Equal("300", stats.health.text);
+		Add<HangarTankStats>("GUI/popups/hangar/HangarTankStats").SetTank(Unit(2));
 
 		bool done = false;
 		EvolveService.Instance.ChangeModification(Query.instance.CurrentUser, Unit(1), new List<Bonus>(), null, u => done = true, null);
