@@ -93,8 +93,9 @@ public class TriggerZone: MonoBehaviour, ITriggerZone{
 			return;
 		}
 
-		// Player and Ally both match only SideA units; Enemy matches only SideB.
-		if (onContact == TriggerClass.Side.Player && ut.side == Tanks._PlayerSide.SideA) {
+		// Player and Ally both match only SideA units; Enemy matches only SideB. With no contacting
+		// unit (Execute without one), the zone acts for its own side.
+		if (onContact == TriggerClass.Side.Player && (ut == null || ut.side == Tanks._PlayerSide.SideA)) {
 			Debug.Log("OnContact!");
 			if(eventType == TriggerClass.EventType.SpawnEvent){
 				foreach (TriggerObject to in spawnUnits){
@@ -144,7 +145,7 @@ public class TriggerZone: MonoBehaviour, ITriggerZone{
 			}
 		}
 
-		if (onContact == TriggerClass.Side.Ally && ut.side == Tanks._PlayerSide.SideA) {
+		if (onContact == TriggerClass.Side.Ally && (ut == null || ut.side == Tanks._PlayerSide.SideA)) {
 			if(eventType == TriggerClass.EventType.SpawnEvent){
 				foreach (TriggerObject to in spawnUnits){
 					var dictionary = new Dictionary<string, object>();
@@ -176,16 +177,21 @@ public class TriggerZone: MonoBehaviour, ITriggerZone{
 				runned = true;
 			}
 
-			// Unlike the Player branch, this call has no null check on TriggerTutor.instance.
 			if(eventType == TriggerClass.EventType.ResumeScenario){
-				TriggerTutor.instance.NextTask(taskID);
+				if(TriggerTutor.instance != null){
+					TriggerTutor.instance.NextTask(taskID);
+				}
+
+				if(TriggerScenario.instance != null){
+					TriggerScenario.instance.NextTask(taskID);
+				}
 				runned = true;
 				IsTriggered.triggered = true;
 			}
 
 		}
 
-		if (onContact == TriggerClass.Side.Enemy && ut.side == Tanks._PlayerSide.SideB) {
+		if (onContact == TriggerClass.Side.Enemy && (ut == null || ut.side == Tanks._PlayerSide.SideB)) {
 
 			if(eventType == TriggerClass.EventType.SpawnEvent){
 				foreach (TriggerObject to in spawnUnits){
@@ -219,7 +225,13 @@ public class TriggerZone: MonoBehaviour, ITriggerZone{
 			}
 
 			if(eventType == TriggerClass.EventType.ResumeScenario){
-				TriggerTutor.instance.NextTask(taskID);
+				if(TriggerTutor.instance != null){
+					TriggerTutor.instance.NextTask(taskID);
+				}
+
+				if(TriggerScenario.instance != null){
+					TriggerScenario.instance.NextTask(taskID);
+				}
 				runned = true;
 				IsTriggered.triggered = true;
 			}

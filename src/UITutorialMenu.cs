@@ -101,11 +101,12 @@ public class UITutorialMenu : UIMenu
                 // Removed immediately so the object falls back to its original panel before the
                 // next step lifts another one.
                 NGUITools.DestroyImmediate(ds);
-            }
-            UIPanel pan = target.GetComponent<UIPanel>();
-            if (pan != null)
-            {
-                NGUITools.DestroyImmediate(pan);
+                // Only the panel added with it goes; a panel the object had of its own stays.
+                UIPanel pan = target.GetComponent<UIPanel>();
+                if (pan != null)
+                {
+                    NGUITools.DestroyImmediate(pan);
+                }
             }
         }
         

@@ -399,6 +399,7 @@ public class TutorialTests : GameTest
 	{
 		StartAndLoad();
 		List<GameObject> buttons = Buttons("btnBattles", "btnMoney");
+		UIPanel own = buttons[1].AddComponent<UIPanel>();
 		ShowLayer("tutorial_base_ui", buttons);
 		ShowLayer("tutorial_base_ui", new List<GameObject> { buttons[1] });
 		Assert.Null(buttons[0].GetComponent<UIPanel>());
@@ -409,6 +410,7 @@ public class TutorialTests : GameTest
 		Host.Frame();
 		Assert.Null(UnityEngine.Object.FindObjectOfType<UITutorialMenu>());
 		Assert.True(buttons[1].GetComponent<UIButton>().isEnabled);
+		Assert.Same(own, buttons[1].GetComponent<UIPanel>());
 		Assert.True(TutorialManager.IsTutorialFinished("tutorial_base_ui"));
 
 		ShowLayer("tutorial_base_ui", buttons);
@@ -429,6 +431,25 @@ public class TutorialTests : GameTest
 		Query.instance.CurrentUser.campaign = new[] { 2 };
 		ShowLayer("tutorial_global_map_ui", Buttons("btnZone"));
 		Assert.Null(UnityEngine.Object.FindObjectOfType<UITutorialMenu>());
+	}
+
+	[Fact]
+	public void AnAllyOrEnemyResumeZoneResumesTheScenarioWithoutATutorialRunner()
+	{
+		TriggerScenario scenario = new GameObject("scenario").AddComponent<TriggerScenario>();
+		foreach (TriggerClass.Side side in new[] { TriggerClass.Side.Ally, TriggerClass.Side.Enemy })
+		{
+			TriggerZone zone = new GameObject("zone").AddComponent<TriggerZone>();
+			zone.eventType = TriggerClass.EventType.ResumeScenario;
+			zone.onContact = side;
+			zone.time = 0;
+			zone.taskID = 5 + (int)side;
+			if (side == TriggerClass.Side.Ally)
+				zone.Execute(new GameObject("unit").AddComponent<UnitTower>());
+			else
+				zone.Execute();
+			Assert.Equal(zone.taskID, scenario.nextTask);
+		}
 	}
 
 	[Fact]

@@ -186,7 +186,9 @@ namespace Tanks
         public static void ScheduleNotificationSilet()
         {
             DateTime time = DateTime.Now;
-            IOSNotificationController.Instance.ScheduleNotification(new ISN_LocalNotification(time, "Your Notification Text No Sound", false));
+            ISN_LocalNotification notification = new ISN_LocalNotification(time, "Your Notification Text No Sound", false);
+            lastNotificationId = notification.Id;
+            IOSNotificationController.Instance.ScheduleNotification(notification);
         }
 
 
