@@ -50,8 +50,8 @@ public class ElementHighlightInit : MonoBehaviour
             sprite.depth = 1;
             // Size is the collider plus the sprite borders, e.g. a 100 wide collider with borders
             // 10 and 10 gives 120.
-            sprite.width = (int)(collider.size.x + (sprite.border.x + sprite.border.y));
-            sprite.height = (int)(collider.size.y + (sprite.border.z + sprite.border.w));
+            sprite.width = (int)(collider.size.x + (sprite.border.x + sprite.border.z));
+            sprite.height = (int)(collider.size.y + (sprite.border.y + sprite.border.w));
         }
     }
 

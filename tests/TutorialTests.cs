@@ -459,7 +459,7 @@ public class TutorialTests : GameTest
 		BehaviorTree tree = Tree(new Hold());
 		GameObject element = Element("Base_BtnBuild", new Vector3(100f, 40f, 0f));
 		ElementHighlightInit highlight = NGUITools.AddChild(element, Resources.Load<GameObject>("GUI/Tutorial/Highlight")).GetComponent<ElementHighlightInit>();
-		highlight.sprite.border = new Vector4(10f, 10f, 5f, 5f);
+		highlight.sprite.border = new Vector4(10f, 5f, 10f, 5f);
 		highlight.SetData(true);
 
 		Assert.Equal(120, highlight.sprite.width);

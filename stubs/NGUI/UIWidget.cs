@@ -230,7 +230,7 @@ public class UITexture : UIWidget
 		set { mShader = value; }
 	}
 
-	/// <summary>Left, right, bottom and top borders of a sliced texture.</summary>
+	/// <summary>Left, bottom, right and top borders of a sliced texture.</summary>
 	public Vector4 border
 	{
 		get { return mBorder; }
