@@ -387,11 +387,11 @@ public class NetworkMenu : Photon.MonoBehaviour
 		DialogScreen.ShowInfo(Localization.Get(error.ErrorKey), string.Empty, "OK",
 		                      () => {
 			// On a network error, leave multiplayer and go to login. Any other error goes to
-			// callbackExt, which must be set or this throws.
+			// callbackExt when one is set (a duel room is asked for without one).
 			if (error.ErrorKey == "ERRNET") {
 				Heap.GameMode = _GameMode.none;
 				Heap.LoadLoginMenu();
-			} else {
+			} else if (callbackExt != null) {
 				callbackExt();
 			}
 		});
@@ -580,12 +580,13 @@ public class NetworkMenu : Photon.MonoBehaviour
 			if (preStartBattle && Time.time >= startBattleTime + 2) {
 				preStartBattle = false;
 				FightService.Instance.StartBattle(roomID);
+				yield break;
 			}
 			
 			yield return new WaitForSeconds(3);
 		}
 		
-		// Reached only when the wait limit runs out. The loop does not stop after a battle starts.
+		// Reached only when the wait limit runs out before this client starts the battle.
 		OnTimeout();
 	}
 
@@ -1191,7 +1192,7 @@ public class NetworkMenu : Photon.MonoBehaviour
 			Heap.playerCount = playerCount;
 			Heap.side = mySide;
 			Heap.currentMapName = sceneName;
-			onLoginReconnect = false;
+			onLoginReconnect = true;
 
 			Heap.CreateResultUsers(Heap.playerCount);
 			Heap.FillCurrentUserResult(Heap.side, true);

@@ -22,7 +22,10 @@ public class RatingMenuOpponentRenderer : MonoBehaviour
 		this.onBtnClickPvp = onBtnClickPvp;
 		this.onInfoClick   = onInfoClick;
 		placeLabel.text    = data.place.ToString();
-		btnFight.AddComponent<TutorialElement>().id = "RatingMenu_BntFight" + index;
+		TutorialElement tutorialElement = btnFight.GetComponent<TutorialElement>();
+		if (tutorialElement == null)
+			tutorialElement = btnFight.AddComponent<TutorialElement>();
+		tutorialElement.id = "RatingMenu_BntFight" + index;
 		
 		int sumPower = 0;
 		Tanks.UserUnit bestUnit = null;
@@ -32,10 +35,15 @@ public class RatingMenuOpponentRenderer : MonoBehaviour
 			bestUnit = bestUnit != null && bestUnit.power >= item.power ? bestUnit : item;
 		}
 		powerLabel.text = sumPower.ToString();
-		var tank        = Query.instance.GetDefaultUnit(bestUnit.unit);
-		bestTankIcon.mainTexture = DLCManager.GetData<Texture>(tank.GetIcon());
-		if (bestTankIcon.mainTexture == null)
-			bestTankIcon.mainTexture = Resources.Load<Texture>("Textures/Tanks/" + tank.GetIcon());
+		if (bestUnit != null)
+		{
+			var tank        = Query.instance.GetDefaultUnit(bestUnit.unit);
+			bestTankIcon.mainTexture = DLCManager.GetData<Texture>(tank.GetIcon());
+			if (bestTankIcon.mainTexture == null)
+				bestTankIcon.mainTexture = Resources.Load<Texture>("Textures/Tanks/" + tank.GetIcon());
+		}
+		else
+			bestTankIcon.mainTexture = null;
 		
 		nameLabel.text    = data.userProfile.name;
 		clanLabel.text    = (data.userProfile.clan == null) ? string.Empty : data.userProfile.clan.name;

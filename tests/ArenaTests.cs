@@ -93,6 +93,19 @@ public class ArenaTests : GameTest
 	}
 
 	[Fact]
+	public void AnOpponentWithoutTanksIsListedWithTheOthers()
+	{
+		BattleRequestResult data = null;
+		FightService.Instance.ListBattleOpponents(d => data = d);
+		Assert.True(Host.Until(() => data != null));
+		data.opponents[0].squadUnits.Clear();
+		RatingMenu.Show(null, data, null, null);
+		Host.Frame();
+		Assert.Contains("\"8\"\n\"0\"\n\"Konev\"\n\"7\"", Shown());
+		Assert.Contains("Guderian", Shown());
+	}
+
+	[Fact]
 	public void FightingAnOpponentHandsOnTheOpponentAndTheMission()
 	{
 		Player.battleTime = 0;

@@ -198,6 +198,11 @@ public class MultiplayerTests : GameTest
 		Assert.Equal(_Menu.Battle, Heap.menu);
 		Assert.Contains(PhotonCloud.events, e => e.code == (byte)_RoomEvent.LOAD_SCENE);
 		Assert.True(Host.Until(() => Post("GetRoomState", "{\"r\":" + id + "}").Data.Contains("\"started\":true")));
+		Assert.True(Host.Until(() => NetworkMenu.instance.preStartBattle));
+		bool timedOut = false;
+		NetworkMenu.instance.onTimeout += () => timedOut = true;
+		Host.Seconds(NetworkMenu.GetMaxAwaitingTime() + 5f);
+		Assert.False(timedOut);
 	}
 
 	[Fact]
@@ -275,6 +280,11 @@ public class MultiplayerTests : GameTest
 		Until("\"These tanks are not in your hangar.\"");
 		Click("OK");
 		Assert.True(Host.Until(() => cancelled != null));
+
+		NetworkMenu.instance.StartCoroutine(NetworkMenu.instance.CreateRoomForDuel(id => { }));
+		Until("\"These tanks are not in your hangar.\"");
+		Click("OK");
+		Assert.DoesNotContain("not in your hangar", Shown());
 	}
 
 	[Fact]
@@ -405,6 +415,13 @@ public class MultiplayerTests : GameTest
 		Assert.Equal(name, PhotonNetwork.room.name);
 		Assert.True(Heap.reconnectedPlay);
 		Assert.False(NetworkMenu.tryReconnectInBattle);
+
+		Heap.menu = _Menu.Main;
+		PhotonNetwork.Disconnect();
+		Host.Frame();
+		Application.loadedLevelName = "MainScene";
+		Assert.True(NetworkMenu.instance.ReconnectToBattleIfNeeded());
+		Assert.True(Host.Until(() => Application.loadedLevelName == "crossroads" && PhotonNetwork.room.name == name));
 	}
 
 	[Fact]
