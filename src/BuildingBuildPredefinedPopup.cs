@@ -32,15 +32,15 @@ public class BuildingBuildPredefinedPopup : UIMenu
 
     public void Awake()
     {
-        var newBuildingPrefab = NGUITools.AddChild(buildingRendererContainer.gameObject, buildingPrefab);
-        buildingRenderer = newBuildingPrefab.GetComponent<BuildingRenderer>();
+        var buildingObject = NGUITools.AddChild(buildingRendererContainer.gameObject, buildingPrefab);
+        buildingRenderer = buildingObject.GetComponent<BuildingRenderer>();
         NGUIToolsExt.BringForwardInParent(buildingRendererContainer.gameObject, buildingRenderer.gameObject);
     }
 
     public static void Show(Building building, UserBuilding selectedSlot, Action refreshCallback, Action onBeginnerPackClick = null)
     {
-        GameObject prefab = Create<UIRoot, BuildingBuildPredefinedPopup>("GUI/popups/buildings/BuildingBuildPredefinedPopup");
-        var instance = prefab.GetComponent<BuildingBuildPredefinedPopup>();
+        GameObject popupObject = Create<UIRoot, BuildingBuildPredefinedPopup>("GUI/popups/buildings/BuildingBuildPredefinedPopup");
+        var instance = popupObject.GetComponent<BuildingBuildPredefinedPopup>();
         instance.building = building;
         instance.selectedSlot = selectedSlot;
         instance.refreshCallback = refreshCallback;
@@ -52,7 +52,7 @@ public class BuildingBuildPredefinedPopup : UIMenu
     {
         // Zone 1 has its own name; zone n above 1 is shown as district n-1, e.g. zone 3 becomes
         // district 2.
-        zoneNameLabel.text = zoneNameLabel.text = (selectedSlot.zone == 1 ? Localization.Get("worldMap.area1") : string.Format(Localization.Get("buildingPopup.district"), selectedSlot.zone - 1));
+        zoneNameLabel.text = (selectedSlot.zone == 1 ? Localization.Get("worldMap.area1") : string.Format(Localization.Get("buildingPopup.district"), selectedSlot.zone - 1));
         buildingRenderer.SetData(building, false);
 
         // buildingTime is multiplied by 60*1000, so it is taken as minutes and passed on as
@@ -130,11 +130,11 @@ public class BuildingBuildPredefinedPopup : UIMenu
                 // constructing has at least one entry here because its count reached the queue
                 // limit, assuming that limit is positive.
                 UserBuilding fastestBuilding = constructing[0];
-                foreach (var _building in constructing)
+                foreach (var queued in constructing)
                 {
-                    if (_building.GetAccelerationPrice(0) < fastestBuilding.GetAccelerationPrice(0))
+                    if (queued.GetAccelerationPrice(0) < fastestBuilding.GetAccelerationPrice(0))
                     {
-                        fastestBuilding = _building;
+                        fastestBuilding = queued;
                     }
                 }
 
