@@ -48,8 +48,8 @@ public class BuildingBuildSelectPopup : UIMenu
 
         // Settings on the instance are assigned before Init, so the SetData callback can read the
         // slot and the callbacks.
-        GameObject gameObject = Create<UIRoot, BuildingBuildSelectPopup>("GUI/popups/buildings/BuildingBuildSelectPopup", Vector4.zero);
-        BuildingBuildSelectPopup instance = gameObject.GetComponent<BuildingBuildSelectPopup>();
+        GameObject popupObject = Create<UIRoot, BuildingBuildSelectPopup>("GUI/popups/buildings/BuildingBuildSelectPopup", Vector4.zero);
+        BuildingBuildSelectPopup instance = popupObject.GetComponent<BuildingBuildSelectPopup>();
         instance.selectedSlot = selectedSlot;
         instance.refreshCallback = refreshCallback;
         instance.onBeginnerPackClick = onBeginnerPackClick;
@@ -63,7 +63,7 @@ public class BuildingBuildSelectPopup : UIMenu
 	{
         // Zone 1 has its own name; higher zones show as districts numbered from 1, so zone 3 reads
         // as district 2.
-        zoneNameLabel.text = zoneNameLabel.text = 
+        zoneNameLabel.text = 
             selectedSlot.zone == 1 ? Localization.Get("worldMap.area1") : string.Format(Localization.Get("buildingPopup.district"), selectedSlot.zone - 1);
 
 		UIUtility.ClearUIGridOrTable(buildingListGrid.transform);
@@ -74,14 +74,14 @@ public class BuildingBuildSelectPopup : UIMenu
             // on the final loop value.
             int localIndex = index;
             Building localBuilding = building;
-			GameObject gameObject = NGUITools.AddChild(buildingListGrid.gameObject, buildingListPrefab);
+			GameObject listItem = NGUITools.AddChild(buildingListGrid.gameObject, buildingListPrefab);
 
-			UIEventListener.Get(gameObject).onClick += delegate(GameObject g)
+			UIEventListener.Get(listItem).onClick += delegate(GameObject g)
 			{
 				buildingListGrid.GetComponent<UICenterOnChildExt>().CenterOn(localIndex, true);
 			};
 
-			gameObject.GetComponent<BuildingRenderer>().SetData(localBuilding, false);
+			listItem.GetComponent<BuildingRenderer>().SetData(localBuilding, false);
 
 			index++;
 		}
@@ -130,7 +130,7 @@ public class BuildingBuildSelectPopup : UIMenu
 
 	public void OnBuildClick()
 	{
-		List<UserBuilding> buildings = Query.instance.GetConstructingUserBuildings();
+		List<UserBuilding> constructing = Query.instance.GetConstructingUserBuildings();
 	    User currentUser = Query.instance.CurrentUser;
 
 	    // The beginner pack offer counts as active only while its flag is unset and its timer has
@@ -144,7 +144,7 @@ public class BuildingBuildSelectPopup : UIMenu
 		{
 			Message.Show(Localization.Get("buildingsCommon.priceGreaterThenLimitInfo"), null, true);
 		}
-		else if(buildings.Count >= Query.instance.GetBuildingQueueLimit())
+		else if(constructing.Count >= Query.instance.GetBuildingQueueLimit())
 		{
 		    if (canAddWorker)
 		    {
@@ -157,15 +157,15 @@ public class BuildingBuildSelectPopup : UIMenu
 		        // At the queue cap, this picks the queued building with the lowest acceleration
 		        // price as the cheapest slot to free. The list is never empty here because its
 		        // count is at least the queue limit.
-		        UserBuilding result = buildings[0];
-		        foreach (UserBuilding building in buildings)
+		        UserBuilding cheapest = constructing[0];
+		        foreach (UserBuilding building in constructing)
 		        {
-		            if (building.GetAccelerationPrice() < result.GetAccelerationPrice())
+		            if (building.GetAccelerationPrice() < cheapest.GetAccelerationPrice())
 		            {
-		                result = building;
+		                cheapest = building;
 		            }
 		        }
-		        ConstructionQueuePopup.Show(result, null);
+		        ConstructionQueuePopup.Show(cheapest, null);
 		    }
 		}
         else if(selectedBuilding.buildingPrice > Query.instance.CurrentUser.GetMoney())
