@@ -34,8 +34,8 @@ public class BuildingDemolishPopup : UIMenu
 
 	public void Awake()
 	{
-		GameObject gameObject = NGUITools.AddChild(buildingRendererContainer.gameObject, buildingPrefab);
-		buildingRenderer = gameObject.GetComponent<BuildingRenderer>();
+		GameObject buildingObject = NGUITools.AddChild(buildingRendererContainer.gameObject, buildingPrefab);
+		buildingRenderer = buildingObject.GetComponent<BuildingRenderer>();
 
         // The renderer is added at runtime, so it is brought forward to draw above the container's
         // other widgets.
@@ -46,8 +46,8 @@ public class BuildingDemolishPopup : UIMenu
 	{
 		(FindObjectOfType(typeof(TopMenu)) as TopMenu).Show(false, false, true, true);
 
-		GameObject gameObject = Create<UIRoot, BuildingDemolishPopup>("GUI/popups/buildings/BuildingDemolishPopup", Vector4.zero);
-		BuildingDemolishPopup instance = gameObject.GetComponent<BuildingDemolishPopup>();
+		GameObject popupObject = Create<UIRoot, BuildingDemolishPopup>("GUI/popups/buildings/BuildingDemolishPopup", Vector4.zero);
+		BuildingDemolishPopup instance = popupObject.GetComponent<BuildingDemolishPopup>();
 		instance.building = building;
 		instance.refreshCallback = refreshCallback;
         instance.onBeginnerPackClick = onBeginnerPackClick;
@@ -61,7 +61,7 @@ public class BuildingDemolishPopup : UIMenu
 		// Clearing this on every SetData means a reused popup starts unlocked.
 		collectLock = false;
 
-        zoneNameLabel.text = zoneNameLabel.text = 
+        zoneNameLabel.text = 
             building.zone == 1 ? Localization.Get("worldMap.area1") : string.Format(Localization.Get("buildingPopup.district"), building.zone - 1);
 
 		buildingRenderer.SetData(buildingCurLvl, true);
@@ -180,7 +180,7 @@ public class BuildingDemolishPopup : UIMenu
 	/// For producing buildings, the capacity label and bar are refreshed every frame. The bar fills
 	/// as stored resources divided by storageSize, so 30 of 120 gives 0.25.
 	/// </summary>
-	new public void Update()
+	public void Update()
 	{
 		if(building == null || building.GetProductionRatePerHour() <= 0 || building.type == BuildingType.HeadQuarters)
 			return;
