@@ -60,8 +60,8 @@ public class BuildingFinishBuildPopup : UIMenu
 
 	public void Awake()
 	{
-		GameObject gameObject = NGUITools.AddChild(buildingRendererContainer.gameObject, buildingPrefab);
-		buildingRenderer = gameObject.GetComponent<BuildingRenderer>();
+		GameObject buildingObject = NGUITools.AddChild(buildingRendererContainer.gameObject, buildingPrefab);
+		buildingRenderer = buildingObject.GetComponent<BuildingRenderer>();
 
         speedUpItemGrid.GetComponent<UICenterOnChildExt>().onIndexUpdate += OnIndexUpdateInTable;
 
@@ -77,8 +77,8 @@ public class BuildingFinishBuildPopup : UIMenu
 	{
 		(FindObjectOfType(typeof(TopMenu)) as TopMenu).Show(false, false, true, true);
 
-		GameObject gameObject = Create<UIRoot, BuildingFinishBuildPopup>("GUI/popups/buildings/BuildingFinishBuildPopup", Vector4.zero);
-		BuildingFinishBuildPopup instance = gameObject.GetComponent<BuildingFinishBuildPopup>();
+		GameObject popupObject = Create<UIRoot, BuildingFinishBuildPopup>("GUI/popups/buildings/BuildingFinishBuildPopup", Vector4.zero);
+		BuildingFinishBuildPopup instance = popupObject.GetComponent<BuildingFinishBuildPopup>();
 		instance.building = building;
 		instance.refreshCallback = refreshCallback;
 		instance.Init(instance.SetData);
@@ -89,7 +89,7 @@ public class BuildingFinishBuildPopup : UIMenu
 		Building buildingCurLvl = building.GetBuilding();
 		Building buildingNxtLvl = building.GetBuildingNextLevel();
 
-        zoneNameLabel.text = zoneNameLabel.text = 
+        zoneNameLabel.text = 
             building.zone == 1 ? Localization.Get("worldMap.area1") : string.Format(Localization.Get("buildingPopup.district"), building.zone - 1); 
 
 		// Under construction, the renderer, icon and bonuses describe the level being built, which
@@ -126,7 +126,7 @@ public class BuildingFinishBuildPopup : UIMenu
 		target.GetComponent<BuildingPopupBonusRenderer>().SetData(text, value);
 	}
 
-	new private void Update()
+	private void Update()
 	{
 		if(building == null)
 			return;
@@ -262,18 +262,18 @@ public class BuildingFinishBuildPopup : UIMenu
     private void SetSpeedUpData()
     {
         UIUtility.ClearUIGridOrTable(speedUpItemGrid.transform);
-        Dictionary<int, UserItem> dict = ItemService.Instance.ListUserUserItems();
-        Dictionary<UserItem, ItemParameters> newDict = new Dictionary<UserItem, ItemParameters>();
-        foreach (UserItem item in dict.Values)
+        Dictionary<int, UserItem> userItems = ItemService.Instance.ListUserUserItems();
+        Dictionary<UserItem, ItemParameters> speedUpItems = new Dictionary<UserItem, ItemParameters>();
+        foreach (UserItem item in userItems.Values)
         {
             ItemParameters currentParameters;
             ItemService.Instance.GetItemParametersByItemId(item.itemId, out currentParameters);
             // Only construction speed-up items are listed.
             if (currentParameters.type != UserItem.Type.Construction)
                 continue;
-            newDict.Add(item, currentParameters);
+            speedUpItems.Add(item, currentParameters);
         }
-        if (newDict.Count == 0)
+        if (speedUpItems.Count == 0)
         {
             noSpeedUpLabel.gameObject.SetActive(true);
             speedUpLeftArrow.gameObject.SetActive(false);
@@ -283,33 +283,33 @@ public class BuildingFinishBuildPopup : UIMenu
         }
         speedUpUseItemButtonContainer.gameObject.SetActive(true);
         noSpeedUpLabel.gameObject.SetActive(false);
-        GameObject obj;
+        GameObject itemObject;
         bool selected = false;
-        GameObject firstItem = null;
+        GameObject selectedObject = null;
         int index = 0;
         int selectedIndex = 0;
-        foreach (UserItem item in newDict.Keys)
+        foreach (UserItem item in speedUpItems.Keys)
         {
             UserItem localItem = item;
-            ItemParameters curItemParamet = newDict[item];
-            obj = NGUITools.AddChild(speedUpItemGrid.gameObject, itemPrefab);
-            obj.GetComponent<ItemRenderer>().SetData(item.itemId, item.amount, () => OnItemSelect(localItem));
+            ItemParameters itemParameters = speedUpItems[item];
+            itemObject = NGUITools.AddChild(speedUpItemGrid.gameObject, itemPrefab);
+            itemObject.GetComponent<ItemRenderer>().SetData(item.itemId, item.amount, () => OnItemSelect(localItem));
             // The first item is preselected. The selection keeps moving forward until it reaches
             // an item whose minutes, times 60, cover the remaining seconds. If none does, the last
             // item stays selected.
             if (!selected)
             {
-                if (curItemParamet.itemConfig.param * 60 >= building.SecondsLeftToNextLevel())
+                if (itemParameters.itemConfig.param * 60 >= building.SecondsLeftToNextLevel())
                     selected = true;
-                firstItem = obj;
+                selectedObject = itemObject;
                 selectedItem = localItem;
                 selectedIndex = index;
             }
             index++;
         }
-        if (firstItem != null)
+        if (selectedObject != null)
         {
-            firstItem.GetComponent<UIToggle>().Set(true);
+            selectedObject.GetComponent<UIToggle>().Set(true);
             OnItemSelect(selectedItem);
         }
         speedUpItemGrid.Reposition();
