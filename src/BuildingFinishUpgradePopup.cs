@@ -93,24 +93,24 @@ public class BuildingFinishUpgradePopup : UIMenu {
 
 	void SetData()
 	{
-		Tanks.Building b1 = building.GetBuilding();
-		Tanks.Building b2 = building.GetBuildingNextLevel();
+		Tanks.Building currentLevel = building.GetBuilding();
+		Tanks.Building nextLevel = building.GetBuildingNextLevel();
 		
 		collectLock = false;
 		
 		// Zone 1 has its own area name; higher zones show as a district numbered zone-1, so zone 3
 		// reads as district 2.
-		zoneNameLabel.text = zoneNameLabel.text = building.zone == 1 ? Localization.Get("worldMap.area1") : string.Format(Localization.Get("buildingPopup.district"), (building.zone-1));
+		zoneNameLabel.text = building.zone == 1 ? Localization.Get("worldMap.area1") : string.Format(Localization.Get("buildingPopup.district"), (building.zone-1));
 
-		buildingRenderer.SetData(b2, true);
+		buildingRenderer.SetData(nextLevel, true);
 
-		productionTypeIcon.spriteName = BuildingHelper.GetResourceImageByBuildingType(b2.typeEnum);
-		productionTypeLabel.text = Localization.Get(b1.typeEnum + "_shortDesc");
+		productionTypeIcon.spriteName = BuildingHelper.GetResourceImageByBuildingType(nextLevel.typeEnum);
+		productionTypeLabel.text = Localization.Get(currentLevel.typeEnum + "_shortDesc");
 		
 		AddBuildingBonuses();
 
 		// Headquarters never shows the collect buttons, even when its current level produces.
-		if(b1.productionInSeconds > 0 && building.type != Tanks.BuildingType.HeadQuarters)
+		if(currentLevel.productionInSeconds > 0 && building.type != Tanks.BuildingType.HeadQuarters)
 		{
 			collectButtonContainer.gameObject.SetActive(true);
 			speedUpCollectButtonContainer.gameObject.SetActive(true);
@@ -217,7 +217,7 @@ public class BuildingFinishUpgradePopup : UIMenu {
 			// Index 0 of CollectableResourses is the stored amount shown against the current
 			// level's storageSize; a storage of 200 holding 50 fills the bar to 0.25.
 			productionTypeLabel.text = string.Format(Localization.Get("buildingPanel.capacityFrom"), building.CollectableResourses(0)[0], building.GetBuilding().storageSize);
-			productionProgressBar.UpdateProgress((float)building.CollectableResourses(0)[0] / (float)building.GetBuilding().storageSize);
+			productionProgressBar.UpdateProgress((float)building.CollectableResourses(0)[0] / building.GetBuilding().storageSize);
 		}
 	}
 
@@ -330,12 +330,12 @@ public class BuildingFinishUpgradePopup : UIMenu {
 
 		// Declining the cancel dialog reopens this popup for the same building, since this
 		// popup closes right after the dialog opens.
-		System.Action ok = delegate {
+		System.Action onDecline = delegate {
 			Show(building, refreshCallback);
 		};
 		DialogScreen.Show(cancelText, Localization.Get("cancelBuildPopup.title"), () => {
 			Query.instance.CancelBuilding(building, OnCancelResult);
-		}, ok);
+		}, onDecline);
 
 		Close();
 	}
@@ -507,8 +507,8 @@ public class BuildingFinishUpgradePopup : UIMenu {
 		
 		// Index of the last item that can be centred, given the right constraint; the right arrow
 		// also needs at least three such positions.
-		int idx = speedUpItemGrid.GetChildList().Count - 1 - center.rightConstraint;
+		int rightLimit = speedUpItemGrid.GetChildList().Count - 1 - center.rightConstraint;
 		speedUpLeftArrow.gameObject.SetActive(index > center.leftConstraint);
-		speedUpRightArrow.gameObject.SetActive(index < idx && idx > 1);
+		speedUpRightArrow.gameObject.SetActive(index < rightLimit && rightLimit > 1);
 	}
 }
