@@ -64,12 +64,12 @@ public class BuildingUnlockSlotPopup : UIMenu
 	public static void Show(int zoneId, Action refreshCallback)
 	{
 		(Object.FindObjectOfType(typeof(TopMenu)) as TopMenu).Show(false, false, true, true);
-		GameObject gameObject = UIMenu.Create<UIRoot, BuildingUnlockSlotPopup>("GUI/popups/buildings/BuildingUnlockSlotPopup", Vector4.zero);
-		BuildingUnlockSlotPopup component = gameObject.GetComponent<BuildingUnlockSlotPopup>();
-		component.zoneId = zoneId;
-		component.refreshCallback = refreshCallback;
+		GameObject popupObject = UIMenu.Create<UIRoot, BuildingUnlockSlotPopup>("GUI/popups/buildings/BuildingUnlockSlotPopup", Vector4.zero);
+		BuildingUnlockSlotPopup instance = popupObject.GetComponent<BuildingUnlockSlotPopup>();
+		instance.zoneId = zoneId;
+		instance.refreshCallback = refreshCallback;
 		// Fields are set before Init, so SetData can read zoneId.
-		component.Init(component.SetData);
+		instance.Init(instance.SetData);
 	}
 
 	private void SetData()
@@ -80,11 +80,11 @@ public class BuildingUnlockSlotPopup : UIMenu
 		zoneNameLabel.text = ((zoneId != 1) ? string.Format(Localization.Get("buildingPopup.district"), zoneId - 1) : Localization.Get("worldMap.area1"));
 		zoneNumLabel.text = (zoneId - 1).ToString();
 		UIUtility.ClearUIGridOrTable(buildingListTable.transform);
-		int num = 0;
+		int buildingCount = 0;
 		Zone zone = Query.instance.GetZone(zoneId);
 		// Building levels come from element 1 of the zone config, and index i lines up with
 		// zone.buildingIds[i].
-		int[] buildingIds = Query.instance.GetZoneConfig(zoneId)[1].buildingIds;
+		int[] buildingLevels = Query.instance.GetZoneConfig(zoneId)[1].buildingIds;
 		for (int i = 0; i < zone.buildingIds.Length; i++)
 		{
 			// Building type 14 is left out of the list.
@@ -93,15 +93,15 @@ public class BuildingUnlockSlotPopup : UIMenu
 				continue;
 			}
 			// A plus sprite is placed between entries, but not before the first one.
-			if (num != 0)
+			if (buildingCount != 0)
 			{
-				GameObject gameObject = NGUITools.AddChild(buildingListTable.gameObject, plusSprite);
-				gameObject.SetActive(true);
+				GameObject plus = NGUITools.AddChild(buildingListTable.gameObject, plusSprite);
+				plus.SetActive(true);
 			}
 			// A level of zero or below falls back to level 1.
-			Building buildingByLevel = Query.instance.GetBuildingByLevel((buildingIds[i] > 0) ? buildingIds[i] : 1, (BuildingType)zone.buildingIds[i]);
-			GameObject gameObject2 = NGUITools.AddChild(buildingListTable.gameObject, buildingListPrefab);
-			UIEventListener.Get(gameObject2).onClick += delegate(GameObject g)
+			Building buildingByLevel = Query.instance.GetBuildingByLevel((buildingLevels[i] > 0) ? buildingLevels[i] : 1, (BuildingType)zone.buildingIds[i]);
+			GameObject listItem = NGUITools.AddChild(buildingListTable.gameObject, buildingListPrefab);
+			UIEventListener.Get(listItem).onClick += delegate(GameObject g)
 			{
 				selectionSprite.transform.position = g.transform.position;
 				selectionSprite.transform.localPosition = new Vector3(selectionSprite.transform.localPosition.x, selectionSprite.transform.localPosition.y - 12f, selectionSprite.transform.localPosition.z);
@@ -112,8 +112,8 @@ public class BuildingUnlockSlotPopup : UIMenu
 				selectedBuilding = g.GetComponent<BuildingRenderer>().GetBuilding();
 				AddBuildingBonuses();
 			};
-			gameObject2.GetComponent<BuildingRenderer>().SetData(buildingByLevel);
-			num++;
+			listItem.GetComponent<BuildingRenderer>().SetData(buildingByLevel);
+			buildingCount++;
 		}
 		buildingListTable.GetComponent<UICenterOnChild>().Recenter();
 		buildingListTable.Reposition();
@@ -150,10 +150,10 @@ public class BuildingUnlockSlotPopup : UIMenu
 
 	private void AddBuildingBonus(string text, int value)
 	{
-		GameObject gameObject = NGUITools.AddChild(buildingBonusGrid.gameObject, buildingBonusPrefab);
-		gameObject.GetComponent<BuildingPopupBonusRenderer>().SetData(text, value);
-		gameObject.GetComponent<UIWidget>().rightAnchor.Set(buildingBonusScroll.transform, 1f, -2f);
-		gameObject.GetComponent<UIWidget>().leftAnchor.Set(buildingBonusScroll.transform, 0f, 0f);
+		GameObject bonus = NGUITools.AddChild(buildingBonusGrid.gameObject, buildingBonusPrefab);
+		bonus.GetComponent<BuildingPopupBonusRenderer>().SetData(text, value);
+		bonus.GetComponent<UIWidget>().rightAnchor.Set(buildingBonusScroll.transform, 1f, -2f);
+		bonus.GetComponent<UIWidget>().leftAnchor.Set(buildingBonusScroll.transform, 0f, 0f);
 	}
 
 	public new void Close()
