@@ -45,37 +45,34 @@ public class BuildingUpgradePopup : UIMenu
 	{
 		// The renderer is built once per popup instance and brought forward so it draws above the
 		// container's other children.
-		GameObject gameObject = NGUITools.AddChild(buildingRendererContainer.gameObject, buildingPrefab);
-		buildingRenderer = gameObject.GetComponent<BuildingRenderer>();
+		GameObject buildingObject = NGUITools.AddChild(buildingRendererContainer.gameObject, buildingPrefab);
+		buildingRenderer = buildingObject.GetComponent<BuildingRenderer>();
 		NGUIToolsExt.BringForwardInParent(buildingRendererContainer.gameObject, buildingRenderer.gameObject);
 	}
 
 	public static void Show(Tanks.UserBuilding building, System.Action refreshCallback, System.Action onBeginnerPackClick = null)
 	{
 		(FindObjectOfType(typeof(TopMenu)) as TopMenu).Show(false, false, true, true);
-		GameObject gameObject = Create<UIRoot, BuildingUpgradePopup>("GUI/popups/buildings/BuildingUpgradePopup", Vector4.zero);
-		BuildingUpgradePopup component = gameObject.GetComponent<BuildingUpgradePopup>();
-		component.building = building;
-		component.refreshCallback = refreshCallback;
-		component.onBeginnerPackClick = onBeginnerPackClick;
-		component.Init(component.SetData);
+		GameObject popupObject = Create<UIRoot, BuildingUpgradePopup>("GUI/popups/buildings/BuildingUpgradePopup", Vector4.zero);
+		BuildingUpgradePopup instance = popupObject.GetComponent<BuildingUpgradePopup>();
+		instance.building = building;
+		instance.refreshCallback = refreshCallback;
+		instance.onBeginnerPackClick = onBeginnerPackClick;
+		instance.Init(instance.SetData);
 	}
 
 	private void SetData()
 	{
-		Tanks.Building building = this.building.GetBuilding();
-		Tanks.Building building2 = this.building.GetBuildingNextLevel();
+		Tanks.Building currentLevel = this.building.GetBuilding();
+		Tanks.Building nextLevel = this.building.GetBuildingNextLevel();
 		collectLock = false;
-		UILabel uILabel = zoneNameLabel;
 		// Zone 1 uses its own area title. Any other zone is shown shifted down by one, so zone 3
 		// is displayed as district 2.
-		string text = ((this.building.zone != 1) ? string.Format(Localization.Get("buildingPopup.district"), this.building.zone - 1) : Localization.Get("worldMap.area1"));
-		zoneNameLabel.text = text;
-		uILabel.text = text;
-		buildingRenderer.SetData(building, true);
+		zoneNameLabel.text = ((this.building.zone != 1) ? string.Format(Localization.Get("buildingPopup.district"), this.building.zone - 1) : Localization.Get("worldMap.area1"));
+		buildingRenderer.SetData(currentLevel, true);
 		// A null next level means the building is at max level. In that case only single-value
 		// bonuses are listed and the upgrade controls are hidden.
-		if (building2 == null)
+		if (nextLevel == null)
 		{
 			AddBuildingBonuses();
 			notMaxLevelContainer.gameObject.SetActive(false);
@@ -93,16 +90,16 @@ public class BuildingUpgradePopup : UIMenu
 			nextLevelLabel.gameObject.SetActive(true);
 			// The requirement is shown in red while the HQ level is below the next level's
 			// HQLevelReq. It is not a hard block here; OnUpgradeClick checks the same rule again.
-			requirementLabel.color = ((building2.HQLevelReq > GetHqLevel()) ? ((Color)new Color32(253, 37, 37, 255)) : ((Color)new Color32(202, 213, 156, 255)));
-			requirementLabel.text = string.Format(Localization.Get("buildingUpgradePopup.hqReq"), building2.HQLevelReq);
+			requirementLabel.color = ((nextLevel.HQLevelReq > GetHqLevel()) ? new Color32(253, 37, 37, 255) : new Color32(202, 213, 156, 255));
+			requirementLabel.text = string.Format(Localization.Get("buildingUpgradePopup.hqReq"), nextLevel.HQLevelReq);
 			// buildingTime is multiplied by 60000, so it is read as minutes and passed on as
 			// milliseconds. For example, 5 gives 300000.
-			upgradeTimeLabel.text = BuildingHelper.FormatTime((double)building2.buildingTime * 60000.0);
-			upgradePriceLabel.text = building2.buildingPrice.ToString();
+			upgradeTimeLabel.text = BuildingHelper.FormatTime(nextLevel.buildingTime * 60000.0);
+			upgradePriceLabel.text = nextLevel.buildingPrice.ToString();
 			upgradeButton.gameObject.SetActive(true);
 		}
 		productionTypeIcon.spriteName = BuildingHelper.GetResourceImageByBuildingType(this.building.type);
-		if (building.productionInSeconds > 0.0 && this.building.type != BuildingType.HeadQuarters)
+		if (currentLevel.productionInSeconds > 0.0 && this.building.type != BuildingType.HeadQuarters)
 		{
 			collectButtonContainer.gameObject.SetActive(true);
 		}
@@ -144,8 +141,8 @@ public class BuildingUpgradePopup : UIMenu
 
 	private void AddDoubleBuildingBonus(string text, int value, int value2)
 	{
-		GameObject gameObject = NGUITools.AddChild(buildingBonusGrid.gameObject, buildingDoubleBonusPrefab);
-		gameObject.GetComponent<BuildingPopupDoubleBonusRenderer>().SetData(text, value, value2);
+		GameObject bonus = NGUITools.AddChild(buildingBonusGrid.gameObject, buildingDoubleBonusPrefab);
+		bonus.GetComponent<BuildingPopupDoubleBonusRenderer>().SetData(text, value, value2);
 	}
 
 	private void AddBuildingBonuses()
@@ -162,20 +159,20 @@ public class BuildingUpgradePopup : UIMenu
 
 	private void AddBuildingBonus(string text, int value)
 	{
-		GameObject gameObject = NGUITools.AddChild(buildingBonusGrid.gameObject, buildingBonusPrefab);
-		gameObject.GetComponent<BuildingPopupBonusRenderer>().SetData(text, value);
+		GameObject bonus = NGUITools.AddChild(buildingBonusGrid.gameObject, buildingBonusPrefab);
+		bonus.GetComponent<BuildingPopupBonusRenderer>().SetData(text, value);
 	}
 
 	public void Update()
 	{
-		if (!(building == null))
+		if (building != null)
 		{
 			fxUpdateTime += Time.deltaTime;
 			// Production is refreshed twice a second rather than every frame. Subtracting 0.5
 			// instead of resetting to zero keeps any leftover time, so the cadence does not drift.
-			if (fxUpdateTime >= 0.5f)
+			if (fxUpdateTime >= fxUpdateFrequency)
 			{
-				fxUpdateTime -= 0.5f;
+				fxUpdateTime -= fxUpdateFrequency;
 				UpdateProduction();
 			}
 		}
@@ -183,13 +180,13 @@ public class BuildingUpgradePopup : UIMenu
 
 	private void UpdateProduction()
 	{
-		if (!(building == null) && building.GetProductionRatePerHour() > 0 && building.type != BuildingType.HeadQuarters)
+		if (building != null && building.GetProductionRatePerHour() > 0 && building.type != BuildingType.HeadQuarters)
 		{
 			productionTypeLabel.text = string.Format(Localization.Get("buildingPanel.capacityFrom"), building.CollectableResourses()[0], building.GetBuilding().storageSize);
 			// The bar fraction is the amount available to collect divided by storageSize. For
 			// example, 250 of 1000 gives 0.25. A storageSize of zero would give an infinite or NaN
 			// fraction.
-			productionProgressBar.UpdateProgress((float)building.CollectableResourses()[0] / (float)building.GetBuilding().storageSize, null);
+			productionProgressBar.UpdateProgress((float)building.CollectableResourses()[0] / building.GetBuilding().storageSize, null);
 		}
 	}
 
@@ -201,20 +198,20 @@ public class BuildingUpgradePopup : UIMenu
 	{
 		if (!collectLock)
 		{
-			int[] array = building.CollectableResourses();
+			int[] collectable = building.CollectableResourses();
 			// The storage-full notice is only informational. Collection still goes ahead whenever
-			// array[1] is positive.
-			if (array[0] > array[1])
+			// collectable[1] is positive.
+			if (collectable[0] > collectable[1])
 			{
 				FastPopup.Show(Localization.Get("STORAGE_IS_FULL"), string.Empty, null, null, null, 0.5f);
 			}
-			if (array[1] > 0)
+			if (collectable[1] > 0)
 			{
 				Query.instance.Collect(building, OnStartCollect, delegate(string result)
 				{
-					// The amount reported is array[1] as captured at tap time, not a value
+					// The amount reported is collectable[1] as captured at tap time, not a value
 					// returned by the server.
-					OnResult(result, array[1]);
+					OnResult(result, collectable[1]);
 				});
 			}
 		}
@@ -253,10 +250,10 @@ public class BuildingUpgradePopup : UIMenu
 	{
 		List<Tanks.UserBuilding> constructingUserBuildings = Query.instance.GetConstructingUserBuildings();
 		User currentUser = Query.instance.CurrentUser;
-		bool flag = !currentUser.FlagIsSet(Flags.BeginnerPack) && currentUser.GetBeginnerSecondsLeft() > 0;
+		bool isBeginnerPackSaleActive = !currentUser.FlagIsSet(Flags.BeginnerPack) && currentUser.GetBeginnerSecondsLeft() > 0;
 		// A queue limit below 3 means more workers can still be bought. Once the limit reaches 3,
 		// a full queue instead opens the queue popup for the build that is cheapest to accelerate.
-		bool flag2 = Query.instance.GetBuildingQueueLimit() < 3;
+		bool canAddWorker = Query.instance.GetBuildingQueueLimit() < 3;
 		if (building.GetBuildingNextLevel().HQLevelReq > GetHqLevel())
 		{
 			FastPopup.Show(Localization.Get("ERRHQLEVEL"), string.Empty, null, null, null, 0.5f);
@@ -267,9 +264,9 @@ public class BuildingUpgradePopup : UIMenu
 		}
 		else if (constructingUserBuildings.Count >= Query.instance.GetBuildingQueueLimit())
 		{
-			if (flag2)
+			if (canAddWorker)
 			{
-				BuildingAddWorkerPopup.Show(!flag, null, onBeginnerPackClick);
+				BuildingAddWorkerPopup.Show(!isBeginnerPackSaleActive, null, onBeginnerPackClick);
 				return;
 			}
 			// The queue is known to be non-empty here, because Count is at least the limit and the
