@@ -35,7 +35,7 @@ public class MapBuildingRenderer : MonoBehaviour
 	[HideInInspector]
 	public UserBuilding userBuilding;
 	public Building building;
-	private bool isConstructed;
+	private bool isUnderConstruction;
 	
 	/// <summary>
 	/// Seconds between refreshes of the timer and resource badge, so the work runs twice a second
@@ -47,9 +47,9 @@ public class MapBuildingRenderer : MonoBehaviour
 		private void Awake()
 	{
 		// Builds the tile's mesh once on creation; this assumes a PolyMesh sits among the
-		// children, otherwise instance is null and the call throws.
-		var instance = gameObject.GetComponentInChildren<PolyMesh>();
-		instance.BuildMesh();
+		// children, otherwise polyMesh is null and the call throws.
+		var polyMesh = gameObject.GetComponentInChildren<PolyMesh>();
+		polyMesh.BuildMesh();
 	}
 	
 	public void SetData(UserBuilding userBuilding, Action<UserBuilding, GameObject> OnClick, Action refreshCallback)
@@ -58,7 +58,7 @@ public class MapBuildingRenderer : MonoBehaviour
 		this.refreshCallback = refreshCallback;
 		// Kept so Update goes on ticking the construction timer after SetData, until the time runs
 		// out and refreshCallback reloads the tile.
-		this.isConstructed = userBuilding.IsUnderConstruction();
+		this.isUnderConstruction = userBuilding.IsUnderConstruction();
 		
 		// Level of the first headquarters in zone 1, used as the ceiling that an upgrade's
 		// HQLevelReq is checked against.
@@ -93,9 +93,9 @@ public class MapBuildingRenderer : MonoBehaviour
 					// Shows the cached rating at once; with no cache it requests the state and
 					// fills the label when the callback arrives, so the label stays empty until
 					// then.
-					var result = FightService.Instance.GetCache<UserBattleStateRequestResult>();
+					var cachedState = FightService.Instance.GetCache<UserBattleStateRequestResult>();
 					
-					if(result == null) 
+					if(cachedState == null) 
 					{
 						FightService.Instance.GetUserBattleState(null, (battleState) => 
 						{
@@ -103,7 +103,7 @@ public class MapBuildingRenderer : MonoBehaviour
 						});
 					} else
 					{
-						battleArenaRatingLabel.text = result.rating.ToString();
+						battleArenaRatingLabel.text = cachedState.rating.ToString();
 						
 					}
 					
@@ -145,7 +145,7 @@ public class MapBuildingRenderer : MonoBehaviour
 		
 		levelLabel.text = string.Empty + userBuilding.GetLevel();
 		// Ground tiles never show a level, and neither does level 0.
-		levelLabel.gameObject.SetActive(userBuilding.GetLevel() > 0 && !(userBuilding.type == BuildingType.Ground));
+		levelLabel.gameObject.SetActive(userBuilding.GetLevel() > 0 && userBuilding.type != BuildingType.Ground);
 		
 		// Level -1 marks a locked slot: the lock icon shows and the image is hidden below.
 		lockIcon.gameObject.SetActive(userBuilding.GetLevel() == -1);
@@ -250,7 +250,7 @@ public class MapBuildingRenderer : MonoBehaviour
 	}
 	
 	private void UpdateProgress(){
-			if(isConstructed)
+			if(isUnderConstruction)
 			{
 				// Once the timer reaches zero the owner rebuilds the tile through refreshCallback,
 				// so the rest of this refresh is skipped.
