@@ -52,7 +52,7 @@ public class ConstructionQueueRenderer : MonoBehaviour
 		infoContainer.SetActive(false);
 		if (building != null)
 		{
-			buildingIcon.spriteName = string.Concat(building.type, "_building_01");
+			buildingIcon.spriteName = building.type + "_building_01";
 			labelTitle.text = Localization.Get(building.type.ToString());
 			labelTime.text = BuildingHelper.FormatTime(building.SecondsLeftToNextLevel() * 1000.0);
 			levelLabel.text = building.GetBuildingNextLevel().bLevel.ToString();
@@ -78,10 +78,10 @@ public class ConstructionQueueRenderer : MonoBehaviour
 	public void ShowWorkersInfo()
 	{
 		int buildingQueueLimit = Query.instance.GetBuildingQueueLimit();
-		List<UserBuilding> list = Query.instance.GetConstructingUserBuildings();
+		List<UserBuilding> constructing = Query.instance.GetConstructingUserBuildings();
 		// Shows free workers out of the limit. For example, a limit of 3 with 1 building gives 2
 		// of 3.
-		infoWorkerCountLabel.text = string.Format(Localization.Get("buildingAddWorkerPopup.workerInfo"), buildingQueueLimit - list.Count, buildingQueueLimit);
+		infoWorkerCountLabel.text = string.Format(Localization.Get("buildingAddWorkerPopup.workerInfo"), buildingQueueLimit - constructing.Count, buildingQueueLimit);
 		base.gameObject.SetActive(true);
 		defaultContainer.SetActive(false);
 		addWorkerContainer.SetActive(false);
@@ -92,9 +92,9 @@ public class ConstructionQueueRenderer : MonoBehaviour
 	{
 		fxUpdateTime += Time.deltaTime;
 		// Updates at most once per second. Subtracting the interval keeps the leftover time.
-		if (!(building == null) && !(fxUpdateTime < 1f))
+		if (building != null && fxUpdateTime >= fxUpdateFrequency)
 		{
-			fxUpdateTime -= 1f;
+			fxUpdateTime -= fxUpdateFrequency;
 			if (!building.IsUnderConstruction())
 			{
 				// When construction ends the row clears itself and hides.
