@@ -49,8 +49,8 @@ public class StorageMenu : UIMenu
 
 	public static StorageMenu Show(Action onClose = null, Action onGoToArena = null)
 	{
-		GameObject original = UIMenu.Create<UIRoot, StorageMenu>("GUI/popups/storage/StorageMenu", Vector4.zero);
-		StorageMenu instance = original.GetComponent<StorageMenu>();
+		GameObject popupObject = UIMenu.Create<UIRoot, StorageMenu>("GUI/popups/storage/StorageMenu", Vector4.zero);
+		StorageMenu instance = popupObject.GetComponent<StorageMenu>();
 		instance.onClose = onClose;
 		instance.onGoToArena = onGoToArena;
 		instance.Init(delegate
@@ -113,12 +113,12 @@ public class StorageMenu : UIMenu
 	{
 		// A copy of the hangar list is made, so the count checked below stays as it was when the
 		// tab was filled.
-		List<HangarUnit> dataIterator = (Query.instance.GetHangar() == null) ? new List<HangarUnit>(0) : new List<HangarUnit>(Query.instance.GetHangar());
-		FillView(dataIterator, tankItemPrefab, delegate(GameObject go, HangarUnit hangarUnit)
+		List<HangarUnit> tanks = (Query.instance.GetHangar() == null) ? new List<HangarUnit>(0) : new List<HangarUnit>(Query.instance.GetHangar());
+		FillView(tanks, tankItemPrefab, delegate(GameObject go, HangarUnit hangarUnit)
 		{
 			User user = Query.instance.CurrentUser;
 			// The last remaining tank can never be sold.
-			if (dataIterator.Count <= 1)
+			if (tanks.Count <= 1)
 			{
 				WarningMenu.Show(Localization.Get("storageMenu.labelCantSellLastTank"), string.Empty, "Ok");
 			}
@@ -142,13 +142,12 @@ public class StorageMenu : UIMenu
 						OnSellResult(error, ShowTanks);
 					});
 				};
-				int sellPrice = (int)Query.instance.SellTankPrice(hangarUnit);
+				int sellPrice = Query.instance.SellTankPrice(hangarUnit);
 				// If the sale would push money over the limit the player must agree, since the
 				// excess may be lost; otherwise it sells at once.
 				if (user.GetMoney() + sellPrice > Query.instance.LimitMoney)
 				{
-					string yes = Localization.Get("YES");
-					DialogScreen.Show(Localization.Get("storageMenu.labelStorageLimit"), string.Empty, doSellTank, null, yes, Localization.Get("NO"));
+					DialogScreen.Show(Localization.Get("storageMenu.labelStorageLimit"), string.Empty, doSellTank, null, Localization.Get("YES"), Localization.Get("NO"));
 				}
 				else
 				{
@@ -162,36 +161,36 @@ public class StorageMenu : UIMenu
 				CrewInfoScreen.Show(hangarUnit.crew);
 			}
 		});
-		ShowEmpty(dataIterator.Count == 0);
+		ShowEmpty(tanks.Count == 0);
 	}
 
 	private void ShowCrews()
 	{
 		List<UserCrew> list = Query.instance.userCrews ?? new List<UserCrew>(0);
-		FillView(list, crewItemPrefab, delegate(GameObject go, UserCrew screw)
+		FillView(list, crewItemPrefab, delegate(GameObject go, UserCrew userCrew)
 		{
-			int sellMoney = (int)Query.instance.SellCrewPrice(screw);
+			int sellMoney = Query.instance.SellCrewPrice(userCrew);
 			Action doSellCrew = delegate
 			{
-				BlindBuyService.Instance.SellCrew(screw.id, null, delegate
+				BlindBuyService.Instance.SellCrew(userCrew.id, null, delegate
 				{
 					// The sold crew is removed from every tank holding it before it leaves the
 					// crew list, so no tank refers to a removed crew.
 					foreach (HangarUnit item in Query.instance.GetHangar())
 					{
-						if (item.crew == screw)
+						if (item.crew == userCrew)
 						{
 							item.crew = null;
 						}
 					}
-					Query.instance.userCrews.Remove(screw);
+					Query.instance.userCrews.Remove(userCrew);
 					// For crews the client adds the money itself after the server confirms, using
 					// the price worked out before the request.
 					Query.instance.CurrentUser.AddMoney(sellMoney);
 					Query.instance.HangarChanged();
 					Query.instance.MoneyChanged();
 					OnSellResult(string.Empty, ShowCrews);
-					AnaliticsManager.Sell(AnaliticsManager._TypeOfGoods.crew, "tier#" + screw.tier, sellMoney);
+					AnaliticsManager.Sell(AnaliticsManager._TypeOfGoods.crew, "tier#" + userCrew.tier, sellMoney);
 				}, delegate(RequestResult error)
 				{
 					ActionScreen.Hide();
@@ -200,8 +199,7 @@ public class StorageMenu : UIMenu
 			};
 			if (Query.instance.CurrentUser.GetMoney() + sellMoney > Query.instance.LimitMoney)
 			{
-				string yes = Localization.Get("YES");
-				DialogScreen.Show(Localization.Get("storageMenu.labelStorageLimit"), string.Empty, doSellCrew, null, yes, Localization.Get("NO"));
+				DialogScreen.Show(Localization.Get("storageMenu.labelStorageLimit"), string.Empty, doSellCrew, null, Localization.Get("YES"), Localization.Get("NO"));
 			}
 			else
 			{
@@ -226,11 +224,10 @@ public class StorageMenu : UIMenu
 					OnPowerUpSellResult(error, go, hangarPowerUp, ShowPowerUps);
 				});
 			};
-			int num = (int)Query.instance.SellPowerPrice(hangarPowerUp.power);
-			if (Query.instance.CurrentUser.GetMoney() + num > Query.instance.LimitMoney)
+			int sellPrice = Query.instance.SellPowerPrice(hangarPowerUp.power);
+			if (Query.instance.CurrentUser.GetMoney() + sellPrice > Query.instance.LimitMoney)
 			{
-				string yes = Localization.Get("YES");
-				DialogScreen.Show(Localization.Get("storageMenu.labelStorageLimit"), string.Empty, doSellPowerUp, null, yes, Localization.Get("NO"));
+				DialogScreen.Show(Localization.Get("storageMenu.labelStorageLimit"), string.Empty, doSellPowerUp, null, Localization.Get("YES"), Localization.Get("NO"));
 			}
 			else
 			{
@@ -257,11 +254,10 @@ public class StorageMenu : UIMenu
 					OnSellResult(error, ShowAmmo);
 				});
 			};
-			int num = (int)Query.instance.SellShellPrice(shellShop);
-			if (Query.instance.CurrentUser.GetMoney() + num > Query.instance.LimitMoney)
+			int sellPrice = Query.instance.SellShellPrice(shellShop);
+			if (Query.instance.CurrentUser.GetMoney() + sellPrice > Query.instance.LimitMoney)
 			{
-				string yes = Localization.Get("YES");
-				DialogScreen.Show(Localization.Get("storageMenu.labelStorageLimit"), string.Empty, doSellAmmo, null, yes, Localization.Get("NO"));
+				DialogScreen.Show(Localization.Get("storageMenu.labelStorageLimit"), string.Empty, doSellAmmo, null, Localization.Get("YES"), Localization.Get("NO"));
 			}
 			else
 			{
@@ -332,16 +328,15 @@ public class StorageMenu : UIMenu
 			StorageItemRenderer<T> component = go.GetComponent<StorageItemRenderer<T>>();
 			component.SetData(item, delegate
 			{
-				bool flag = component.IsPremium();
+				bool isPremium = component.IsPremium();
 				// Premium items always get a confirmation, even on tabs that skip it, with wording
 				// that warns gold was spent.
-				if (showConfirm || flag)
+				if (showConfirm || isPremium)
 				{
-					string yes = Localization.Get("YES");
-					DialogScreen.Show(Localization.Get((!flag) ? "storageMenu.labelDoYoWantSell" : "storageMenu.labelDoYoWantSellIfPurchasedByGold"), Localization.Get("ACTION"), delegate
+					DialogScreen.Show(Localization.Get((!isPremium) ? "storageMenu.labelDoYoWantSell" : "storageMenu.labelDoYoWantSellIfPurchasedByGold"), Localization.Get("ACTION"), delegate
 					{
 						onBtnClickSell(go, dataParameters);
-					}, null, yes, Localization.Get("NO"));
+					}, null, Localization.Get("YES"), Localization.Get("NO"));
 				}
 				else
 				{
