@@ -34,14 +34,14 @@ public class StorageAmmoItemRenderer : StorageItemRenderer<ShellShop>
 	{
 		base.SetData(shellShop, onBtnClickSell, onLongTap);
 		// Shells with any gold price count as premium for coloring and for the sell warning.
-		bool flag = shellShop.gold > 0f;
+		bool isPremium = shellShop.gold > 0f;
 		labelName.text = Localization.Get(shellShop.name);
-		labelName.color = ((!flag) ? colorDefault : colorPremium);
+		labelName.color = ((!isPremium) ? colorDefault : colorPremium);
 		icon.spriteName = shellShop.icon;
 		UserShell userShell = Query.instance.GetUserShell(shellShop.id);
 		labelCount.text = ((userShell != null) ? userShell.num.ToString() : "0");
-		iconFrame.color = ((!flag) ? colorIconFrameDefault : colorIconFramePremium);
-		iconBg.color = ((!flag) ? colorIconBgDefault : colorIconBgPremium);
+		iconFrame.color = ((!isPremium) ? colorIconFrameDefault : colorIconFramePremium);
+		iconBg.color = ((!isPremium) ? colorIconBgDefault : colorIconBgPremium);
 		labelPrice.text = string.Empty + Query.instance.SellShellPrice(shellShop);
 		// Sales always pay out in money, whatever currency the shell was bought with.
 		iconPrice.spriteName = "money";

@@ -40,9 +40,9 @@ public class StoragePowerUpItemRenderer : StorageItemRenderer<HangarPowerUp>
 	{
 		base.SetData(hangarPowerUp, onBtnClickSell, onLongTap);
 		string name = hangarPowerUp.power.name;
-		bool flag = hangarPowerUp.power.gold > 0f;
+		bool isPremium = hangarPowerUp.power.gold > 0f;
 		labelName.text = Localization.Get("powerUpTitle." + name);
-		labelName.color = ((!flag) ? colorDefault : colorPremium);
+		labelName.color = ((!isPremium) ? colorDefault : colorPremium);
 		icon.spriteName = hangarPowerUp.power.category;
 		int clas = hangarPowerUp.power.clas;
 		labelTier.text = PowerUpClass.getTierIcon(clas);

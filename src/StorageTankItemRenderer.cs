@@ -26,7 +26,7 @@ public class StorageTankItemRenderer : StorageItemRenderer<Tanks.HangarUnit>
 		base.SetData(hangarUnit, onBtnClickSell, onLongTap);
 
 		labelName.text = hangarUnit.GetName();
-		labelTier.text = labelTier.text = Tanks.Heap.romanTierSymbols[hangarUnit.unit.tier];
+		labelTier.text = Tanks.Heap.romanTierSymbols[hangarUnit.unit.tier];
 
 		icon.mainTexture = DLCManager.GetData<Texture>(hangarUnit.unit.GetIcon());
 		// A DLC texture comes first; the bundled texture under Textures/Tanks is only loaded when
