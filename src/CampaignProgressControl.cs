@@ -22,13 +22,13 @@ public class CampaignProgressControl : MonoBehaviour
 		GameObject currentGo = null;
 		for (int i = 1; i <= to; i++)
 		{
-			GameObject gameObject = NGUITools.AddChild(this.grid.gameObject, this.blockPrefab);
-			CampaignProgressControlBlock component = gameObject.GetComponent<CampaignProgressControlBlock>();
-			component.SetData(i <= currentIdex, i == currentIdex, i >= to);
+			GameObject blockObject = NGUITools.AddChild(this.grid.gameObject, this.blockPrefab);
+			CampaignProgressControlBlock block = blockObject.GetComponent<CampaignProgressControlBlock>();
+			block.SetData(i <= currentIdex, i == currentIdex, i >= to);
 
 			if (i == currentIdex)
 			{
-				currentGo = gameObject;
+				currentGo = blockObject;
 			}
 		}
 		// Selection waits for the grid reposition callback because block positions are only final
