@@ -89,18 +89,18 @@ public class OfficerSchoolWindow : UIMenu
 	/// </summary>
 	public void Awake()
 	{
-		GameObject gameObject = NGUITools.AddChild(detailsCrewInfoContainer.gameObject, crewInfoPrefab);
-		detailsCrewInfo = gameObject.GetComponent<CrewInfo>();
+		GameObject go = NGUITools.AddChild(detailsCrewInfoContainer.gameObject, crewInfoPrefab);
+		detailsCrewInfo = go.GetComponent<CrewInfo>();
 		NGUIToolsExt.BringForwardInParent(detailsCrewInfoContainer.gameObject, detailsCrewInfo.gameObject);
 		detailsCrewInfo.GetComponent<UIWidget>().SetAnchor(detailsCrewInfoContainer.gameObject, 0, 0, 0, 0);
 	}
 
 	public static UIMenu Show()
 	{
-		GameObject gameObject = Create<UIRoot, OfficerSchoolWindow>("GUI/popups/officerSchool/OfficerSchoolWindow", Vector4.zero);
-		OfficerSchoolWindow component = gameObject.GetComponent<OfficerSchoolWindow>();
-		component.Init(component.SetData);
-		return component;
+		GameObject go = Create<UIRoot, OfficerSchoolWindow>("GUI/popups/officerSchool/OfficerSchoolWindow", Vector4.zero);
+		OfficerSchoolWindow instance = go.GetComponent<OfficerSchoolWindow>();
+		instance.Init(instance.SetData);
+		return instance;
 	}
 
 	public void SetData()
@@ -114,13 +114,13 @@ public class OfficerSchoolWindow : UIMenu
 	/// </summary>
 	private static List<UserCrew> SortCrews(List<UserCrew> userCrews)
 	{
-		List<UserCrew> list = new List<UserCrew>();
+		List<UserCrew> sorted = new List<UserCrew>();
 		foreach (UserCrew userCrew in userCrews)
 		{
-			list.Add(userCrew);
+			sorted.Add(userCrew);
 		}
-		list.Sort(crewComparer);
-		return list;
+		sorted.Sort(crewComparer);
+		return sorted;
 	}
 
 	/// <summary>
@@ -167,12 +167,12 @@ public class OfficerSchoolWindow : UIMenu
 		}
 		if (mode == Mode.DETAILS)
 		{
-			int childCount2 = crewGrid.transform.childCount;
-			for (int j = 0; j < childCount2; j++)
+			int childCount = crewGrid.transform.childCount;
+			for (int i = 0; i < childCount; i++)
 			{
-				OfficerSchoolCrew component2 = crewGrid.transform.GetChild(j).GetComponent<OfficerSchoolCrew>();
-				component2.SetLocked(false);
-				component2.SetEnabled(true);
+				OfficerSchoolCrew component = crewGrid.transform.GetChild(i).GetComponent<OfficerSchoolCrew>();
+				component.SetLocked(false);
+				component.SetEnabled(true);
 			}
 		}
 	}
@@ -184,19 +184,17 @@ public class OfficerSchoolWindow : UIMenu
 	private void LoadCrewList()
 	{
 		UIUtility.ClearUIGridOrTable(crewGrid.transform);
-		List<UserCrew> userCrews = Query.instance.userCrews;
-		List<UserCrew> list = SortCrews(userCrews);
-		int num = 0;
-		foreach (UserCrew item in list)
+		List<UserCrew> sortedCrews = SortCrews(Query.instance.userCrews);
+		int tutorialIndex = 0;
+		foreach (UserCrew crew in sortedCrews)
 		{
-			UserCrew crew = item;
-			GameObject gameObject = NGUITools.AddChild(crewGrid.gameObject, crewPrefab);
-			OfficerSchoolCrew component = gameObject.GetComponent<OfficerSchoolCrew>();
+			GameObject go = NGUITools.AddChild(crewGrid.gameObject, crewPrefab);
+			OfficerSchoolCrew component = go.GetComponent<OfficerSchoolCrew>();
 			component.SetData(crew, isSelected: false, isLocked: false, OnCrewClick, OnCrewClickRemove, OnLongTap);
 			if (crew.tier == 1 && crew.IsMaxLevel())
 			{
-				num++;
-				component.AddTutorialElement(num, crew.tier, 10);
+				tutorialIndex++;
+				component.AddTutorialElement(tutorialIndex, crew.tier, 10);
 			}
 		}
 		// Shows owned crews against the crew limit, for example "12/30".
@@ -280,10 +278,10 @@ public class OfficerSchoolWindow : UIMenu
 		if (mode == Mode.DETAILS)
 		{
 			detailsCrewInfo.SetData(primaryCrew);
-			for (int j = 0; j < childCount; j++)
+			for (int i = 0; i < childCount; i++)
 			{
-				OfficerSchoolCrew component2 = crewGrid.transform.GetChild(j).GetComponent<OfficerSchoolCrew>();
-				component2.SetSelected(component2.GetId() == crew.id, isPrimary: true, showButton: false);
+				OfficerSchoolCrew component = crewGrid.transform.GetChild(i).GetComponent<OfficerSchoolCrew>();
+				component.SetSelected(component.GetId() == crew.id, isPrimary: true, showButton: false);
 			}
 			detailsEmptyPage.gameObject.SetActive(value: false);
 			detailsFullPage.gameObject.SetActive(value: true);
@@ -318,11 +316,11 @@ public class OfficerSchoolWindow : UIMenu
 		}
 		if (mode == Mode.DETAILS)
 		{
-			int childCount2 = crewGrid.transform.childCount;
-			for (int j = 0; j < childCount2; j++)
+			int childCount = crewGrid.transform.childCount;
+			for (int i = 0; i < childCount; i++)
 			{
-				OfficerSchoolCrew component2 = crewGrid.transform.GetChild(j).GetComponent<OfficerSchoolCrew>();
-				component2.SetSelected(isSelected: false, isPrimary: true, showButton: true);
+				OfficerSchoolCrew component = crewGrid.transform.GetChild(i).GetComponent<OfficerSchoolCrew>();
+				component.SetSelected(isSelected: false, isPrimary: true, showButton: true);
 			}
 			detailsEmptyPage.gameObject.SetActive(value: true);
 			detailsFullPage.gameObject.SetActive(value: false);
@@ -397,10 +395,10 @@ public class OfficerSchoolWindow : UIMenu
 	private void RefreshPromoteButtonState()
 	{
 		// Promote needs both a primary and a secondary. The cost label only needs the primary.
-		bool flag = primaryCrew != null && secondaryCrews.Count > 0 && secondaryCrews[0] != null;
-		promoteButton.isEnabled = flag;
-		promoteButtonGradient.gameObject.SetActive(flag);
-		promoteButtonHighlight.gameObject.SetActive(flag);
+		bool canPromote = primaryCrew != null && secondaryCrews.Count > 0 && secondaryCrews[0] != null;
+		promoteButton.isEnabled = canPromote;
+		promoteButtonGradient.gameObject.SetActive(canPromote);
+		promoteButtonHighlight.gameObject.SetActive(canPromote);
 		promoteCostLabel.gameObject.SetActive(primaryCrew != null);
 		if (primaryCrew != null)
 		{
