@@ -351,9 +351,9 @@ public class EvolveMenu : UIMenu
         UpdateNextUnitStats(nextUnit, currentUnit);
     }
 
-    private bool IsDiscountAvailable(Tanks.DefaultUnit currentUnit)
+    private bool IsDiscountAvailable(Tanks.DefaultUnit unit)
     {
-        return EvolveService.Instance.IsEliteModification(currentUnit);
+        return EvolveService.Instance.IsEliteModification(unit);
     }
 
     private void UpdateCurrentUnit(Tanks.HangarUnit hangarUnit)
@@ -390,15 +390,15 @@ public class EvolveMenu : UIMenu
     /// nextUnit, using the same discount and gold formula as ChangeTier so the shown price matches
     /// the charged one.
     /// </summary>
-    private void UpdateCurrentUnitRequirements(Tanks.DefaultUnit nextUnit, Tanks.DefaultUnit currentUnit)
+    private void UpdateCurrentUnitRequirements(Tanks.DefaultUnit nextUnit, Tanks.DefaultUnit currentDefaultUnit)
     {
         UIUtility.ClearUIGridOrTable(gridRequiredItems.transform);
 
-        var currentConfig = EvolveService.Instance.GetCurrentConfig(currentUnit.id);
+        var currentConfig = EvolveService.Instance.GetCurrentConfig(currentDefaultUnit.id);
         var subtotal = EvolveService.Instance.SubtractRequirements(EvolveService.Instance.GetRequirements(currentConfig),
             EvolveService.Instance.GetRequirements(nextUnit));
 
-        if (IsDiscountAvailable(currentUnit))
+        if (IsDiscountAvailable(currentDefaultUnit))
         {
             EvolveService.Instance.ApplyDiscountForRequirements(ref subtotal, 50);
         }
@@ -429,7 +429,7 @@ public class EvolveMenu : UIMenu
             ? EvolveService.Instance.GetGoldPriceByRequirements(subtotal)
             : 0;
 
-        goldPrice += EvolveService.Instance.IsGoldRequiredByChangeTier(currentUnit, nextUnit)
+        goldPrice += EvolveService.Instance.IsGoldRequiredByChangeTier(currentDefaultUnit, nextUnit)
                 ? EvolveService.Instance.GetGoldPriceByTier(nextUnit)
                 : 0;
 
@@ -437,33 +437,30 @@ public class EvolveMenu : UIMenu
         if (goldPrice > 0)
         {
             var goldRequirement = NGUITools.AddChild(gridRequiredItems.gameObject, requiredItemPrefab);                
-            goldRequirement.GetComponent<EvolveRequiredItem>().SetGoldData((int)Query.instance.CurrentUser.gold, goldPrice);
+            goldRequirement.GetComponent<EvolveRequiredItem>().SetGoldData(Query.instance.CurrentUser.gold, goldPrice);
         }
 
         gridRequiredItems.Reposition();
 
-        iconDiscountFor.SetActive(IsDiscountAvailable(currentUnit));
+        iconDiscountFor.SetActive(IsDiscountAvailable(currentDefaultUnit));
         iconIsElite.SetActive(IsDiscountAvailable(nextUnit));
 
         int hqLevelRequired, currentHqLevel;
         var isHqLevelRequired = EvolveService.Instance.IsHqLevelRequired(nextUnit, out hqLevelRequired, out currentHqLevel);
         iconRequiredBuildingHq.SetActive(isHqLevelRequired);
 
-        // The upgrades flag reads this.currentUnit, the hangar unit, not the config parameter that
-        // shares its name.
         var isUpgradesLevelRequired = (this.currentUnit.GetUpgradesSet() < this.currentUnit.GetUpgradesAvailable());
         iconRequiredUpgrades.SetActive(isUpgradesLevelRequired);
 
-        // True when the user lacks the required items, despite the name; it turns the
-        // components-required icon on.
-        var isEnoughRequirements = !EvolveService.Instance.HasRequirements(Query.instance.CurrentUser, subtotal);
-        iconComponentsRequired.gameObject.SetActive(isEnoughRequirements);
+        // True when the user lacks the required items; it turns the components-required icon on.
+        var isLackingRequirements = !EvolveService.Instance.HasRequirements(Query.instance.CurrentUser, subtotal);
+        iconComponentsRequired.gameObject.SetActive(isLackingRequirements);
 
         gridRequiredActions.Reposition();
 
-        hint.SetData(IsDiscountAvailable(nextUnit), IsDiscountAvailable(currentUnit),
+        hint.SetData(IsDiscountAvailable(nextUnit), IsDiscountAvailable(currentDefaultUnit),
             currentHqLevel, hqLevelRequired, this.currentUnit.GetUpgradesSet(), this.currentUnit.GetUpgradesAvailable(),
-            isEnoughRequirements);
+            isLackingRequirements);
         // The hint is filled with data but kept closed; ShowStatusHint opens it on demand.
         hint.Close();
     }
