@@ -47,18 +47,18 @@ public class ProfileMenuRename : UIMenu
     private void UpdateButtonStateChangeName()
     {
         // True when the ChangeName flag is not yet set, which selects the free option.
-        bool flagIsSet = !Query.instance.CurrentUser.FlagIsSet(Flags.ChangeName);
-        buttonForFree.gameObject.SetActive(flagIsSet);
-        buttonForGold.gameObject.SetActive(!flagIsSet);
+        bool isFree = !Query.instance.CurrentUser.FlagIsSet(Flags.ChangeName);
+        buttonForFree.gameObject.SetActive(isFree);
+        buttonForGold.gameObject.SetActive(!isFree);
         labelButtonPrice.text = Query.instance.ChangeNamePrice + string.Empty;
     }
 
     private void UpdateLabelStateChangeName()
     {
-        bool flagIsSet = !Query.instance.CurrentUser.FlagIsSet(Flags.ChangeName);
+        bool isFree = !Query.instance.CurrentUser.FlagIsSet(Flags.ChangeName);
         labelHintForFree.text = string.Format(Localization.Get("nameChange.labelPriceInfo"), Query.instance.ChangeNamePrice);
-        labelHintForFree.gameObject.SetActive(flagIsSet);
-        labelHintForGold.gameObject.SetActive(!flagIsSet);
+        labelHintForFree.gameObject.SetActive(isFree);
+        labelHintForGold.gameObject.SetActive(!isFree);
     }
 
     public void OnChangeInputName()

@@ -30,7 +30,7 @@ public class TankRename : UIMenu
         TankRename instance = go.GetComponent<TankRename>();
         // An unrenamed tank with no stored name shows the unit's localized name. '#' characters
         // are stripped so the input starts without them.
-        instance.currentTankName = selectedTank.IsRenamed() == false && string.IsNullOrEmpty(selectedTank.name)
+        instance.currentTankName = !selectedTank.IsRenamed() && string.IsNullOrEmpty(selectedTank.name)
             ? Localization.Get(selectedTank.unit.GetLocaleName()) : selectedTank.name;
         if (instance.currentTankName != null)
             instance.currentTankName = instance.currentTankName.Replace("#", string.Empty);
