@@ -36,8 +36,8 @@ public class RatingMenu : UIMenu
 
 	public static RatingMenu Show(Action<UserBattle, NewMission> onBtnClickBattle, BattleRequestResult battleData, Action<int[]> onSetDefenders, Action onCancelDefenders, Action onClose = null)
 	{
-		GameObject actionFrameGO = Create<UIRoot, RatingMenu>("GUI/rating/RatingMenu");
-		RatingMenu instance = actionFrameGO.GetComponent<RatingMenu>();
+		GameObject go = Create<UIRoot, RatingMenu>("GUI/rating/RatingMenu");
+		RatingMenu instance = go.GetComponent<RatingMenu>();
 		instance.onBtnClickBattle = onBtnClickBattle;
 		instance.onSetDefenders = onSetDefenders;
 		instance.onCancelDefenders = onCancelDefenders;
@@ -50,14 +50,14 @@ public class RatingMenu : UIMenu
 	private void SetData(BattleRequestResult battleData)
 	{
 		this.battleData = battleData;
-		Tanks.User data = Query.instance.CurrentUser;
+		Tanks.User user = Query.instance.CurrentUser;
 
 		Tanks.Heap.newLogsCount = battleData.newLogs;
-		data.battleSquad = new List<int>(battleData.squad);
-		data.battleBestReward = battleData.bestLvlReward;
+		user.battleSquad = new List<int>(battleData.squad);
+		user.battleBestReward = battleData.bestLvlReward;
 		// Keeps an existing reward timestamp; only a zero value is replaced with the current time
 		// converted to server time.
-		data.battleDailyRewardTime = data.battleDailyRewardTime > 0 ? data.battleDailyRewardTime : Query.LocalTimeToServer(Utility.TimeUtility.GetMs());
+		user.battleDailyRewardTime = user.battleDailyRewardTime > 0 ? user.battleDailyRewardTime : Query.LocalTimeToServer(Utility.TimeUtility.GetMs());
 
 		// Caches the player's current ladder place in a static so other code can read it after
 		// this menu closes.
@@ -82,7 +82,7 @@ public class RatingMenu : UIMenu
 		}
 		else if (Query.instance.CurrentUser.battleBestReward > 0)
 		{
-			RatingClaimRewardPopup.Show(battleData.sector, battleData.userBattle.place, CheckForRewards, battleData.userBattle.prevBestPlace, (int)battleData.bestLvlReward);
+			RatingClaimRewardPopup.Show(battleData.sector, battleData.userBattle.place, CheckForRewards, battleData.userBattle.prevBestPlace, battleData.bestLvlReward);
 		}
 	}
 
@@ -104,7 +104,7 @@ public class RatingMenu : UIMenu
 		// The cooldown setting is in minutes; for example, 5 becomes 300000 ms added to the last
 		// battle time.
 		double cdEnd = Query.ServerTimeToLocal(Query.instance.CurrentUser.battleTime) + Settings.Get<JSONObject>(Def.BattleCooldown).f * 60d * 1000d;
-		double CD = cdEnd - Query.GetTimeNow();
+		double cooldownLeft = cdEnd - Query.GetTimeNow();
 
 		// The attempt limit is checked before the cooldown, so an out-of-attempts player never
 		// sees the skip-wait popup.
@@ -121,7 +121,7 @@ public class RatingMenu : UIMenu
 				WarningMenu.Show(Localization.Get("ERRMAXBATTLEATTEMPTSTODAYPURCHASED"), string.Empty, "Ok");
 			}
 		}
-		else if (CD > 0)
+		else if (cooldownLeft > 0)
 		{
 			RatingSkipWaitPopup.Show(myInfoContainer.OnSkipOrRestoreResult);
 		}
