@@ -59,7 +59,7 @@ public class RatingSkipWaitPopup : UIMenu
     	timeLeftLabel.text = FormatTime(time);
     	// Price is charged per started minute. For example, 90500 ms left at a cost of 2 per
     	// minute gives Ceil(1.508) = 2, so the price is 4.
-    	costLabel.text = (Math.Ceiling(time / 60000D) * (double)costPerMinute).ToString();
+    	costLabel.text = (Math.Ceiling(time / 60000D) * costPerMinute).ToString();
     }
     
 	public static string FormatTime(double milliseconds)

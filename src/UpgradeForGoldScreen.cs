@@ -17,7 +17,7 @@ public class UpgradeForGoldScreen : UIMenu
         UpgradeForGoldScreen instance = go.GetComponent<UpgradeForGoldScreen>();
         // The next-step price minus the user's details count is converted to a gold price by
         // ProductionPrice.
-        instance.labelButtonPrice.text = Query.instance.ProductionPrice((int)(tank.GetParamNextPrice(type))-
+        instance.labelButtonPrice.text = Query.instance.ProductionPrice(tank.GetParamNextPrice(type)-
                                         Query.instance.CurrentUser.GetDetails()).ToString();
 
         float increment = Query.instance.UpgradeGet((int)tank.unit.type, tank.unit.tier).increments[(int)type];
@@ -39,13 +39,13 @@ public class UpgradeForGoldScreen : UIMenu
             case UpgradeType.minAccuracy:
                 // Accuracy gain is shown as the change in effective accuracy at the unit's range,
                 // not the raw increment.
-                increment = (float)(TankStats.GetAccuracy(tank.unit.range, tank.unit.min_accuracy + increment, tank.unit.max_accuracy) -
-                            TankStats.GetAccuracy(tank.unit.range, tank.unit.min_accuracy, tank.unit.max_accuracy));
+                increment = TankStats.GetAccuracy(tank.unit.range, tank.unit.min_accuracy + increment, tank.unit.max_accuracy) -
+                            TankStats.GetAccuracy(tank.unit.range, tank.unit.min_accuracy, tank.unit.max_accuracy);
                 break;
 
             case UpgradeType.maxAccuracy:
-                increment = (float)(TankStats.GetAccuracy(tank.unit.range, tank.unit.min_accuracy, tank.unit.max_accuracy + increment) -
-                            TankStats.GetAccuracy(tank.unit.range, tank.unit.min_accuracy, tank.unit.max_accuracy));
+                increment = TankStats.GetAccuracy(tank.unit.range, tank.unit.min_accuracy, tank.unit.max_accuracy + increment) -
+                            TankStats.GetAccuracy(tank.unit.range, tank.unit.min_accuracy, tank.unit.max_accuracy);
                 break;
         }
         // The localization key is "hangarUpgradeDesc_" plus the enum name, so renaming an
