@@ -16,7 +16,7 @@ public class LockedSkillTooltip : UIMenu
     public Transform tooltip;
 
     static LockedSkillTooltip instance;
-    public static void Show(int skillId, int level, int tier, GameObject go)
+    public static void Show(int skillId, int level, int tier, GameObject anchor)
     {
         // Closing the old instance first keeps at most one tooltip open from this method.
         if(instance != null)
@@ -29,7 +29,7 @@ public class LockedSkillTooltip : UIMenu
         instance = window.GetComponent<LockedSkillTooltip>();
         // The tooltip starts at the anchor object's world position and is then pushed on screen by
         // Layout.
-        instance.tooltip.transform.position = go.transform.position;
+        instance.tooltip.transform.position = anchor.transform.position;
 
         instance.Init(() => 
         {
@@ -96,31 +96,31 @@ public class LockedSkillTooltip : UIMenu
     void Layout()
     {
         Camera camera = (Object.FindObjectOfType(typeof(UIRoot)) as UIRoot).GetComponentInChildren<Camera>();
-        Vector3 correctedPosition = camera.WorldToScreenPoint(tooltip.transform.position);
-        Vector3 modifyPositon = new Vector3(correctedPosition.x, correctedPosition.y, correctedPosition.z);
+        Vector3 screenPosition = camera.WorldToScreenPoint(tooltip.transform.position);
+        Vector3 clampedPosition = new Vector3(screenPosition.x, screenPosition.y, screenPosition.z);
 
         UIPanel panel = tooltip.GetComponent<UIPanel>();
-        if(correctedPosition.x - panel.width / 2 < 0)
+        if(screenPosition.x - panel.width / 2 < 0)
         {
-            modifyPositon.x = panel.width / 2;
+            clampedPosition.x = panel.width / 2;
         }
         // The right and top checks run after the left and bottom ones, so they win when the panel
         // is larger than the screen.
-        if (correctedPosition.x + panel.width / 2 > NGUITools.screenSize.x)
+        if (screenPosition.x + panel.width / 2 > NGUITools.screenSize.x)
         {
-            modifyPositon.x = NGUITools.screenSize.x - panel.width / 2;
+            clampedPosition.x = NGUITools.screenSize.x - panel.width / 2;
         }
-        if (correctedPosition.y - panel.height / 2 < 0)
+        if (screenPosition.y - panel.height / 2 < 0)
         {
 
-            modifyPositon.y = panel.height / 2;
+            clampedPosition.y = panel.height / 2;
         }
-        if (correctedPosition.y + panel.height / 2 > NGUITools.screenSize.y)
+        if (screenPosition.y + panel.height / 2 > NGUITools.screenSize.y)
         {
-            modifyPositon.y = NGUITools.screenSize.y - panel.height / 2;
+            clampedPosition.y = NGUITools.screenSize.y - panel.height / 2;
         }
 
-        tooltip.transform.position = camera.ScreenToWorldPoint(modifyPositon);
+        tooltip.transform.position = camera.ScreenToWorldPoint(clampedPosition);
         NGUITools.BringForward(tooltip.gameObject);
 
     }
