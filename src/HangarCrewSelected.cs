@@ -94,12 +94,12 @@ public class HangarCrewSelected : MonoBehaviour {
 	
 	private static string GetTimeLeft(double ms)
 	{
-		long tmp = (long)(ms / 1000);
-		long hour = tmp / 3600;
-		tmp -= hour * 3600;
-		long minute = tmp / 60;
-		tmp -= minute * 60;
-		long second = tmp;
+		long secondsLeft = (long)(ms / 1000);
+		long hour = secondsLeft / 3600;
+		secondsLeft -= hour * 3600;
+		long minute = secondsLeft / 60;
+		secondsLeft -= minute * 60;
+		long second = secondsLeft;
 		
 		// Hours appear only when nonzero; for example, 3725000 ms gives "1:02:05" and 65000 ms
 		// gives "01:05".

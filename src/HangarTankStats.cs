@@ -129,8 +129,7 @@ public class HangarTankStats : MonoBehaviour {
 	 */
 	public static float GetAccuracy (float min, float max)
 	{
-		float middle = 0;
-		middle = ((min + max) / 2);
+		float middle = (min + max) / 2;
 		
 		float result;
 		// This equals middle squared divided by 4.5216: middle 15 gives 225 / 4.5216 ≈ 49.76,

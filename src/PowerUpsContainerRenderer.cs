@@ -192,30 +192,30 @@ public class PowerUpsContainerRenderer : MonoBehaviour
     {
         // The label text is the only stored quantity. It must hold an integer, which SetData
         // ensures by writing "1".
-        int num = int.Parse(labelPurchaseCount.text);
-        num--;
+        int count = int.Parse(labelPurchaseCount.text);
+        count--;
 
         // The quantity never drops below 1.
-        num = Mathf.Max(num, 1);
-        labelPurchaseCount.text = num.ToString();
+        count = Mathf.Max(count, 1);
+        labelPurchaseCount.text = count.ToString();
 
-        UpdatePowerUpTotalPrice(gold, money, num);
+        UpdatePowerUpTotalPrice(gold, money, count);
     }
 
     public void OnBtnClickAddPowerUps()
     {
-        int num = int.Parse(labelPurchaseCount.text);
+        int count = int.Parse(labelPurchaseCount.text);
 
         // With 0 the count grows without limit, and with a positive limit it stops at that limit.
         // Any negative value keeps the count unchanged, so -1 holds it at the 1 written by
         // SetData.
-        if (quantityConstraint == 0 || (quantityConstraint > 0 && num < quantityConstraint))
+        if (quantityConstraint == 0 || (quantityConstraint > 0 && count < quantityConstraint))
         {
-            num += 1;
+            count += 1;
         }
 
-        labelPurchaseCount.text = num.ToString();
-        UpdatePowerUpTotalPrice(gold, money, num);
+        labelPurchaseCount.text = count.ToString();
+        UpdatePowerUpTotalPrice(gold, money, count);
     }
 
     /// <summary>
@@ -259,16 +259,16 @@ public class PowerUpsContainerRenderer : MonoBehaviour
     /// </summary>
     void UpdatePowerUpTotalPrice(int gold, int money, int powerUpCount)
     {
-        float price = gold * powerUpCount;
-        float otherPrice = money * powerUpCount;
+        float goldPrice = gold * powerUpCount;
+        float moneyPrice = money * powerUpCount;
 
         if (discountData != null)
         {
-            buttonBuy.Cost = (price > 0 ? discountData.GetPrice(price) : discountData.GetPrice(otherPrice)).ToString();
+            buttonBuy.Cost = (goldPrice > 0 ? discountData.GetPrice(goldPrice) : discountData.GetPrice(moneyPrice)).ToString();
         }
         else
         {
-            buttonBuy.Cost = (price > 0 ? price : otherPrice).ToString();
+            buttonBuy.Cost = (goldPrice > 0 ? goldPrice : moneyPrice).ToString();
         }
     }
 }
