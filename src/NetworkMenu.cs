@@ -599,24 +599,24 @@ public class NetworkMenu : Photon.MonoBehaviour
 			var battle = JsonHelper.JsonTo<GameRoom>(result.Data);
 			receivedRoom = battle;
 
-			var buffs = receivedRoom.players.FindAll(_ => _.userProfile.id < 0); //bots
+			var bots = receivedRoom.players.FindAll(_ => _.userProfile.id < 0);
 
 			var humans = receivedRoom.players.FindAll(_ => _.userProfile.id > 0); //people
 
 			// A bot swap is needed when the server sent no bot or sent two humans. When a bot was
 			// sent too, it is removed so the player count stays the same after the human is
 			// converted.
-			if (buffs.Count == 0 || humans.Count == 2) {
+			if (bots.Count == 0 || humans.Count == 2) {
 				Debug.Log("Real player has left, change to bot");
-				var p = receivedRoom.players.Find(a => a.userProfile.id != Query.instance.CurrentUser.id && a.userProfile.id > 0);
+				var opponent = receivedRoom.players.Find(a => a.userProfile.id != Query.instance.CurrentUser.id && a.userProfile.id > 0);
 				// Negating the id marks this human as a bot, because elsewhere ids of zero or less
 				// are read as bots. With the side forced to SideB, CreateBotUnit then builds that
 				// player's squad as an enemy bot.
-				p.userProfile.id = -p.userProfile.id;
+				opponent.userProfile.id = -opponent.userProfile.id;
 
-				p.side = Tanks._PlayerSide.SideB; //bot always taken as enemy
-				if (buffs.Count > 0) {
-					receivedRoom.players.Remove(buffs.First());
+				opponent.side = Tanks._PlayerSide.SideB; //bot always taken as enemy
+				if (bots.Count > 0) {
+					receivedRoom.players.Remove(bots.First());
 				}
 				
 			}
@@ -734,8 +734,8 @@ public class NetworkMenu : Photon.MonoBehaviour
 			TryGetIntProperty(player, "#POWER", out networkPlayer.summPower);
 			// The tanks are #T0, #T1 and so on, each {"i": catalogue tank, "h": HP, "m": max HP}.
 			for (int i = 0; player.customProperties["#T" + i] is string; i++) {
-				JSONObject t = new JSONObject((string)player.customProperties["#T" + i], false);
-				networkPlayer.tanks.Add(new NetworkTank((int)t.GetField("i").n, (int)t.GetField("h").n, (int)t.GetField("m").n));
+				JSONObject tank = new JSONObject((string)player.customProperties["#T" + i], false);
+				networkPlayer.tanks.Add(new NetworkTank((int)tank.GetField("i").n, (int)tank.GetField("h").n, (int)tank.GetField("m").n));
 			}
 			players.Add(networkPlayer);
 		}
@@ -1239,7 +1239,7 @@ public class NetworkMenu : Photon.MonoBehaviour
 		// Slot 0 of usersResult belongs to the local user. Remote players fill slots from 1 up,
 		// and leftover slots are cleared below.
 		int count = 1;
-		if (Heap.awaitingPlayers == false) return;
+		if (!Heap.awaitingPlayers) return;
 		foreach (PhotonPlayer player in PhotonNetwork.playerList) {
 			int playerId;
 			if (!TryGetIntProperty(player, "#PID", out playerId)) continue;
@@ -1266,10 +1266,10 @@ public class NetworkMenu : Photon.MonoBehaviour
 				for(int i = 0; player.customProperties.ContainsKey("#PU" + i); i++) {
 					string param = player.customProperties["#PU" + i] as string;
 					if (param == null) continue;
-					string[] t = param.Split(',');
+					string[] parts = param.Split(',');
 					int itemId;
 					int amount;
-					if (t.Length < 2 || !int.TryParse(t[0], out itemId) || !int.TryParse(t[1], out amount)) continue;
+					if (parts.Length < 2 || !int.TryParse(parts[0], out itemId) || !int.TryParse(parts[1], out amount)) continue;
 					user.totalPowerUps.Add(new UserItem(playerId, 0, itemId, Mathf.Min(amount, 4)));
 				}
 				user.user.ClanName = player.customProperties["#CLANNAME"] as string ?? string.Empty;
@@ -1354,8 +1354,8 @@ public class NetworkMenu : Photon.MonoBehaviour
 					if(!playersConnectedAfterEndGame.Contains(playerId)) {
 						playersConnectedAfterEndGame.Add(playerId);
 					}
-					// Event 7 goes only to the player who rejoined after the battle ended.
-					PhotonNetwork.RaiseEvent (7, null, 
+					// The request goes only to the player who rejoined after the battle ended.
+					PhotonNetwork.RaiseEvent ((byte)_RoomEvent.REQUEST_RESULT, null, 
 					                          true, NetworkInterface.GetRaiseEventOptions(player.ID)); //request results again
 				}
 			}
@@ -1580,18 +1580,18 @@ public class NetworkMenu : Photon.MonoBehaviour
 
 		for (int i = 0; i < json.list.Count; i++) {
 			UserBattleResult userBot = new UserBattleResult(string.Empty);
-			JSONObject we = json.list[i];
-			userBot.user.ID = Convert.ToInt32(we.GetField("i").n);
-			userBot.user.Name = we.GetField("n").str;
-			userBot.user.Side = (_PlayerSide)(Convert.ToInt32(we.GetField("s").n));
-			userBot.platformNum = Convert.ToInt32(we.GetField("p").n);
-			userBot.user.Level = Convert.ToInt32(we.GetField("l").n);
+			JSONObject botJson = json.list[i];
+			userBot.user.ID = Convert.ToInt32(botJson.GetField("i").n);
+			userBot.user.Name = botJson.GetField("n").str;
+			userBot.user.Side = (_PlayerSide)(Convert.ToInt32(botJson.GetField("s").n));
+			userBot.platformNum = Convert.ToInt32(botJson.GetField("p").n);
+			userBot.user.Level = Convert.ToInt32(botJson.GetField("l").n);
 			userBot.user.IsBot = true;
 
-			JSONObject juj = we.GetField("t");
-			for (int j = 0; j < juj.list.Count; j++) {
+			JSONObject unitIds = botJson.GetField("t");
+			for (int j = 0; j < unitIds.list.Count; j++) {
 				UnitBattleResult unitParam = new UnitBattleResult();
-				unitParam.defaultUnitID = Convert.ToInt32(juj.list[j].n);
+				unitParam.defaultUnitID = Convert.ToInt32(unitIds.list[j].n);
 				// An unknown default unit keeps only its id, with HP and name left at their
 				// defaults.
 				DefaultUnit defUnit = Query.instance.GetDefaultUnit(unitParam.defaultUnitID);
@@ -1610,9 +1610,9 @@ public class NetworkMenu : Photon.MonoBehaviour
 
 	public static void SendBotParams()
 	{
-		string params3 = BotParamsToString();
-		Debug.Log("botCount=" + Heap.bots.Count + "  bot params : " + params3);
-		if (params3 != string.Empty) PhotonNetwork.RaiseEvent(1, params3, 
+		string botParams = BotParamsToString();
+		Debug.Log("botCount=" + Heap.bots.Count + "  bot params : " + botParams);
+		if (botParams != string.Empty) PhotonNetwork.RaiseEvent((byte)_RoomEvent.BOT_PARAMS, botParams, 
 		                                                       true, NetworkInterface.GetRaiseEventOptions());
 	}
 
@@ -1635,7 +1635,7 @@ public class NetworkMenu : Photon.MonoBehaviour
 	//BATTLE
 	public void RaiseEventLoadScene()
 	{
-		PhotonNetwork.RaiseEvent(12, 0, true, NetworkInterface.GetRaiseEventOptions());
+		PhotonNetwork.RaiseEvent((byte)_RoomEvent.LOAD_SCENE, 0, true, NetworkInterface.GetRaiseEventOptions());
 	}
 
 	public void OnGUI()
