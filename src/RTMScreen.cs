@@ -48,7 +48,7 @@ public class RTMScreen : MonoBehaviour
   private void Awake ()
   {
     RTMScreen.instance = this;
-    ApplicationManager.SetAllowSleep (false, (int?)null);
+    ApplicationManager.SetAllowSleep (false, null);
     // Stores mode, battle type and the Photon time under keys suffixed with the user id, so each
     // account on the device keeps its own values.
     PlayerPrefs.SetInt ("multi_game_mode" + Query.instance.CurrentUser.id, (int)Heap.GameMode);
@@ -61,21 +61,21 @@ public class RTMScreen : MonoBehaviour
     RTMModel.onGameEndChanged += new System.Action (this.GameEndChanged);
     RTMModel.onSelectedTankChanged += new System.Action (this.SelectedTankChanged);
     RTMModel.onTanksListChanged += new System.Action (this.TankListChanged);
-    if ((UnityEngine.Object)this.gameEndMenu != (UnityEngine.Object)null) {
+    if (this.gameEndMenu != null) {
       this.gameEndMenu.Close ();
-      this.gameEndMenu = (UIMenu)null;
+      this.gameEndMenu = null;
     }
     if (Heap.currentBattleType == BattleType.Tournament) {
       this.controlPointsPanel.SetActive (true);
-      bool flag = false;
-      this.pointsFlag.spriteName = !flag ? "base_mode_01" : "domination_mode_01";
+      bool dominationMode = false;
+      this.pointsFlag.spriteName = !dominationMode ? "base_mode_01" : "domination_mode_01";
       this.myCapturedContainer.SetActive (true);
       this.enemyCapturedContainer.SetActive (true);
-      this.baseDestroyerAReload.SetActive (!flag);
-      this.baseDestroyerBReload.SetActive (!flag);
+      this.baseDestroyerAReload.SetActive (!dominationMode);
+      this.baseDestroyerBReload.SetActive (!dominationMode);
       UIWidget component = this.controlPointsPanel.GetComponent<UIWidget> ();
-      component.leftAnchor.absolute = !flag ? -151 : -111;
-      component.rightAnchor.absolute = !flag ? 158 : 119;
+      component.leftAnchor.absolute = !dominationMode ? -151 : -111;
+      component.rightAnchor.absolute = !dominationMode ? 158 : 119;
     } else
       this.controlPointsPanel.SetActive (false);
     // Only these single-player battle types show an objective; other types hide the panel.
@@ -144,7 +144,7 @@ public class RTMScreen : MonoBehaviour
       Heap.MissionActions.OnGameEnd ();
     // Shows the end menu at most once; later end-status changes reuse the menu that is already
     // open.
-    this.gameEndMenu = this.gameEndMenu ?? GameEndMenu.Show ((System.Action)null);
+    this.gameEndMenu = this.gameEndMenu ?? GameEndMenu.Show (null);
     // Hiding the screen also stops Update, so the timer and end checks no longer run after the
     // game ends.
     this.gameObject.SetActive (false);
@@ -152,14 +152,14 @@ public class RTMScreen : MonoBehaviour
 
   public void OnBtnClickShowSettings ()
   {
-    Debug.Log ((object)"OnBtnClickShowSettings!");
+    Debug.Log ("OnBtnClickShowSettings!");
     RTMScreen.instance.BlockUITap (true);
     RTMMenu.Show ();
   }
 
   public void OnBtnClickShowChat ()
   {
-    Debug.Log ((object)"OnBtnClickShowChat!");
+    Debug.Log ("OnBtnClickShowChat!");
   }
 
   public void OnBtnClickSelectAll ()
@@ -172,13 +172,13 @@ public class RTMScreen : MonoBehaviour
 
   public void OnBtnClickFormation1 ()
   {
-    Debug.Log ((object)"OnBtnClickFormation1!");
+    Debug.Log ("OnBtnClickFormation1!");
     GameControl.gameControl.MakeLineFormation (RTMModel.myTanks);
   }
 
   public void OnBtnClickFormation2 ()
   {
-    Debug.Log ((object)"OnBtnClickFormation2!");
+    Debug.Log ("OnBtnClickFormation2!");
     this.btnFormation1State.Select (false);
     this.btnFormation2State.Select (true);
     GameControl.gameControl.MakeLineFormation (RTMModel.myTanks);
@@ -265,10 +265,10 @@ public class RTMScreen : MonoBehaviour
     bool spawned = false;
     int realPlayersCount = Heap.RealPlayersInResultCount ();
     if (Heap.isDev)
-      Debug.Log ((object)("real players cnt:" + (object)realPlayersCount));
+      Debug.Log ("real players cnt:" + realPlayersCount);
     // Counts down once per second while the game stays Idle; if gameState leaves Idle elsewhere,
     // the loop ends early and StartGame still runs.
-    while ((double)delay > 0.0 && GameControl.gameState == _GameState.Idle) {
+    while (delay > 0.0 && GameControl.gameState == _GameState.Idle) {
       // Leaving or losing the Photon room drops the delay to zero so the match starts right away
       // instead of waiting on a countdown.
       if (Heap.GameMode == _GameMode.Multi && PhotonNetwork.room == null)
@@ -276,7 +276,7 @@ public class RTMScreen : MonoBehaviour
       // Once all expected real players are connected, the countdown resets to 10 seconds, a single
       // time only. With 15 seconds left and all players in, the start comes 10 seconds later.
       if (!spawned && Heap.GameMode == _GameMode.Multi && RTMModel.GetNetPlayers() >= realPlayersCount) {
-        Debug.Log ((object)("connected players:" + (object)RTMModel.GetNetPlayers () + "/" + (object)realPlayersCount));
+        Debug.Log ("connected players:" + RTMModel.GetNetPlayers () + "/" + realPlayersCount);
         spawned = true;
         delay = 10f;
       }
@@ -285,9 +285,9 @@ public class RTMScreen : MonoBehaviour
       // The label shows the whole seconds before this decrement, so a 5 second delay shows 5, 4,
       // 3, 2, 1 and then starts.
       --delay;
-      yield return (object)new WaitForSeconds (1f);
+      yield return new WaitForSeconds (1f);
     }
-    Debug.Log ((object)"delayed start game");
+    Debug.Log ("delayed start game");
     this.StartGame ();
     // In multiplayer, apart from AsynchronousPvP, this leaves gameState as set by StartGame or the
     // network, so the Started state is not forced here.
@@ -304,10 +304,10 @@ public class RTMScreen : MonoBehaviour
         AI.CanMoveAllyAndEnemy (true);
       }
       RTMModel.startBattleTimeS = Time.time;
-      if ((UnityEngine.Object)AI.instance != (UnityEngine.Object)null)
+      if (AI.instance != null)
         AI.instance.RunAI ();
       else
-        Debug.Log ((object)"AI.instance is null");
+        Debug.Log ("AI.instance is null");
       switch (Heap.currentBattleType) {
       case BattleType.Duel:
       case BattleType.RadarMissions:
@@ -342,7 +342,7 @@ public class RTMScreen : MonoBehaviour
     BuildManager.buildManager.GenerateSceneEvent (TriggerClass.EventCondition.onStartBattle);
     this.timerLabel.text = string.Empty;
     if (Heap.currentBattleType != BattleType.SingleTutorial && Heap.currentBattleType != BattleType.SingleCampaign)
-      FastPopup.Show (Localization.Get ("FIGHT"), string.Empty, new Color?(), (StandardEffect)null, (System.Action)null, 0.5f);
+      FastPopup.Show (Localization.Get ("FIGHT"), string.Empty, null, null, null, 0.5f);
     // Campaign battles have no visible timer; the placeholder is set while the panel is hidden.
     if (Heap.currentBattleType == BattleType.SingleCampaign) {
       this.timerPanel.gameObject.SetActive (false);
@@ -362,11 +362,11 @@ public class RTMScreen : MonoBehaviour
   private void ShowBattleRemainingTimeS ()
   {
     float battleRemainingTimeS = Query.instance.GetBattleRemainingTimeS ();
-    if ((double)battleRemainingTimeS < 0.0)
+    if (battleRemainingTimeS < 0.0)
       battleRemainingTimeS = 0.0f;
     // Splits seconds into mm:ss; for example 125.7 s gives 2 minutes and 125 - 120 = 5, so
     // "02:05". Negative values are clamped to zero first.
-    this.timerLabel.text = string.Format ("{0:00}:{1:00}", (object)(int)((double)battleRemainingTimeS / 60.0), (object)((int)battleRemainingTimeS - (int)((double)battleRemainingTimeS / 60.0) * 60));
+    this.timerLabel.text = string.Format ("{0:00}:{1:00}", (int)(battleRemainingTimeS / 60.0), (int)battleRemainingTimeS - (int)(battleRemainingTimeS / 60.0) * 60);
   }
 
   private void ShowBattleRemainingTimeM ()
@@ -378,7 +378,7 @@ public class RTMScreen : MonoBehaviour
     double battleRemainingTimeM = Query.instance.GetBattleRemainingTimeM ();
     if (battleRemainingTimeM < 0.0)
       battleRemainingTimeM = 0.0;
-    this.timerLabel.text = string.Format ("{0:00}:{1:00}", (object)(int)(battleRemainingTimeM / 60.0), (object)((int)battleRemainingTimeM - (int)(battleRemainingTimeM / 60.0) * 60));
+    this.timerLabel.text = string.Format ("{0:00}:{1:00}", (int)(battleRemainingTimeM / 60.0), (int)battleRemainingTimeM - (int)(battleRemainingTimeM / 60.0) * 60);
   }
 
   private void TankListChanged ()
@@ -391,10 +391,10 @@ public class RTMScreen : MonoBehaviour
       return;
     for (int index = 0; index < myTanks.Count; ++index) {
       Tank tank = myTanks [index];
-      string str = "tank" + string.Format ("{0:000}", (object)index);
+      string str = "tank" + string.Format ("{0:000}", index);
       GameObject gameObject = NGUITools.AddChild (this.tankGrid.gameObject, this.tankPrefab);
       gameObject.name = str;
-      gameObject.GetComponent<RTMTankRenderer> ().SetTank (tank, (GameObject)null, index + 1);
+      gameObject.GetComponent<RTMTankRenderer> ().SetTank (tank, null, index + 1);
     }
     this.tankGrid.Reposition ();
   }
@@ -403,7 +403,7 @@ public class RTMScreen : MonoBehaviour
   {
     UnitTower selectedTower = RTMModel.selectedTower;
     // Clears the select-all highlight only when the selection really changed.
-    if ((UnityEngine.Object)this.selectedTower == (UnityEngine.Object)selectedTower)
+    if (this.selectedTower == selectedTower)
       return;
     this.selectedTower = selectedTower;
     this.btnSelectAllState.Select (false);
@@ -411,14 +411,14 @@ public class RTMScreen : MonoBehaviour
 
   public void SelectAmmo0 ()
   {
-    if (!((UnityEngine.Object)this.selectedTower != (UnityEngine.Object)null))
+    if (this.selectedTower == null)
       return;
     this.selectedTower.SetCurrentShell (0);
   }
 
   public void SelectAmmo1 ()
   {
-    if (!((UnityEngine.Object)this.selectedTower != (UnityEngine.Object)null))
+    if (this.selectedTower == null)
       return;
     this.selectedTower.SetCurrentShell (1);
   }
@@ -430,15 +430,15 @@ public class RTMScreen : MonoBehaviour
 
   public void StartCapture (ControlPoint cp)
   {
-    this.AddMessage (string.Format (Localization.Get ("tryCaptureByEnemy"), (object)(cp.id + 1)));
+    this.AddMessage (string.Format (Localization.Get ("tryCaptureByEnemy"), cp.id + 1));
   }
 
   public void ControlPointCaptured (ControlPoint cp)
   {
     if (cp.side == Heap.side)
-      this.AddMessage (string.Format (Localization.Get ("capturedBySelf"), (object)(cp.id + 1)));
+      this.AddMessage (string.Format (Localization.Get ("capturedBySelf"), cp.id + 1));
     else
-      this.AddMessage (string.Format (Localization.Get ("capturedByEnemy"), (object)(cp.id + 1)));
+      this.AddMessage (string.Format (Localization.Get ("capturedByEnemy"), cp.id + 1));
     this.UpdateCapturedControlPointsCount ();
     AudioManager.PlaySound (SoundManager.instance.GetCaptureControlPointEffect (), cp.transform.position);
   }
@@ -458,8 +458,8 @@ public class RTMScreen : MonoBehaviour
         }
       }
     }
-    this.myCapturedLabel.text = string.Empty + (object)RTMModel.myCapturedPoints;
-    this.enemyCapturedLabel.text = string.Empty + (object)RTMModel.enemyCapturedPoints;
+    this.myCapturedLabel.text = string.Empty + RTMModel.myCapturedPoints;
+    this.enemyCapturedLabel.text = string.Empty + RTMModel.enemyCapturedPoints;
     // Loops over the enemy grid's child count and indexes both grids with it, so the two grids
     // need the same number of children.
     for (int i = 0; i < this.gridEnemyCaptured.transform.childCount; ++i) {
@@ -472,7 +472,7 @@ public class RTMScreen : MonoBehaviour
   {
     this.messages.Add (msg);
     // Keeps only the newest three messages and drops the oldest first.
-    if (this.messages.Count > 3)
+    if (this.messages.Count > MAX_MESSAGES_VISIBLE)
       this.messages.RemoveAt (0);
     string str = string.Empty;
     for (int index = 0; index < this.messages.Count; ++index)
@@ -515,20 +515,20 @@ public class RTMScreen : MonoBehaviour
     // The model's power-up list is refilled in the same order as the grid children.
     RTMModel.powerUps.Clear ();
     int num = 0;
-    foreach (UserItem userItem1 in Heap.selectedPowerUps) {
-      UserItem userItem2 = new UserItem ();
-      userItem2.id = userItem1.id;
-      userItem2.userId = userItem1.userId;
-      userItem2.itemId = userItem1.itemId;
+    foreach (UserItem selected in Heap.selectedPowerUps) {
+      UserItem item = new UserItem ();
+      item.id = selected.id;
+      item.userId = selected.userId;
+      item.itemId = selected.itemId;
       // Each power-up is copied with its amount capped at 4; the copy is what the renderer gets.
-      userItem2.amount = Mathf.Min (userItem1.amount, 4);
-      string str = "powerup" + string.Format ("{0:000}", (object)num++);
+      item.amount = Mathf.Min (selected.amount, 4);
+      string str = "powerup" + string.Format ("{0:000}", num++);
       GameObject gameObject = NGUITools.AddChild (this.powerUpGrid.gameObject, this.powerUpPrefab);
       gameObject.name = str;
-      gameObject.AddComponent<TutorialElement> ().id = "powerUp_" + (object)userItem2.itemId;
+      gameObject.AddComponent<TutorialElement> ().id = "powerUp_" + item.itemId;
       RTMPowerUpRenderer component = gameObject.GetComponent<RTMPowerUpRenderer> ();
       RTMModel.powerUps.Add (component);
-      component.Set (userItem2);
+      component.Set (item);
     }
     RTMModel.CheckPowerUps ();
     this.powerUpGrid.Reposition ();
@@ -593,7 +593,7 @@ public class RTMScreen : MonoBehaviour
       if (!this.showSingleTimer)
         return;
       this.ShowBattleRemainingTimeS ();
-      if ((double)Query.instance.GetBattleRemainingTimeS () <= 0.0)
+      if (Query.instance.GetBattleRemainingTimeS () <= 0.0)
         Query.instance.CheckEndGame (true);
       else {
         if (Heap.currentBattleType != BattleType.EventMission)
