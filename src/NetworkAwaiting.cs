@@ -114,7 +114,7 @@ public class NetworkAwaiting : MonoBehaviour
 		// The collider is toggled together with isEnabled so a disabled button cannot still
 		// receive clicks.
 		_topMenu.btnCancelFight.collider.enabled =
-		((Collider)buttonCancel.collider).enabled = buttonCancel.isEnabled;
+		buttonCancel.collider.enabled = buttonCancel.isEnabled;
 
 		// The screen stays up 1.5 seconds after cancel before hiding and reporting back to the
 		// caller.
@@ -237,7 +237,7 @@ public class NetworkAwaiting : MonoBehaviour
 
         // create userResult entities
         Heap.CreateResultUsers(Heap.playerCount);
-		// фил€ем данными о игроке
+		// fill in the player's own data
 		Heap.FillCurrentUserResult(Heap.side, false);
 
 		StartCoroutine(UpdateScrolls());
@@ -443,9 +443,9 @@ public class NetworkAwaiting : MonoBehaviour
 					
 					// Spawn players row 
 					playerRow = NGUITools.AddChild(teamGrid.gameObject, prefab);
-					NetworkAwaitingPlayerSlot nps = playerRow.GetComponent<NetworkAwaitingPlayerSlot>();
-					nps.SetSlot(p);
-					playerSlots.Add(nps);
+					NetworkAwaitingPlayerSlot slot = playerRow.GetComponent<NetworkAwaitingPlayerSlot>();
+					slot.SetSlot(p);
+					playerSlots.Add(slot);
 					countPlayers++;
 				}
 								
@@ -455,9 +455,9 @@ public class NetworkAwaiting : MonoBehaviour
 						
 						// Spawn players row 
 						playerRow = NGUITools.AddChild(teamGrid.gameObject, prefab);
-						NetworkAwaitingPlayerSlot nps = playerRow.GetComponent<NetworkAwaitingPlayerSlot>();
-						nps.SetSlot(null);
-						playerSlots.Add(nps);
+						NetworkAwaitingPlayerSlot slot = playerRow.GetComponent<NetworkAwaitingPlayerSlot>();
+						slot.SetSlot(null);
+						playerSlots.Add(slot);
 					}
 				}
 			}
