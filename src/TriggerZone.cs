@@ -106,8 +106,7 @@ public class TriggerZone: MonoBehaviour, ITriggerZone{
 					dictionary.Add("transform", to.transform);
 					dictionary.Add("side", to.side);
 					dictionary.Add("changeRange", false);
-					Dictionary<string, object> info = dictionary;
-					EventExecutor.SpawnEvent(info);
+					EventExecutor.SpawnEvent(dictionary);
 				}
 				runned = true;
 			}
@@ -153,8 +152,7 @@ public class TriggerZone: MonoBehaviour, ITriggerZone{
 					dictionary.Add("transform", to.transform);
 					dictionary.Add("side", to.side);
 					dictionary.Add("changeRange", false);
-					Dictionary<string, object> info = dictionary;
-					EventExecutor.SpawnEvent(info);
+					EventExecutor.SpawnEvent(dictionary);
 				}
 				runned = true;
 			}
@@ -200,8 +198,7 @@ public class TriggerZone: MonoBehaviour, ITriggerZone{
 					dictionary.Add("transform", to.transform);
 					dictionary.Add("side", to.side);
 					dictionary.Add("changeRange", false);
-					Dictionary<string, object> info = dictionary;
-					EventExecutor.SpawnEvent(info);
+					EventExecutor.SpawnEvent(dictionary);
 				}
 				runned = true;
 			}
@@ -250,10 +247,10 @@ public class TriggerZone: MonoBehaviour, ITriggerZone{
 		Execute(cachedTower);
 	}
 
-	public void ExecuteScenario(int tID){
+	public void ExecuteScenario(int taskId){
 		Debug.Log("Run Scenario!");
 		if(TriggerScenario.instance!=null){
-			TriggerScenario.instance.Execute(tID);
+			TriggerScenario.instance.Execute(taskId);
 		}
 
 	}
