@@ -147,10 +147,10 @@ public class MultiplayerBattleItem : MonoBehaviour
 	/// Arguments are passed on in order, and RewardBattleItem.SetData reads them as type, id,
 	/// value. Here that makes reward Item the id and reward Num the label value.
 	/// </summary>
-	private void AddPowerUpReward(BonusType type, int powerNum, int id)
+	private void AddPowerUpReward(BonusType type, int itemId, int count)
 	{
 		GameObject gameObject = NGUITools.AddChild(rewardContainer.gameObject, rewardRenderer);
-		gameObject.GetComponent<RewardBattleItem>().SetData(type, powerNum, id);
+		gameObject.GetComponent<RewardBattleItem>().SetData(type, itemId, count);
 	}
 
 	public void onClick()

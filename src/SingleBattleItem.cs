@@ -62,13 +62,12 @@ public class SingleBattleItem : UIItemTableItem
 	{
 		// Children are copied to a list before being detached, so removing them does not upset the
 		// index loop.
-		List<Transform> list = new List<Transform>();
-		int i;
-		for (i = 0; i < rewardContainer.transform.childCount; i++)
+		List<Transform> children = new List<Transform>();
+		for (int i = 0; i < rewardContainer.transform.childCount; i++)
 		{
-			list.Add(rewardContainer.transform.GetChild(i));
+			children.Add(rewardContainer.transform.GetChild(i));
 		}
-		foreach (Transform item in list)
+		foreach (Transform item in children)
 		{
 			item.parent = null;
 			UnityEngine.Object.Destroy(item.gameObject);
@@ -98,10 +97,10 @@ public class SingleBattleItem : UIItemTableItem
 		rewardContainer.Reposition();
 	}
 
-	private void AddPowerUpReward(BonusType type, int powerNum, int id)
+	private void AddPowerUpReward(BonusType type, int itemId, int count)
 	{
 		GameObject gameObject = NGUITools.AddChild(rewardContainer.gameObject, rewardRenderer);
-		gameObject.GetComponent<RewardBattleItem>().SetData(type, powerNum, id);
+		gameObject.GetComponent<RewardBattleItem>().SetData(type, itemId, count);
 	}
 
 	public void onClick()
