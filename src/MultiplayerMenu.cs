@@ -32,10 +32,9 @@ public class MultiplayerMenu : UIMenu
 	/// </summary>
 	public static MultiplayerMenu Show()
 	{
-		GameObject obj = UIMenu.Create<UIRoot, MultiplayerMenu>("GUI/popups/multiplayer/MultiplayerMenu", Vector4.zero);
-		MultiplayerMenu component = obj.GetComponent<MultiplayerMenu>();
-		component.Init(component.SetData);
-		return component;
+		MultiplayerMenu menu = UIMenu.Create<UIRoot, MultiplayerMenu>("GUI/popups/multiplayer/MultiplayerMenu", Vector4.zero).GetComponent<MultiplayerMenu>();
+		menu.Init(menu.SetData);
+		return menu;
 	}
 
 	/// <summary>
@@ -123,9 +122,8 @@ public class MultiplayerMenu : UIMenu
 	/// </summary>
 	private void ShowInfo(int id, bool hide = false)
 	{
-		GameObject gameObject = this.infoData[id];
-		bool activeSelf = gameObject.activeSelf;
-		gameObject.SetActive(!hide && !activeSelf);
+		GameObject panel = this.infoData[id];
+		panel.SetActive(!hide && !panel.activeSelf);
 	}
 
 	private void SetData()
