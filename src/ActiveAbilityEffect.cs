@@ -22,14 +22,14 @@ public class ActiveAbilityEffect : MonoBehaviour
 	private GameObject removeGO;
 	private bool removeIfNull;
 	private float _alpha = 1f;
-	private Color cl;
+	private Color color;
 	private bool isCamouflageBuff;
 
 	void Awake()
 	{
 		thisT = transform;
 		cam = Camera.main;
-		cl = mr.material.GetColor("_Color");
+		color = mr.material.GetColor("_Color");
 	}
 
 	void Update()
@@ -41,10 +41,10 @@ public class ActiveAbilityEffect : MonoBehaviour
 		if(prevOrthoSize != cam.orthographicSize)
 		{
 			prevOrthoSize = cam.orthographicSize;
-			float s = cam.orthographicSize / 4f;
-			scale.x = s;
-			scale.y = s;
-			scale.z = s;
+			float size = cam.orthographicSize / 4f;
+			scale.x = size;
+			scale.y = size;
+			scale.z = size;
 			
 			thisT.localScale = scale;
 		}
@@ -115,7 +115,7 @@ public class ActiveAbilityEffect : MonoBehaviour
 			while(Time.time < endTime && ut != null && ut.IsDead() == false)
 			{
 				// Toggles between hidden and the current camouflage alpha every 0.4 seconds.
-				SetAlpha(cl.a != 0 ? 0 : _alpha);
+				SetAlpha(color.a != 0 ? 0 : _alpha);
 
 				if(removeIfNull && removeGO == null)
 					break;
@@ -129,16 +129,16 @@ public class ActiveAbilityEffect : MonoBehaviour
 			ut.RemoveActiveAbilityEffect(this);
 	}
 
-	public void SetColor(Color cl)
+	public void SetColor(Color color)
 	{
-		this.cl = cl;
-		mr.material.SetColor("_Color", cl);
+		this.color = color;
+		mr.material.SetColor("_Color", color);
 	}
 
-	void SetAlpha(float a)
+	void SetAlpha(float alpha)
 	{
-		cl.a = a;
-		mr.material.SetColor("_Color", cl);
+		color.a = alpha;
+		mr.material.SetColor("_Color", color);
 	}
 
 	public void SetVisible(bool value)

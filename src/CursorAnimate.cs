@@ -11,8 +11,8 @@ public class CursorAnimate: MonoBehaviour
     GameObject thisGO;
 
     void Awake() {
-        Transform pirmatinioStrelesNode = transform.FindChild("Cylinder002");
-        this.arrow = pirmatinioStrelesNode.GetComponent<MeshRenderer>();
+        Transform arrowNode = transform.FindChild("Cylinder002");
+        this.arrow = arrowNode.GetComponent<MeshRenderer>();
         this.arrow.enabled = false;
 
         this.thisGO = this.gameObject;
@@ -37,8 +37,6 @@ public class CursorAnimate: MonoBehaviour
     }
 
     public void PlayTap() {
-        GameObject gameObject = this.gameObject;
-
         this.offset.y = 0.0f;
         this.arrow.enabled = true;
 
