@@ -48,7 +48,7 @@ public class ApplicationManager : MonoBehaviour
 		public void Dispose()
 		{
 			this.streamWriter.Flush();
-			((IDisposable)this.streamWriter).Dispose();
+			this.streamWriter.Dispose();
 			this.streamWriter.Close();
 		}
 	}
@@ -128,10 +128,10 @@ public class ApplicationManager : MonoBehaviour
 			return;
 		}
 		// Pushes the 100-pixel scroll view down to the bottom 15% of the screen.
-		GUILayout.Space((float)Screen.height * 0.85f);
+		GUILayout.Space(Screen.height * 0.85f);
 		this.scrollPosition = GUILayout.BeginScrollView(this.scrollPosition, false, true, new GUILayoutOption[]
 		{
-			GUILayout.Width((float)Screen.width),
+			GUILayout.Width(Screen.width),
 			GUILayout.Height(100f)
 		});
 		GUILayout.Label(ApplicationManager.logger.buffer, new GUILayoutOption[0]);
@@ -178,9 +178,7 @@ public class ApplicationManager : MonoBehaviour
 
 	public static string GetFilePath()
 	{
-		string result = string.Empty;
-		result = Application.persistentDataPath + "/";
-		return result;
+		return Application.persistentDataPath + "/";
 	}
 
 	private string GetLogFilePath()
@@ -258,8 +256,8 @@ public class ApplicationManager : MonoBehaviour
 			this.CloseLog();
 		}
 		// EscapeURL turns spaces into '+', which mail clients show literally, so they become %20.
-		string data = string.Format("mailto:{0}?subject={1}&body={2}", ApplicationManager.MailAddressTo, WWW.EscapeURL(ApplicationManager.MailSubject), WWW.EscapeURL(stringBuilder.ToString()).Replace("+", "%20"));
-		Application.OpenURL(data);
+		string url = string.Format("mailto:{0}?subject={1}&body={2}", ApplicationManager.MailAddressTo, WWW.EscapeURL(ApplicationManager.MailSubject), WWW.EscapeURL(stringBuilder.ToString()).Replace("+", "%20"));
+		Application.OpenURL(url);
 		// Reopening appends to the same file, because Init opens an existing log with AppendText.
 		if (System.IO.File.Exists(this.GetLogFilePath()))
 		{
