@@ -97,7 +97,7 @@ public class BringToFront : BehaviorDesigner.Runtime.Tasks.Action
             // Depth 751 puts the element just under the highlight panel, which uses 752.
             panel.depth = 751;
 
-            SaveCurrectElement(tutorialElementObject);
+            SaveCurrentElement(tutorialElementObject);
             AddHighlight(tutorialElementObject);
             ShowNextButton();
             ShowSkipButton();
@@ -147,7 +147,7 @@ public class BringToFront : BehaviorDesigner.Runtime.Tasks.Action
         }
     }
 
-    private void SaveCurrectElement(GameObject go)
+    private void SaveCurrentElement(GameObject go)
     {
         SharedGameObject sharedGameObject = new SharedGameObject();
         sharedGameObject.SetValue(go);
@@ -196,12 +196,12 @@ public class BringToFront : BehaviorDesigner.Runtime.Tasks.Action
         }
         if (highlight == null)
         {
-            Object functionBuildIcon = Resources.Load("GUI/Tutorial/Highlight");
-            if (functionBuildIcon == null)
+            Object highlightPrefab = Resources.Load("GUI/Tutorial/Highlight");
+            if (highlightPrefab == null)
             {
                 return;
             }
-            highlight = Object.Instantiate(functionBuildIcon) as GameObject;
+            highlight = Object.Instantiate(highlightPrefab) as GameObject;
         }
 
         if (highlight != null)

@@ -33,8 +33,8 @@ public class BringToFrontArrow : BehaviorDesigner.Runtime.Tasks.Action
     {
         if (arrow == null)
         {
-            GameObject outerClone =  NGUITools.AddChild(GameObject.Find("UI Root"), Resources.Load<GameObject>("ArrowPanel"));
-            arrow = outerClone.GetComponent<UIArrowController>();
+            GameObject arrowPanel =  NGUITools.AddChild(GameObject.Find("UI Root"), Resources.Load<GameObject>("ArrowPanel"));
+            arrow = arrowPanel.GetComponent<UIArrowController>();
         }
 
         if (arrow == null)
@@ -77,7 +77,7 @@ public class BringToFrontArrow : BehaviorDesigner.Runtime.Tasks.Action
         return BehaviorDesigner.Runtime.Tasks.TaskStatus.Running;
     }
 
-    private void SaveCurrectElement(GameObject go)
+    private void SaveCurrentElement(GameObject go)
     {
         SharedGameObject sharedGameObject = new SharedGameObject();
         sharedGameObject.SetValue(go);
@@ -93,7 +93,7 @@ public class BringToFrontArrow : BehaviorDesigner.Runtime.Tasks.Action
             panel = go.AddComponent<UIPanel>();
             panel.depth = 751;
 
-            SaveCurrectElement(go);
+            SaveCurrentElement(go);
 
             NGUITools.MarkParentAsChanged(go);
         }
