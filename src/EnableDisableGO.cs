@@ -30,11 +30,11 @@ public class EnableDisableGO : BehaviorDesigner.Runtime.Tasks.Action
             // succeeds without changing anything.
             if (variable.GetValue() != null)
             {
-                GameObject go = variable.GetValue() as GameObject; ;
+                GameObject storedObject = variable.GetValue() as GameObject;
 
-                if (go != null)
+                if (storedObject != null)
                 {
-                    go.SetActive(this.enabled);
+                    storedObject.SetActive(this.enabled);
                 }
                 return BehaviorDesigner.Runtime.Tasks.TaskStatus.Success;
             }
@@ -42,10 +42,10 @@ public class EnableDisableGO : BehaviorDesigner.Runtime.Tasks.Action
 
         if (tutorialElementId != null)
         {
-            GameObject go = TutorialUtils.getTutorialElementById(tutorialElementId);
-            if (go != null)
+            GameObject element = TutorialUtils.getTutorialElementById(tutorialElementId);
+            if (element != null)
             {
-                go.SetActive(this.enabled);
+                element.SetActive(this.enabled);
                 return BehaviorDesigner.Runtime.Tasks.TaskStatus.Success;
             }
         }

@@ -28,10 +28,10 @@ public class SaveGameObjectToVariables: BehaviorDesigner.Runtime.Tasks.Action
         }
         else if (tutorialElementId != null)
         {
-            GameObject go = TutorialUtils.getTutorialElementById(tutorialElementId);
-            if (go != null)
+            GameObject element = TutorialUtils.getTutorialElementById(tutorialElementId);
+            if (element != null)
             {
-                Save(go);
+                Save(element);
                 return TaskStatus.Success;
             }
         }

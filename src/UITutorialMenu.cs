@@ -19,8 +19,8 @@ public class UITutorialMenu : UIMenu
 
     public static UITutorialMenu Show(string id, GameObject obj, int step, int total)
     {
-        GameObject go = UIMenu.Create<UIRoot, UITutorialMenu>("GUI/popups/tutorial/UITutorialPopup", Vector4.zero, true);
-        instance = go.GetComponent<UITutorialMenu>();
+        GameObject menu = UIMenu.Create<UIRoot, UITutorialMenu>("GUI/popups/tutorial/UITutorialPopup", Vector4.zero, true);
+        instance = menu.GetComponent<UITutorialMenu>();
         // Data is set in the init callback, after the popup has finished creating.
         instance.Init(() =>
         {
@@ -95,17 +95,17 @@ public class UITutorialMenu : UIMenu
             {
                 button.enabled = true;
             }
-            DepthSkipLayer ds = target.GetComponent<DepthSkipLayer>();
-            if (ds != null)
+            DepthSkipLayer depthSkipLayer = target.GetComponent<DepthSkipLayer>();
+            if (depthSkipLayer != null)
             {
                 // Removed immediately so the object falls back to its original panel before the
                 // next step lifts another one.
-                NGUITools.DestroyImmediate(ds);
+                NGUITools.DestroyImmediate(depthSkipLayer);
                 // Only the panel added with it goes; a panel the object had of its own stays.
-                UIPanel pan = target.GetComponent<UIPanel>();
-                if (pan != null)
+                UIPanel panel = target.GetComponent<UIPanel>();
+                if (panel != null)
                 {
-                    NGUITools.DestroyImmediate(pan);
+                    NGUITools.DestroyImmediate(panel);
                 }
             }
         }
