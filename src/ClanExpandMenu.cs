@@ -19,12 +19,12 @@ public class ClanExpandMenu : UIMenu
 
 	public static void Show(Clan clan, ClanMember[] clanMembers, System.Action<int> onExpand)
 	{
-		GameObject gameObject = UIMenu.Create<UIRoot, ClanExpandMenu>("GUI/popups/clan/ClanExpandMenu");
-		ClanExpandMenu component = gameObject.GetComponent<ClanExpandMenu>();
-		component.onExpand = onExpand;
-		component.clan = clan;
-		component.clanMembers = clanMembers;
-		component.Init(component.SetData);
+		GameObject menu = UIMenu.Create<UIRoot, ClanExpandMenu>("GUI/popups/clan/ClanExpandMenu");
+		ClanExpandMenu instance = menu.GetComponent<ClanExpandMenu>();
+		instance.onExpand = onExpand;
+		instance.clan = clan;
+		instance.clanMembers = clanMembers;
+		instance.Init(instance.SetData);
 	}
 
 	private void SetData()
@@ -36,13 +36,13 @@ public class ClanExpandMenu : UIMenu
 
 	public void OnBtnClickClose()
 	{
-		Debug.Log((object)"OnBtnClickClose!");
+		Debug.Log("OnBtnClickClose!");
 		Close();
 	}
 
 	public void OnBtnClickExpand()
 	{
-		Debug.Log((object)"OnBtnClickExpand!");
+		Debug.Log("OnBtnClickExpand!");
 		ActionScreen.Show(Localization.Get("WAIT"));
 		ClanService.Instance.BuyClanPlace(null, delegate
 		{
@@ -70,11 +70,11 @@ public class ClanExpandMenu : UIMenu
 		// The price is the static price, plus the dynamic price for each place beyond 10. For
 		// example, with static 100, dynamic 20 and 12 places, the price is 100 + 2*20 = 140. The
 		// result is truncated to an int.
-		double num = Settings.Get<JSONObject>(Def.ClanBuyPlaceStaticPrice).n;
+		double price = Settings.Get<JSONObject>(Def.ClanBuyPlaceStaticPrice).n;
 		if (clan.places > 10)
 		{
-			num += ((double)clan.places - 10.0) * Settings.Get<JSONObject>(Def.ClanBuyPlaceDynamicPrice).n;
+			price += (clan.places - 10.0) * Settings.Get<JSONObject>(Def.ClanBuyPlaceDynamicPrice).n;
 		}
-		return (int)num;
+		return (int)price;
 	}
 }

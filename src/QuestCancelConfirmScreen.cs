@@ -23,14 +23,14 @@ public class QuestCancelConfirmScreen : UIMenu
 
 	public static void Show(System.Action cancelForFree = null, System.Action cancelForGold = null)
 	{
-		GameObject gameObject = Create<UIRoot, QuestCancelConfirmScreen>("GUI/popups/dailyQuests/QuestCancelConfirmScreen");
-		QuestCancelConfirmScreen component = gameObject.GetComponent<QuestCancelConfirmScreen>();
-		component.cancelForFree = cancelForFree;
-		component.cancelForGold = cancelForGold;
-		component.Init(delegate
+		GameObject menu = Create<UIRoot, QuestCancelConfirmScreen>("GUI/popups/dailyQuests/QuestCancelConfirmScreen");
+		QuestCancelConfirmScreen instance = menu.GetComponent<QuestCancelConfirmScreen>();
+		instance.cancelForFree = cancelForFree;
+		instance.cancelForGold = cancelForGold;
+		instance.Init(delegate
 		{
-			component.UpdateButtonStateRemoveQuest();
-			component.UpdateLabelStateRemoveQuest();
+			instance.UpdateButtonStateRemoveQuest();
+			instance.UpdateLabelStateRemoveQuest();
 		});
 	}
 
@@ -72,9 +72,9 @@ public class QuestCancelConfirmScreen : UIMenu
 	{
 		// The free hint shows QuestDropPrice while no quest has been dropped yet, and "0" after
 		// that.
-		string text = ((Query.instance.CurrentUser.FlagIsSet(Flags.QuestDropped)) ? "0" : Query.instance.QuestDropPrice.ToString());
+		string price = ((Query.instance.CurrentUser.FlagIsSet(Flags.QuestDropped)) ? "0" : Query.instance.QuestDropPrice.ToString());
 		bool active = !Query.instance.CurrentUser.FlagIsSet(Flags.QuestDropped);
-		labelHintForFree.text = string.Format(Localization.Get("pvpQuests.questRemoveLabelPriceInfo"), text);
+		labelHintForFree.text = string.Format(Localization.Get("pvpQuests.questRemoveLabelPriceInfo"), price);
 		labelHintForFree.gameObject.SetActive(active);
 		labelHintForGold.gameObject.SetActive(!active);
 	}
