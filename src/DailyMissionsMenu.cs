@@ -39,10 +39,10 @@ public class DailyMissionsMenu : UIMenu
 	/// </summary>
 	public static DailyMissionsMenu Show(System.Action onBtnClickBattle)
 	{
-		GameObject obj = UIMenu.Create<UIRoot, DailyMissionsMenu>("GUI/popups/dailyQuests/DailyMissionsMenu", Vector4.zero);
-		DailyMissionsMenu component = obj.GetComponent<DailyMissionsMenu>();
-		component.Init(component.SetData);
-		return component;
+		GameObject menu = UIMenu.Create<UIRoot, DailyMissionsMenu>("GUI/popups/dailyQuests/DailyMissionsMenu", Vector4.zero);
+		DailyMissionsMenu instance = menu.GetComponent<DailyMissionsMenu>();
+		instance.Init(instance.SetData);
+		return instance;
 	}
 
 	/// <summary>
@@ -101,24 +101,24 @@ public class DailyMissionsMenu : UIMenu
 	/// </summary>
 	private void FillViewWithPvPQuests()
 	{
-		List<UserQuest> quests = Query.instance.QuestsBySlot(0);
-		List<UserQuest> quests2 = Query.instance.QuestsBySlot(1);
-		List<UserQuest> quests3 = Query.instance.QuestsBySlot(2);
-		if (quests != null && quests.Count > 1)
+		List<UserQuest> slot0Quests = Query.instance.QuestsBySlot(0);
+		List<UserQuest> slot1Quests = Query.instance.QuestsBySlot(1);
+		List<UserQuest> slot2Quests = Query.instance.QuestsBySlot(2);
+		if (slot0Quests != null && slot0Quests.Count > 1)
 		{
-			PremiumQuestsOfferPopup.Show(quests, OnPremiumQuestAccept);
+			PremiumQuestsOfferPopup.Show(slot0Quests, OnPremiumQuestAccept);
 		}
-		if (quests2 != null && quests2.Count > 1)
+		if (slot1Quests != null && slot1Quests.Count > 1)
 		{
-			PremiumQuestsOfferPopup.Show(quests2, OnPremiumQuestAccept);
+			PremiumQuestsOfferPopup.Show(slot1Quests, OnPremiumQuestAccept);
 		}
-		if (quests3 != null && quests3.Count > 1)
+		if (slot2Quests != null && slot2Quests.Count > 1)
 		{
-			PremiumQuestsOfferPopup.Show(quests3, OnPremiumQuestAccept);
+			PremiumQuestsOfferPopup.Show(slot2Quests, OnPremiumQuestAccept);
 		}
-		slot0.SetData((quests == null || quests.Count <= 0) ? null : quests[0], null, RefreshListCallback);
-		slot1.SetData((quests2 == null || quests2.Count <= 0) ? null : quests2[0], null, RefreshListCallback);
-		slot2.SetData((quests3 == null || quests3.Count <= 0) ? null : quests3[0], null, RefreshListCallback);
+		slot0.SetData((slot0Quests == null || slot0Quests.Count <= 0) ? null : slot0Quests[0], null, RefreshListCallback);
+		slot1.SetData((slot1Quests == null || slot1Quests.Count <= 0) ? null : slot1Quests[0], null, RefreshListCallback);
+		slot2.SetData((slot2Quests == null || slot2Quests.Count <= 0) ? null : slot2Quests[0], null, RefreshListCallback);
 	}
 
 	/// <summary>
