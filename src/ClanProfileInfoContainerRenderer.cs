@@ -101,11 +101,11 @@ public class ClanProfileInfoContainerRenderer : MonoBehaviour
                     }
 
                     clanProfileClanMemberRenderer.Expand();
-                    RepositeGrid();
+                    RepositionGrid();
                     lastClanMemberRenderer = clanProfileClanMemberRenderer.actions.activeSelf ? clanProfileClanMemberRenderer : null;
                 }, onChangeClanOwner);
             }
-            RepositeGrid();
+            RepositionGrid();
             loadingBlock.Show(false, 0.5f);
 		}, delegate(RequestResult error)
 		{
@@ -138,19 +138,19 @@ public class ClanProfileInfoContainerRenderer : MonoBehaviour
 		labelClanTreasery.text = string.Empty + (int)Query.instance.clan.treasury;
 	}
 
-	private void RepositeGrid()
+	private void RepositionGrid()
 	{
-		float num = 0f;
+		float offset = 0f;
 		// Laid out bottom-up. Each child is placed below the child after it by that child's height
 		// plus GAP, and the last child stays at its own position. The scrollbar value is saved and
 		// restored so that ResetPosition does not jump the view.
-		for (int num2 = gridClanPlayers.transform.childCount - 2; num2 >= 0; num2--)
+		for (int i = gridClanPlayers.transform.childCount - 2; i >= 0; i--)
 		{
-            Transform child1 = gridClanPlayers.transform.GetChild(num2);
-            Transform child2 = gridClanPlayers.transform.GetChild(num2 + 1);
+            Transform child1 = gridClanPlayers.transform.GetChild(i);
+            Transform child2 = gridClanPlayers.transform.GetChild(i + 1);
             Bounds relativeWidgetBounds = NGUIMath.CalculateRelativeWidgetBounds(child2);
-            num += relativeWidgetBounds.size.y + (float)GAP;
-            child1.localPosition = new Vector3(child1.localPosition.x, (0f - num), child1.localPosition.z);
+            offset += relativeWidgetBounds.size.y + GAP;
+            child1.localPosition = new Vector3(child1.localPosition.x, (0f - offset), child1.localPosition.z);
 		}
 		float value = scrollBar.value;
 		scrollViewClanPlayers.ResetPosition();

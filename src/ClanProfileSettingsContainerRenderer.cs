@@ -38,11 +38,11 @@ public class ClanProfileSettingsContainerRenderer : MonoBehaviour
 	private void SetData(bool isGold = false)
 	{
 		UIUtility.ClearUIGridOrTable(gridClanInvest.transform);
-		int[] array = ((!isGold) ? MONEY_CONVERT_VALUES : GOLD_CONVERT_VALUES);
-		foreach (int optionValue in array)
+		int[] options = ((!isGold) ? MONEY_CONVERT_VALUES : GOLD_CONVERT_VALUES);
+		foreach (int optionValue in options)
 		{
-			GameObject gameObject = NGUITools.AddChild(gridClanInvest.gameObject, clanInvestPrefab);
-			gameObject.GetComponent<ClanProfileClanSettingsRenderer>().SetData(optionValue, isGold, OnBtnClickInvest);
+			GameObject row = NGUITools.AddChild(gridClanInvest.gameObject, clanInvestPrefab);
+			row.GetComponent<ClanProfileClanSettingsRenderer>().SetData(optionValue, isGold, OnBtnClickInvest);
 		}
 		gridClanInvest.onReposition = new UIGrid.OnReposition(scrollViewClanInvest.ResetPosition);
 		gridClanInvest.Reposition();
