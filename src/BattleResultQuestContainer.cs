@@ -36,13 +36,13 @@ public class BattleResultQuestContainer : MonoBehaviour
 
         for (int i = 0; i < quests.Count; i++)
         {
-            List<UserQuest> quest = Query.instance.QuestsBySlot(i);
+            List<UserQuest> slotQuests = Query.instance.QuestsBySlot(i);
             // Skips a slot unless it has exactly one quest, with timeComplete not -1 and not
             // already completed with a positive completion time.
-            if (quest.Count != 1 || quest[0].timeComplete == -1 || (quest[0].IsCompleted () && quest[0].timeComplete > 0))
+            if (slotQuests.Count != 1 || slotQuests[0].timeComplete == -1 || (slotQuests[0].IsCompleted () && slotQuests[0].timeComplete > 0))
                 continue;
 			
-			userQuests.Add(quest[0]);
+			userQuests.Add(slotQuests[0]);
 		}
 
 		for (int i = 0; i < quests.Count; i++)

@@ -13,28 +13,28 @@ public class MissionInfoConverter : AbstractJsonConverter
 	/// </summary>
 	public override object ReadJson(Type type, Dictionary<string, object> values)
 	{
-		MissionInfo miss = new MissionInfo();
+		MissionInfo info = new MissionInfo();
 		int i = 0;
 
-		miss.enemyName = Convert.ToString(values ["n"]);
-		miss.enemyId = Convert.ToInt32(values ["ei"]);
-		miss.enemyClanName = Convert.ToString(values ["cn"]);
-		miss.enemyLvl = Convert.ToInt32(values ["l"]);
-		miss.power = Convert.ToInt32(values ["p"]);
-		miss.zoneId = Convert.ToInt32(values ["z"]);
-		miss.money = Convert.ToInt32(values ["m"]);
-		miss.prodPoints = Convert.ToInt32(values ["pp"]);
-		miss.expPoints = Convert.ToInt32(values ["rp"]);
+		info.enemyName = Convert.ToString(values ["n"]);
+		info.enemyId = Convert.ToInt32(values ["ei"]);
+		info.enemyClanName = Convert.ToString(values ["cn"]);
+		info.enemyLvl = Convert.ToInt32(values ["l"]);
+		info.power = Convert.ToInt32(values ["p"]);
+		info.zoneId = Convert.ToInt32(values ["z"]);
+		info.money = Convert.ToInt32(values ["m"]);
+		info.prodPoints = Convert.ToInt32(values ["pp"]);
+		info.expPoints = Convert.ToInt32(values ["rp"]);
 
 		// Expects "es" to be a JSON array of unit objects. The squad array keeps the server's
 		// order.
-		object[] obj = (object[])values ["es"];
-		miss.enemySquad = new Tanks.UserUnit[obj.Length];
-		foreach (object value in obj)
+		object[] units = (object[])values ["es"];
+		info.enemySquad = new Tanks.UserUnit[units.Length];
+		foreach (object value in units)
 		{
-			miss.enemySquad[i++] = (Tanks.UserUnit)new UserUnitConverter().ReadJson(null, (Dictionary<string, object>)value);
+			info.enemySquad[i++] = (Tanks.UserUnit)new UserUnitConverter().ReadJson(null, (Dictionary<string, object>)value);
 		}
 
-		return miss;
+		return info;
 	}
 }
