@@ -24,8 +24,8 @@ public class DailyRewardItem : MonoBehaviour
         // The current day reads "today" instead of its day number, which comes from bonus.id.
         labelDay.text = !current ? string.Format(Localization.Get("dailyRewards.day"), bonus.id) : Localization.Get("dailyRewards.today");
 
-        // Bonus type 0 uses the first background and every other type uses the second.
-        bg.mainTexture = DLCManager.GetData<Texture>((int)bonus.type != 0 ? "daily_back_02" : "daily_back_01");
+        // Money uses the first background and every other type uses the second.
+        bg.mainTexture = DLCManager.GetData<Texture>(bonus.type != BonusType.Money ? "daily_back_02" : "daily_back_01");
 
         icon.spriteName = bonus.type.ToString().ToLower();
 
