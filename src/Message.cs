@@ -17,11 +17,11 @@ public class Message : UIMenu
 
     Action onButtonClick;
 
-    public static void Show(string text, string header = null, bool withButton = false, bool withHeader = false, Action onButtonCLick = null)
+    public static void Show(string text, string header = null, bool withButton = false, bool withHeader = false, Action onButtonClick = null)
     {
         var ui = Create<UIRoot, Message>("GUI/popups/Message");
         instance = ui.GetComponent<Message>();			
-        instance.onButtonClick = onButtonCLick;
+        instance.onButtonClick = onButtonClick;
         instance.labelTitle.text = header;
         instance.labelText.text = text;
         instance.button.SetActive(withButton);

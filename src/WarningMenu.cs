@@ -13,9 +13,9 @@ public class WarningMenu : UIMenu
     /// </summary>
     public static WarningMenu Show(string text, string title = "", string label = "Ok", System.Action onClose = null)
 	{
-        GameObject prefab = Create<UIRoot, WarningMenu>("GUI/popups/WarningMenu", Vector4.zero);
+        GameObject menu = Create<UIRoot, WarningMenu>("GUI/popups/WarningMenu", Vector4.zero);
 
-        WarningMenu instance = prefab.GetComponent<WarningMenu>();
+        WarningMenu instance = menu.GetComponent<WarningMenu>();
         instance.labelTitle.text = !string.IsNullOrEmpty(title) ? title : Localization.Get("ACTION");
         instance.labelText.text = text;
         instance.labelButtonTitle.text = label;

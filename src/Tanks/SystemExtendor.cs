@@ -18,10 +18,10 @@ namespace Tanks {
 	        // Each placeholder is rewritten to its position in the values list, so "{tierMin:D2}"
 	        // becomes "{0:D2}". Doubled braces keep their count, but their name is still looked
 	        // up.
-	        Regex r = new Regex(@"(?<start>\{)+(?<property>[\w\.\[\]]+)(?<format>:[^}]+)?(?<end>\})+",                RegexOptions.CultureInvariant | RegexOptions.IgnoreCase);
+	        Regex placeholder = new Regex(@"(?<start>\{)+(?<property>[\w\.\[\]]+)(?<format>:[^}]+)?(?<end>\})+",                RegexOptions.CultureInvariant | RegexOptions.IgnoreCase);
 
 	        List<object> values = new List<object>();
-	        string rewrittenFormat = r.Replace(format, delegate(Match m) {
+	        string rewrittenFormat = placeholder.Replace(format, delegate(Match m) {
 	            Group startGroup = m.Groups["start"];
 	            Group propertyGroup = m.Groups["property"];
 	            Group formatGroup = m.Groups["format"];
