@@ -59,10 +59,9 @@ namespace Tanks
 
         private static void GeneratePushForBuildings()
         {
-            foreach (var i in Query.instance.GetUserBuildingsByZone(0))
+            foreach (UserBuilding building in Query.instance.GetUserBuildingsByZone(0))
             {
-                UserBuilding building = (UserBuilding)i;
-                if (building == null || (int)building.type < 1 || !building.IsUnderConstruction()) continue;
+                if (building == null || building.type <= BuildingType.None || !building.IsUnderConstruction()) continue;
 
                 int sec = (int)building.SecondsLeftToNextLevel();
                 // Only buildings finishing within SECONDS_TO_NOTIFY (35000 s, about 9.7 h)
@@ -108,22 +107,21 @@ namespace Tanks
             int result = 15000;
             int maxZone = 0;
 
-            foreach (var b in Query.instance.GetUserBuildingsByZone(0))
+            foreach (UserBuilding building in Query.instance.GetUserBuildingsByZone(0))
             {
-                UserBuilding build1 = (UserBuilding)b;
-                if (build1.type == BuildingType.Factory || build1.type == BuildingType.Market)
+                if (building.type == BuildingType.Factory || building.type == BuildingType.Market)
                 {
-                    buildList.Add(build1);
-                    if (build1.zone > maxZone) maxZone = build1.zone;
+                    buildList.Add(building);
+                    if (building.zone > maxZone) maxZone = building.zone;
                 }
             }
 
             // Sums the first six ZoneData entries over zones 1..maxZone into pool.
             for (int i = 1; i <= maxZone; i++)
             {
-                int[] splitResult = Query.instance.ZoneData(i);
+                int[] zoneData = Query.instance.ZoneData(i);
                 for (int j = 0; j < 6; j++)
-                    pool[j] += splitResult[j];
+                    pool[j] += zoneData[j];
             }
 
             foreach (UserBuilding build in buildList)
@@ -135,14 +133,14 @@ namespace Tanks
                 {
                     // Seconds for the hourly rate to cover the pool gap, truncated: gap 500 at
                     // 1000/h gives 3600*500/1000 = 1800 s.
-                    int res = 3600*(pool[1] - pool[0])/build.GetProductionRatePerHour();
-                    if (result > res && res != 0) result = res;
+                    int seconds = 3600*(pool[1] - pool[0])/build.GetProductionRatePerHour();
+                    if (result > seconds && seconds != 0) result = seconds;
                 }
 
                 if (build.type == BuildingType.Factory)
                 {
-                    int res = 3600 * (pool[3] - pool[2]) / build.GetProductionRatePerHour();
-                    if (result > res && res != 0) result = res;
+                    int seconds = 3600 * (pool[3] - pool[2]) / build.GetProductionRatePerHour();
+                    if (result > seconds && seconds != 0) result = seconds;
                 }
 
             }
