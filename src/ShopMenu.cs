@@ -28,8 +28,7 @@ public class ShopMenu : UIMenu
 	private const int POWER_UP_ITEMS_PER_LINE = 3;
 	private const int POWER_UP_ITEMS_PER_PAGE = 6;
 	/// <summary>
-	/// Index passed to GetSlotPrice for the power-up slot price. SelectSupplySlotPowerUps passes
-	/// the literal 2, so both must change together.
+	/// Index passed to GetSlotPrice for the power-up slot price.
 	/// </summary>
 	private const int POWER_UP_SLOT_PRICE_INDEX = 2;
 
@@ -129,12 +128,12 @@ public class ShopMenu : UIMenu
 
 		crewTab = ShopMenu.Tab.CommonCrewTab;
 
-		BlindBuyAttempts blindByAttempts = Query.instance.CurrentUser.GetBlindByAttemts();
+		BlindBuyAttempts blindBuyAttempts = Query.instance.CurrentUser.GetBlindByAttemts();
 
 		// The crew offer set depends on how many crews were already bought for money. Four or more
 		// selects mask 8, fewer selects mask 24. FillViewWithCrews and OnBtnClickSelectVeteranCrew
 		// use the same rule, so all three must stay identical.
-		int startCrewMask = blindByAttempts.totalAttemptsByMoneyForCrew >= 4 ? 8 : 24;
+		int startCrewMask = blindBuyAttempts.totalAttemptsByMoneyForCrew >= 4 ? 8 : 24;
 
 		List<BlindBuy> reinforcements = Query.instance.Reinforcements ?? new List<BlindBuy>( );
 		List<BlindBuy> crewsData = reinforcements.FindAll( delegate( BlindBuy blindBuy )
@@ -164,9 +163,9 @@ public class ShopMenu : UIMenu
 
 		crewTab = ShopMenu.Tab.VeteranCrewTab;
 
-		BlindBuyAttempts blindByAttempts = Query.instance.CurrentUser.GetBlindByAttemts( );
+		BlindBuyAttempts blindBuyAttempts = Query.instance.CurrentUser.GetBlindByAttemts( );
 		
-		int startCrewMask = blindByAttempts.totalAttemptsByMoneyForCrew >= 4 ? 8 : 24;
+		int startCrewMask = blindBuyAttempts.totalAttemptsByMoneyForCrew >= 4 ? 8 : 24;
 		
 		List<BlindBuy> reinforcements = Query.instance.Reinforcements ?? new List<BlindBuy>( );
 		List<BlindBuy> crewsData = reinforcements.FindAll( delegate( BlindBuy blindBuy )
@@ -302,7 +301,7 @@ public class ShopMenu : UIMenu
 			return;
 		}
 
-		Action BuyCrew = delegate
+		Action buyCrew = delegate
 		{
 				ActionScreen.Show( Localization.Get("WAIT"), string.Empty);
 
@@ -329,12 +328,11 @@ public class ShopMenu : UIMenu
 		// Only gold purchases need confirmation. Money crews are bought on the first press.
 		if( priceGold > 0 )
 		{
-			Action confirmAction = BuyCrew;
-			DialogScreen.Show(Localization.Get("CREW_BUY_CONFIRM"), string.Empty, confirmAction);
+			DialogScreen.Show(Localization.Get("CREW_BUY_CONFIRM"), string.Empty, buyCrew);
 		}
 		else
 		{
-			BuyCrew();
+			buyCrew();
 		}
 	}
 
@@ -547,9 +545,9 @@ public class ShopMenu : UIMenu
 		// Works on a copy, so the shared Reinforcements list is not changed by the sorting and
 		// inserts below.
 		List<BlindBuy> reinforcements = Query.instance.Reinforcements != null ? new List<BlindBuy>(Query.instance.Reinforcements) : new List<BlindBuy>();
-		List<BlindBuy> orders = new List<BlindBuy>();
-		List<BlindBuy> ordersLess = new List<BlindBuy>();
-		BlindBuy nextTear = null;
+		List<BlindBuy> offered = new List<BlindBuy>();
+		List<BlindBuy> ordered = new List<BlindBuy>();
+		BlindBuy nextTier = null;
 
 		if(reinforcements.Count > 0)
 		{
@@ -565,33 +563,33 @@ public class ShopMenu : UIMenu
 					{
 						if(containsOrder)
 						{
-							ordersLess.Add(reinforcement);
+							ordered.Add(reinforcement);
 						}
 						else
 						{
-							orders.Add(reinforcement);
+							offered.Add(reinforcement);
 						}
 					}
 					else if(reinforcement.tier == Query.instance.CurrentUser.Tier + 1 && reinforcement.GetPrefix() == "basic")
 					{
-						nextTear = reinforcement;
+						nextTier = reinforcement;
 					}
 				}
 			}
-			orders.Sort( BlindBuy.Compare );
+			offered.Sort( BlindBuy.Compare );
 			// Reinforcements the player holds orders for come first, in server order. The rest
 			// follow, sorted with BlindBuy.Compare.
-			orders.InsertRange(0, ordersLess);
+			offered.InsertRange(0, ordered);
 
 			GameObject item;
 			// The next-tier preview is added first, so it is child 0 ahead of the buyable items.
-			if(nextTear != null)
+			if(nextTier != null)
 			{
 				item = NGUITools.AddChild( uiGrid.gameObject, shopNextReinforcementPrefab );
-				item.GetComponent<ShopNextReinforcementTierRenderer>().Init( nextTear );
+				item.GetComponent<ShopNextReinforcementTierRenderer>().Init( nextTier );
 			}
 
-			foreach (BlindBuy reinforcement in orders)
+			foreach (BlindBuy reinforcement in offered)
 			{
 				++index;
 
@@ -625,14 +623,13 @@ public class ShopMenu : UIMenu
 		};
 
 		uiGrid.Reposition();
-		// Mathf.Ceil of an int has no effect; the size is the child count.
-		uiGrid.GetComponent<UICenterOnChildExt>().onIndexUpdate( 0, (int)Mathf.Ceil(uiGrid.GetChildList().Count) );
+		uiGrid.GetComponent<UICenterOnChildExt>().onIndexUpdate( 0, uiGrid.GetChildList().Count );
 	}
 
 	private void FillViewWithCrews()
 	{
-		BlindBuyAttempts blindByAttempts = Query.instance.CurrentUser.GetBlindByAttemts();
-		int startCrewMask = blindByAttempts.totalAttemptsByMoneyForCrew >= 4 ? 8 : 24;
+		BlindBuyAttempts blindBuyAttempts = Query.instance.CurrentUser.GetBlindByAttemts();
+		int startCrewMask = blindBuyAttempts.totalAttemptsByMoneyForCrew >= 4 ? 8 : 24;
 		
 		List<BlindBuy> reinforcements = Query.instance.Reinforcements ?? new List<BlindBuy>();
 		List<BlindBuy> crewsData = reinforcements.FindAll( delegate( BlindBuy blindBuy )
@@ -641,13 +638,13 @@ public class ShopMenu : UIMenu
 		} );
 
 		// Index 0 is the money crew and index 1 the gold crew, as in the select handlers.
-		int priceMoneyCommon = BlindBuyService.Instance.GetCrewBlindBuyMoneyPrice( crewsData[0], blindByAttempts );
+		int priceMoneyCommon = BlindBuyService.Instance.GetCrewBlindBuyMoneyPrice( crewsData[0], blindBuyAttempts );
 		int priceGoldVeteran = crewsData[1].gold;
 
 		crewContainer.UpdateData( crewTab == ShopMenu.Tab.CommonCrewTab ? priceMoneyCommon : priceGoldVeteran );
 
 		double discountMultiplicator = 1;
-		int noDiscountPrice = 0;
+		int discountedPrice = 0;
 		double serverNow = Query.LocalTimeToServer( Query.GetTimeNow() );
 		UserAction action = Query.instance.GetUserActionByIdent( crewsData[1].ident );
 
@@ -660,10 +657,10 @@ public class ShopMenu : UIMenu
 
 		// The veteran block gets the discounted value first and the listed price second. The
 		// common block gets the same money price twice.
-		noDiscountPrice = (int)(priceGoldVeteran*discountMultiplicator);
+		discountedPrice = (int)(priceGoldVeteran*discountMultiplicator);
 		
 		commonCrewBlockContainer.SetData( priceMoneyCommon, priceMoneyCommon, true );
-		veteranCrewBlockContainer.SetData( noDiscountPrice, priceGoldVeteran, false );
+		veteranCrewBlockContainer.SetData( discountedPrice, priceGoldVeteran, false );
 	}
 
 	private void FillViewWithPowerUps()
@@ -672,8 +669,8 @@ public class ShopMenu : UIMenu
 
 		// Power-ups are shown only after 2 completed Easy episodes of campaign 1. Otherwise the
 		// tab shows a "not available" view.
-		int num = Query.instance.CompletedEpisodes( 1, ServerDifficulty.Easy );
-		if( num < 2 )
+		int completedEpisodes = Query.instance.CompletedEpisodes( 1, ServerDifficulty.Easy );
+		if( completedEpisodes < 2 )
 		{
 			sectionNotAvailableContainer.SetActive( true );
 			powerUpsContainer.ShowEmpty( true );
@@ -793,7 +790,7 @@ public class ShopMenu : UIMenu
 	{
 		this.selectedShopPowerUpItemRenderer = powerUpItemRenderer;
 
-		SlotPrice slotPrice = Query.instance.GetSlotPrice( 2 );
+		SlotPrice slotPrice = Query.instance.GetSlotPrice( POWER_UP_SLOT_PRICE_INDEX );
 		// The count allowed is 3 minus the owned slots, never below 0.
 		powerUpsContainer.SetData( PowerUpType.None, "supply", "supplySlot", (int)slotPrice.gold, (int)slotPrice.money, () => OnBtnClickBuySupplySlotPowerUp(), null, Mathf.Max( 3 - Query.instance.CurrentUser.powerSlots, 0, 0 ), false, 1 ); // 3 is maximum available power up slots
 	}
@@ -838,7 +835,7 @@ public class ShopMenu : UIMenu
 		iOSGCManager.BuyTank(tank.unit);
 	}
 
-	private void OnCrewPurchased(UserCrew userCrew, BlindBuy creBlindBuy, int priceGold, int priceMoney, bool purshasedWithTank = false)
+	private void OnCrewPurchased(UserCrew userCrew, BlindBuy crewBlindBuy, int priceGold, int priceMoney, bool purchasedWithTank = false)
 	{
 		User user = Query.instance.CurrentUser;
 		Query.instance.userCrews = Query.instance.userCrews ?? new List<UserCrew> ();
@@ -848,11 +845,11 @@ public class ShopMenu : UIMenu
 
 		// The attempt counter changes after the charge. This can move later crew purchases to the
 		// other mask and price.
-		user.UpdateBlindByAttpents (creBlindBuy, priceMoney);
+		user.UpdateBlindByAttpents (crewBlindBuy, priceMoney);
 		
 		Query.instance.MoneyChanged();
 
-		AnaliticsManager.BuyCrew(creBlindBuy.gold <= 0 ? 0 : 1, purshasedWithTank, user.GetBlindByAttemts().todayAttemptsByMoneyForCrew, creBlindBuy.gold <= 0 ? creBlindBuy.money : creBlindBuy.gold, creBlindBuy.ident);
+		AnaliticsManager.BuyCrew(crewBlindBuy.gold <= 0 ? 0 : 1, purchasedWithTank, user.GetBlindByAttemts().todayAttemptsByMoneyForCrew, crewBlindBuy.gold <= 0 ? crewBlindBuy.money : crewBlindBuy.gold, crewBlindBuy.ident);
 		iOSGCManager.BuyNewCrew();
 	}
 
