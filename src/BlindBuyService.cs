@@ -30,10 +30,10 @@ public class BlindBuyService : AbstractService
     // Key "s" carries the blind-buy ident, the same key that holds the tank ident in
     // PurchaseBlindBuy.
     dictionary.Add("s", ident);
-    NetworkHelper.SendReceiveData<Tanks.BlindBuy.Result>("PurchaseBlindBuyByIdent", JsonHelper.ToJson<Dictionary<string, string>>(dictionary), (Action<Tanks.BlindBuy.Result, string>)((receivedData, str) =>
+    NetworkHelper.SendReceiveData<Tanks.BlindBuy.Result>("PurchaseBlindBuyByIdent", JsonHelper.ToJson<Dictionary<string, string>>(dictionary), (receivedData, str) =>
     {
       Tanks.BlindBuy blindBuyByIdent = Query.instance.GetBlindBuyByIdent(ident);
-      Tanks.HangarUnit tank = (Tanks.HangarUnit) null;
+      Tanks.HangarUnit tank = null;
       if (receivedData != null && receivedData.tank != null)
       {
         tank = Query.instance.UnitConvert(receivedData.tank);
@@ -41,23 +41,23 @@ public class BlindBuyService : AbstractService
       }
       if (receivedData != null && receivedData.crew != null)
       {
-        double num = 1.0;
-        bool purshasedWithTank = false;
+        double discountMultiplier = 1.0;
+        bool offerCrew = false;
         Tanks.UserAction userActionByIdent = Query.instance.GetUserActionByIdent(blindBuyByIdent.ident);
         if (userActionByIdent != null)
         {
           // Turns the discount percent into a multiplier. For example, discount 25 gives 0.75, so
           // a gold price of 10 becomes Ceiling(7.5) = 8.
-          num = (100.0 - (double) userActionByIdent.discount) / 100.0;
+          discountMultiplier = (100.0 - userActionByIdent.discount) / 100.0;
           // A counter of 1 means this use is the last one, so the offer is dropped from the local
           // list.
           if (userActionByIdent.counter == 1)
             Query.instance.userActions.Remove(userActionByIdent);
           // A matching offer sends the crew to the special-offer analytics event instead of
           // BuyCrew.
-          purshasedWithTank = true;
+          offerCrew = true;
         }
-        this.OnCrewPurchased(receivedData.crew, blindBuyByIdent, (int) Math.Ceiling((double) blindBuyByIdent.gold * num), Instance.GetCrewBlindBuyMoneyPrice(blindBuyByIdent, Query.instance.CurrentUser.GetBlindByAttemts()), receivedData.tank != null, purshasedWithTank);
+        this.OnCrewPurchased(receivedData.crew, blindBuyByIdent, (int) Math.Ceiling(blindBuyByIdent.gold * discountMultiplier), Instance.GetCrewBlindBuyMoneyPrice(blindBuyByIdent, Query.instance.CurrentUser.GetBlindByAttemts()), receivedData.tank != null, offerCrew);
       }
       // Both the tank and the crew are already in Units and userCrews before they are linked here.
       if (receivedData != null && receivedData.tank != null && receivedData.crew != null)
@@ -68,7 +68,7 @@ public class BlindBuyService : AbstractService
       if (receivedData == null || onPurchase == null)
         return;
       onPurchase(receivedData);
-    }), onError, (Action<string>) null);
+    }, onError, null);
   }
 
   private void OnTankPurchased(Tanks.BlindBuy blindBuy, Tanks.HangarUnit tank)
@@ -79,15 +79,15 @@ public class BlindBuyService : AbstractService
     // A ReinforcementOrder offer for this blind buy's id changes both the money and the gold
     // charged.
     Tanks.UserAction actionOrderByItem = Query.instance.GetUserActionByItem(Tanks.ItemType.ReinforcementOrder, blindBuy.id);
-    currentUser.SpendMoney(actionOrderByItem != null ? (int) actionOrderByItem.GetPrice((float) blindBuy.money) : blindBuy.money);
-    currentUser.gold -= actionOrderByItem != null ? actionOrderByItem.GetPrice((float) blindBuy.gold) : blindBuy.gold;
+    currentUser.SpendMoney(actionOrderByItem != null ? actionOrderByItem.GetPrice(blindBuy.money) : blindBuy.money);
+    currentUser.gold -= actionOrderByItem != null ? actionOrderByItem.GetPrice(blindBuy.gold) : blindBuy.gold;
     // The analytics value is the gold price when gold is above 0, otherwise the money price. These
     // are base prices, not offer prices.
-    float num = blindBuy.gold <= 0 ? (float) blindBuy.money : (float) blindBuy.gold;
+    float price = blindBuy.gold <= 0 ? blindBuy.money : blindBuy.gold;
     int howPurchased = blindBuy.gold <= 0 ? 0 : 1;
     // Type codes: 0 means money, 1 means gold, 2 means an offer was applied.
     int typePurchased = actionOrderByItem == null ? howPurchased : 2;
-    AnaliticsManager.BuyNewReinforcement(typePurchased, tank.unit.tier, (int) num, blindBuy.ident);
+    AnaliticsManager.BuyNewReinforcement(typePurchased, tank.unit.tier, (int) price, blindBuy.ident);
     // The new tank was just appended, so it goes into the slot at index Count - 1.
     Query.instance.ChangeSlot(Query.instance.Units.Count - 1, false, Query.instance.Units[Query.instance.Units.Count - 1]);
     Query.instance.MoneyChanged();
@@ -96,7 +96,7 @@ public class BlindBuyService : AbstractService
     iOSGCManager.BuyTank(tank.unit);
   }
 
-  private void OnCrewPurchased(Tanks.UserCrew userCrew, Tanks.BlindBuy creBlindBuy, int priceGold, int priceMoney, bool purshasedWithTank = false, bool offerCrew = false)
+  private void OnCrewPurchased(Tanks.UserCrew userCrew, Tanks.BlindBuy crewBlindBuy, int priceGold, int priceMoney, bool purchasedWithTank = false, bool offerCrew = false)
   {
     Tanks.User currentUser = Query.instance.CurrentUser;
     Query.instance.userCrews = Query.instance.userCrews ?? new List<Tanks.UserCrew>();
@@ -105,12 +105,12 @@ public class BlindBuyService : AbstractService
     currentUser.gold -= priceGold;
     // The money price is recorded against the player's blind-buy attempts.
     // GetCrewBlindBuyMoneyPrice reads these attempts.
-    currentUser.UpdateBlindByAttpents(creBlindBuy, (int) priceMoney);
+    currentUser.UpdateBlindByAttpents(crewBlindBuy, priceMoney);
     Query.instance.MoneyChanged();
     if (offerCrew)
-      AnaliticsManager.ResCrewSpecialBuy(creBlindBuy.ident, priceGold);
+      AnaliticsManager.ResCrewSpecialBuy(crewBlindBuy.ident, priceGold);
     else
-      AnaliticsManager.BuyCrew(creBlindBuy.gold <= 0 ? 0 : 1, purshasedWithTank, currentUser.GetBlindByAttemts().todayAttemptsByMoneyForCrew, creBlindBuy.gold <= 0 ? priceMoney : priceGold, creBlindBuy.ident);
+      AnaliticsManager.BuyCrew(crewBlindBuy.gold <= 0 ? 0 : 1, purchasedWithTank, currentUser.GetBlindByAttemts().todayAttemptsByMoneyForCrew, crewBlindBuy.gold <= 0 ? priceMoney : priceGold, crewBlindBuy.ident);
     iOSGCManager.BuyNewCrew();
   }
 
@@ -122,14 +122,14 @@ public class BlindBuyService : AbstractService
     Dictionary<string, string> dictionary = new Dictionary<string, string>();
     dictionary.Add("s", tankBlindBuyIdent);
     dictionary.Add("p", crewBlindBuyIdent);
-    NetworkHelper.SendReceiveData<Tanks.BlindBuy.Result>("PurchaseBlindBuy", JsonHelper.ToJson<Dictionary<string, string>>(dictionary), (Action<Tanks.BlindBuy.Result, string>) ((receivedData, str) =>
+    NetworkHelper.SendReceiveData<Tanks.BlindBuy.Result>("PurchaseBlindBuy", JsonHelper.ToJson<Dictionary<string, string>>(dictionary), (receivedData, str) =>
     {
       if (onComplete != null)
         onComplete();
       if (receivedData == null || onPurchase == null)
         return;
       onPurchase(receivedData);
-    }), onError, (Action<string>) null);
+    }, onError, null);
   }
 
   /// <summary>
@@ -141,43 +141,43 @@ public class BlindBuyService : AbstractService
     // A null "s" means no tank is bought with this crew.
     dictionary.Add("s", null);
     dictionary.Add("p", ident);
-    NetworkHelper.SendReceiveData<Tanks.BlindBuy.Result>("PurchaseBlindBuy", JsonHelper.ToJson<Dictionary<string, string>>(dictionary), (Action<Tanks.BlindBuy.Result, string>)((receivedData, str) =>
+    NetworkHelper.SendReceiveData<Tanks.BlindBuy.Result>("PurchaseBlindBuy", JsonHelper.ToJson<Dictionary<string, string>>(dictionary), (receivedData, str) =>
     {
       Tanks.BlindBuy blindBuyByIdent = Query.instance.GetBlindBuyByIdent(ident);
       if (receivedData != null && receivedData.crew != null)
       {
-        double num = 1.0;
+        double discountMultiplier = 1.0;
         Tanks.UserAction userActionByIdent = Query.instance.GetUserActionByIdent(blindBuyByIdent.ident);
         if (userActionByIdent != null)
         {
-          num = (100.0 - (double) userActionByIdent.discount) / 100.0;
+          discountMultiplier = (100.0 - userActionByIdent.discount) / 100.0;
           if (userActionByIdent.counter == 1)
             Query.instance.userActions.Remove(userActionByIdent);
         }
-        this.OnCrewPurchased(receivedData.crew, blindBuyByIdent, (int) Math.Ceiling((double) blindBuyByIdent.gold * num), Instance.GetCrewBlindBuyMoneyPrice(blindBuyByIdent, Query.instance.CurrentUser.GetBlindByAttemts()), receivedData.tank != null);
+        this.OnCrewPurchased(receivedData.crew, blindBuyByIdent, (int) Math.Ceiling(blindBuyByIdent.gold * discountMultiplier), Instance.GetCrewBlindBuyMoneyPrice(blindBuyByIdent, Query.instance.CurrentUser.GetBlindByAttemts()), receivedData.tank != null);
       }
       if (onComplete != null)
         onComplete();
       if (receivedData == null || onPurchase == null)
         return;
       onPurchase(receivedData);
-    }), onError, (Action<string>) null);
+    }, onError, null);
   }
 
   public void SellCrew(int crewId, Action onComplete = null, Action<RequestResult> onPurchase = null, Action<RequestResult> onError = null)
   {
     Dictionary<string, string> dictionary = new Dictionary<string, string>();
     dictionary.Add("u", string.Empty + crewId);
-    Tanks.UserCrew screw = Query.instance.GetUserCrew(crewId);
-    NetworkHelper.SendReceiveData<RequestResult>("SellCrew", JsonHelper.ToJson<Dictionary<string, string>>(dictionary), (Action<RequestResult, string>)((receivedData, str) =>
+    Tanks.UserCrew soldCrew = Query.instance.GetUserCrew(crewId);
+    NetworkHelper.SendReceiveData<RequestResult>("SellCrew", JsonHelper.ToJson<Dictionary<string, string>>(dictionary), (receivedData, str) =>
     {
       if (onComplete != null)
         onComplete();
       if (receivedData != null && onPurchase != null)
         onPurchase(receivedData);
       // Runs after the callbacks, using the crew looked up before the request was sent.
-      AnaliticsManager.Sell(AnaliticsManager._TypeOfGoods.crew, "crew#" + screw.crewId, (int)Query.instance.SellCrewPrice(screw));
-    }), onError, (Action<string>) null);
+      AnaliticsManager.Sell(AnaliticsManager._TypeOfGoods.crew, "crew#" + soldCrew.crewId, Query.instance.SellCrewPrice(soldCrew));
+    }, onError, null);
   }
 
   /// <summary>
