@@ -812,7 +812,7 @@ public class ShopMenu : UIMenu
 		{
 			UserAction action = Query.instance.GetUserActionByItem( ItemType.ReinforcementOrder, selectedReinforcement.id );
 			
-			user.SpendMoney( action != null ? ( int )action.GetPrice( priceMoney ) : priceMoney );
+			user.SpendMoney( action != null ? action.GetPrice( priceMoney ) : priceMoney );
 			user.gold -= action != null ? action.GetPrice( priceGold ) : priceGold; 
 			
 			// Analytics sale flag: 0 for money, 1 for gold, 2 whenever an action applies.
