@@ -20,10 +20,10 @@ namespace Tanks
 		/// Every money purchase adds to the total count. The daily count grows only when bit 16 of
 		/// the mask is clear, and it restarts when the stamp falls on an earlier day.
 		/// </summary>
-		public void UpdateTotalAttempts(BlindBuy crewBlindBuy, int crewByMoney)  
+		public void UpdateTotalAttempts(BlindBuy crewBlindBuy, int priceMoney)  
 		{
-			totalAttemptsByMoneyForCrew += crewByMoney > 0 ? 1 : 0;
-			if (crewByMoney > 0 && (crewBlindBuy.mask & 16) == 0)
+			totalAttemptsByMoneyForCrew += priceMoney > 0 ? 1 : 0;
+			if (priceMoney > 0 && (crewBlindBuy.mask & 16) == 0)
 			{
 				if (TimeUtility.IsNewDay(crewBuyByMoneyStamp))
 				{
@@ -62,13 +62,13 @@ namespace Tanks
 		/// </summary>
 		public int GetUpgradesTotalCount()
 		{
-			int item = 0;
-			foreach (int num in this.upgrades)
+			int total = 0;
+			foreach (int count in this.upgrades)
 			{
-				item += num;
+				total += count;
 			}
 			
-			return item;
+			return total;
 		}
     }
 
