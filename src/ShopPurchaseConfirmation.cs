@@ -52,8 +52,8 @@ public class ShopPurchaseConfirmation : UIMenu
 
 	public static ShopPurchaseConfirmation Show(DefaultUnit defaultUnit, Crew crew, BlindBuy tankBlindBuy, Action<BlindBuy> actionYes, Action actionNo = null)
 	{
-		GameObject gameObject = Create<UIRoot, ShopPurchaseConfirmation>("GUI/popups/shop/ShopConfirmPurchase", Vector4.zero);
-		ShopPurchaseConfirmation instance = gameObject.GetComponent<ShopPurchaseConfirmation>();
+		GameObject menu = Create<UIRoot, ShopPurchaseConfirmation>("GUI/popups/shop/ShopConfirmPurchase", Vector4.zero);
+		ShopPurchaseConfirmation instance = menu.GetComponent<ShopPurchaseConfirmation>();
 		instance.tankBlindBuy = tankBlindBuy;
 		instance.actionYes = actionYes;
 		instance.actionNo = actionNo;
@@ -68,36 +68,36 @@ public class ShopPurchaseConfirmation : UIMenu
 	{
 		iconTieCommonCrew.mainTexture = DLCManager.GetData<Texture>("crew_common_01");
 		iconTieVeteranCrew.mainTexture = DLCManager.GetData<Texture>("crew_veteran_01");
-		BlindBuyAttempts blindByAttemts = Query.instance.CurrentUser.GetBlindByAttemts();
+		BlindBuyAttempts blindBuyAttempts = Query.instance.CurrentUser.GetBlindByAttemts();
 		// Fewer than 4 money attempts for crew selects the reinforcement entries with mask 24.
 		// From the fourth attempt on, mask 8 is used.
-		int mask = ((blindByAttemts.totalAttemptsByMoneyForCrew < 4) ? 24 : 8);
+		int mask = ((blindBuyAttempts.totalAttemptsByMoneyForCrew < 4) ? 24 : 8);
 		List<BlindBuy> reinforcements = Query.instance.Reinforcements ?? new List<BlindBuy>();
-		List<BlindBuy> list = reinforcements.FindAll((BlindBuy bb) => bb.mask == mask);
+		List<BlindBuy> crews = reinforcements.FindAll((BlindBuy bb) => bb.mask == mask);
 		// Expects at least two matching entries. The first is the common crew price and the second
 		// is the veteran crew price.
-		commonCrewPriceConfig = list[0];
-		veteranCrewPriceConfig = list[1];
-		int crewBlindBuyMoneyPrice = BlindBuyService.Instance.GetCrewBlindBuyMoneyPrice(commonCrewPriceConfig, blindByAttemts);
+		commonCrewPriceConfig = crews[0];
+		veteranCrewPriceConfig = crews[1];
+		int crewBlindBuyMoneyPrice = BlindBuyService.Instance.GetCrewBlindBuyMoneyPrice(commonCrewPriceConfig, blindBuyAttempts);
 		int gold = veteranCrewPriceConfig.gold;
 		labelCommonCrewPrice.text = string.Empty + crewBlindBuyMoneyPrice;
 		labelVeteranCrewPrice.text = string.Empty + gold;
 		UpdateTotalPrice();
 		if (defaultUnit != null)
 		{
-			GameObject original = Resources.Load("Elements/Shop/ShopTankRenderer") as GameObject;
-			GameObject gameObject = NGUITools.AddChild(itemContainer, original);
-			gameObject.GetComponent<ShopTankRenderer>().SetTank(defaultUnit, bought: false, Query.instance.GetUserActionByItem(ItemType.Tank, defaultUnit.id), allowTransparent: true);
+			GameObject tankPrefab = Resources.Load("Elements/Shop/ShopTankRenderer") as GameObject;
+			GameObject tankItem = NGUITools.AddChild(itemContainer, tankPrefab);
+			tankItem.GetComponent<ShopTankRenderer>().SetTank(defaultUnit, bought: false, Query.instance.GetUserActionByItem(ItemType.Tank, defaultUnit.id), allowTransparent: true);
 		}
 		if (crew != null)
 		{
-			GameObject original2 = Resources.Load("Elements/Shop/ShopCrewRenderer") as GameObject;
-			NGUITools.AddChild(itemContainer, original2).GetComponent<ShopCrewRenderer>().SetData(0, true);
+			GameObject crewPrefab = Resources.Load("Elements/Shop/ShopCrewRenderer") as GameObject;
+			NGUITools.AddChild(itemContainer, crewPrefab).GetComponent<ShopCrewRenderer>().SetData(0, true);
 		}
 		if (tankBlindBuy != null)
 		{
-			GameObject original3 = Resources.Load("Elements/Shop/ShopReinforcementRenderer") as GameObject;
-			NGUITools.AddChild(itemContainer, original3).GetComponent<ShopReinforcementRenderer>().SetReinforcement(tankBlindBuy, null);
+			GameObject reinforcementPrefab = Resources.Load("Elements/Shop/ShopReinforcementRenderer") as GameObject;
+			NGUITools.AddChild(itemContainer, reinforcementPrefab).GetComponent<ShopReinforcementRenderer>().SetReinforcement(tankBlindBuy, null);
 		}
 		// Defaults to no crew when some owned crew has no tank. Otherwise common crew is
 		// preselected.
@@ -138,7 +138,7 @@ public class ShopPurchaseConfirmation : UIMenu
 	{
 		Debug.Log("OnBtnClickSelectWithoutCrew!");
 		crewBlindBuy = null;
-		commonCrewPrice = (veteranCrewPrice = 0);
+		commonCrewPrice = veteranCrewPrice = 0;
 		UpdateTotalPrice();
 	}
 
@@ -174,15 +174,15 @@ public class ShopPurchaseConfirmation : UIMenu
 	{
 		// tankBlindBuy must be non-null here. When an order for this tank already exists, the
 		// tank's own price is left out of the totals.
-		bool flag = Query.instance.GetBlindBuyOrdersCount(tankBlindBuy.ident) > 0;
-		int num = veteranCrewPrice;
-		int num2 = commonCrewPrice;
+		bool hasOrderForTank = Query.instance.GetBlindBuyOrdersCount(tankBlindBuy.ident) > 0;
+		int totalGold = veteranCrewPrice;
+		int totalMoney = commonCrewPrice;
 		// Example: veteran crew at 50 gold plus a 100-gold tank with no order totals 150 gold.
-		num += ((!flag) ? tankBlindBuy.gold : 0);
-		num2 += ((!flag) ? tankBlindBuy.money : 0);
-		labelTotalGoldPrice.text = string.Empty + num;
-		labelTotalMoneyPrice.text = string.Empty + num2;
-		ShowTotalPrice(num, num2, flag);
+		totalGold += !hasOrderForTank ? tankBlindBuy.gold : 0;
+		totalMoney += !hasOrderForTank ? tankBlindBuy.money : 0;
+		labelTotalGoldPrice.text = string.Empty + totalGold;
+		labelTotalMoneyPrice.text = string.Empty + totalMoney;
+		ShowTotalPrice(totalGold, totalMoney, hasOrderForTank);
 	}
 
 	private void ShowTotalPrice(int goldPrice, int moneyPrice, bool hasOrderForTank)
