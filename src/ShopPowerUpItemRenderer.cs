@@ -64,7 +64,7 @@ public class ShopPowerUpItemRenderer : MonoBehaviour
 	{
 		shopPowerUp = powerUp;
 		this.discountData = discountData;
-		SetData(powerUp.name, powerUp.category, (int)powerUp.gold, (int)powerUp.money, false, true, powerUp.clas);
+		SetData(powerUp.name, powerUp.category, (int)powerUp.gold, powerUp.money, false, true, powerUp.clas);
 	}
 
 	/// <summary>
@@ -78,7 +78,7 @@ public class ShopPowerUpItemRenderer : MonoBehaviour
 		descriptionContainer.SetActive(showDescription);
 		// Only a positive gold price makes the item premium. Zero or negative gold uses default
 		// colours and a money price.
-		isPremium = gold > 0 ? true : false;
+		isPremium = gold > 0;
 
 		labelName.text = Localization.Get("powerUpTitle." + powerUpName);
 		labelDescription.text = Localization.Get("powerUpItemDescription." + powerUpName);
@@ -136,7 +136,7 @@ public class ShopPowerUpItemRenderer : MonoBehaviour
 		{
 			// The callbacks cross-fade the percentage and time labels over one second each, and
 			// the loop style keeps them alternating.
-			TweenEventByState per = TweenEventByState.Begin(timeDiscountContainer, 5, () =>
+			TweenEventByState tween = TweenEventByState.Begin(timeDiscountContainer, 5, () =>
 			{
 				labelDiscountTime.gameObject.SetActive(true);
 				TweenAlpha.Begin(labelDiscountTime.gameObject, 1f, 0f);
@@ -151,7 +151,7 @@ public class ShopPowerUpItemRenderer : MonoBehaviour
 				TweenAlpha.Begin(labelDiscountPercentage.gameObject, 1f, 0f);
 				TweenAlpha.Begin(labelDiscountTime.gameObject, 1f, 1f);
 			});
-			per.style = UITweener.Style.Loop;
+			tween.style = UITweener.Style.Loop;
 		}
 	}
 

@@ -95,7 +95,7 @@ public class ShopTankContainerRenderer : MonoBehaviour
 	private void OnEnable()
 	{
 		scrollViewDescriptionNotAvailable.ResetPosition();
-		StartCoroutine(UPdateScrolls());
+		StartCoroutine(UpdateScrolls());
 	}
 
 	public void Show(bool show)
@@ -129,9 +129,7 @@ public class ShopTankContainerRenderer : MonoBehaviour
 		ShellShop defaultShellShop = Query.instance.GetDefaultShell(tank);
 		labelName.text = Localization.Get(tank.GetLocaleName());
 		labelDescription.text = Localization.Get(tank.GetLocaleName() + ".DESCR");
-		UILabel nameLabel = labelName;
-		Color nameColor = (buttonBuyFrame.color = (tank.premium <= 1) ? defaultTankColor : premiumTankColor);
-		nameLabel.color = nameColor;
+		labelName.color = buttonBuyFrame.color = (tank.premium <= 1) ? defaultTankColor : premiumTankColor;
 		double attackStat = TankStats.GetAttackStat(tank, defaultShellShop);
 		double defenceStat = TankStats.GetDefenceStat(tank);
 		double aimingStat = TankStats.GetAimingStat(tank);
@@ -181,19 +179,13 @@ public class ShopTankContainerRenderer : MonoBehaviour
 		else if (tank.premium > 1)
 		{
 			// Premium and default branches differ only in which color set they apply.
-			UISprite frame = buttonBuyFrame;
-			Color buttonColor = (buttonBuy.GetComponent<UIButton>().defaultColor = premiumTankColor);
-			Color widgetColor = (buttonBuy.GetComponent<UIWidget>().color = buttonColor);
-			frame.color = widgetColor;
+			buttonBuyFrame.color = buttonBuy.GetComponent<UIWidget>().color = buttonBuy.GetComponent<UIButton>().defaultColor = premiumTankColor;
 			buttonBuy.GetComponent<UIButton>().hover = premiumHoverTankColor;
 			buttonBuy.GetComponent<UIButton>().pressed = premiumPressTankColor;
 		}
 		else
 		{
-			UISprite frame = buttonBuyFrame;
-			Color buttonColor = (buttonBuy.GetComponent<UIButton>().defaultColor = defaultTankColor);
-			Color widgetColor = (buttonBuy.GetComponent<UIWidget>().color = buttonColor);
-			frame.color = widgetColor;
+			buttonBuyFrame.color = buttonBuy.GetComponent<UIWidget>().color = buttonBuy.GetComponent<UIButton>().defaultColor = defaultTankColor;
 			buttonBuy.GetComponent<UIButton>().hover = defaultHoverTankColor;
 			buttonBuy.GetComponent<UIButton>().pressed = defaultPressTankColor;
 		}
@@ -247,7 +239,7 @@ public class ShopTankContainerRenderer : MonoBehaviour
 		labelSummary.color = labelDetailsSummaryActiveColor;
 	}
 
-	private IEnumerator UPdateScrolls()
+	private IEnumerator UpdateScrolls()
 	{
 		yield return null;
 		scrollViewDescriptionNotAvailable.ResetPosition();

@@ -124,17 +124,14 @@ public class ShopTankRenderer: MonoBehaviour {
             {
                 labelDiscountTime.gameObject.SetActive(true);
                 TweenAlpha.Begin(labelDiscountTime.gameObject, 1f, 1f);
-                return;
             }, delegate
             {
                 TweenAlpha.Begin(labelDiscountPercentage.gameObject, 1f, 1f);
                 TweenAlpha.Begin(labelDiscountTime.gameObject, 1f, 0f);
-                return;
             }, delegate()
             {
                 TweenAlpha.Begin(labelDiscountPercentage.gameObject, 1f, 0f);
                 TweenAlpha.Begin(labelDiscountTime.gameObject, 1f, 1f);
-                return;
             });
             tween.style = UITweener.Style.Loop;
         }
@@ -219,12 +216,12 @@ public class ShopTankRenderer: MonoBehaviour {
                     {
                         Message.Show(Localization.Get("WAIT"), null, false);
                     },
-                    delegate(string str)
+                    delegate(string error)
                     {
                         Message.Hide();
                         // A null result from the purchase means success; any other string is a
                         // localization key for the message.
-                        Message.Show((str == null ? "success" : Localization.Get(str)), null, true);
+                        Message.Show((error == null ? "success" : Localization.Get(error)), null, true);
                     });
             }
         }
