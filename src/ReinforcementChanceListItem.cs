@@ -36,8 +36,8 @@ public class ReinforcementChanceListItem : MonoBehaviour
 		iconSprite.spriteName = UnitSideIcon.GetSideFlag2(defaultUnit.unit_side);
 		tierLabel.text = Heap.romanTierSymbols[defaultUnit.tier];
 		typeLabel.text = defaultUnit.type.GetLabel();
-		UILocalize component = nameLabel.gameObject.GetComponent<UILocalize>();
-		component.key = defaultUnit.name;
+		UILocalize localize = nameLabel.gameObject.GetComponent<UILocalize>();
+		localize.key = defaultUnit.name;
 		// The level text is always set but hidden when the item carries no upgrades.
 		levelLabel.text = Localization.Get("LVL") + " " + bbi.GetUpgradesTotalCount();
 		levelLabel.gameObject.SetActive(bbi.GetUpgradesTotalCount() > 0);
@@ -61,10 +61,10 @@ public class ReinforcementChanceListItem : MonoBehaviour
 
 	public void SetSelected(bool isSelected)
 	{
-		UIToggle component = base.gameObject.GetComponent<UIToggle>();
-		if (component != null)
+		UIToggle toggle = base.gameObject.GetComponent<UIToggle>();
+		if (toggle != null)
 		{
-			component.value = isSelected;
+			toggle.value = isSelected;
 		}
 	}
 }

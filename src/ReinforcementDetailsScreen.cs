@@ -40,8 +40,8 @@ public class ReinforcementDetailsScreen : UIMenu
 
 	public void Awake()
 	{
-		GameObject original = Resources.Load("GUI/popups/hangar/HangarTankRenderer") as GameObject;
-		GameObject go = NGUITools.AddChild(tankRendererContainer.gameObject, original);
+		GameObject prefab = Resources.Load("GUI/popups/hangar/HangarTankRenderer") as GameObject;
+		GameObject go = NGUITools.AddChild(tankRendererContainer.gameObject, prefab);
 		tankRenderer = go.GetComponent<HangarTankRenderer>();
 		// The embedded renderer is display only, so its click, player and drag handlers are turned
 		// off to keep it from taking input meant for the list.
@@ -52,8 +52,8 @@ public class ReinforcementDetailsScreen : UIMenu
 
 	public static void Show(BlindBuy bb, Action onBuy = null)
 	{
-		GameObject original = UIMenu.Create<UIRoot, ReinforcementDetailsScreen>("GUI/popups/shop/blind buy/ReinforcementDetailsScreen");
-		ReinforcementDetailsScreen instance = original.GetComponent<ReinforcementDetailsScreen>();
+		GameObject menu = UIMenu.Create<UIRoot, ReinforcementDetailsScreen>("GUI/popups/shop/blind buy/ReinforcementDetailsScreen");
+		ReinforcementDetailsScreen instance = menu.GetComponent<ReinforcementDetailsScreen>();
 		instance.bb = bb;
 		instance.onBuy = onBuy;
 		instance.Init(delegate
@@ -62,16 +62,16 @@ public class ReinforcementDetailsScreen : UIMenu
 			int blindBuyOrdersCount = Query.instance.GetBlindBuyOrdersCount(bb.ident);
 			// Pending orders override buying: the order button replaces the gold and money buttons
 			// and the cost shows as one order.
-			bool flag = blindBuyOrdersCount > 0;
-			instance.goldButton.gameObject.SetActive(!flag && bb.gold > 0);
-			instance.normalButton.gameObject.SetActive(!flag && bb.money > 0);
-			instance.orderButton.gameObject.SetActive(flag);
+			bool hasOrders = blindBuyOrdersCount > 0;
+			instance.goldButton.gameObject.SetActive(!hasOrders && bb.gold > 0);
+			instance.normalButton.gameObject.SetActive(!hasOrders && bb.money > 0);
+			instance.orderButton.gameObject.SetActive(hasOrders);
 			// Gold takes priority over money when both prices are set, but a normal button still
 			// appears if money is also above zero.
-			instance.costLabel.text = (flag ? "1" : ((bb.gold <= 0) ? bb.money.ToString() : bb.gold.ToString()));
-			instance.buyLabel.text = ((!flag) ? Localization.Get("BUY") : Localization.Get("USE"));
+			instance.costLabel.text = (hasOrders ? "1" : ((bb.gold <= 0) ? bb.money.ToString() : bb.gold.ToString()));
+			instance.buyLabel.text = (!hasOrders ? Localization.Get("BUY") : Localization.Get("USE"));
 			instance.reinforcementCountLabel.text = string.Format(Localization.Get("reinforcementPopup.reinforcementsCount"), blindBuyOrdersCount);
-			instance.reinforcementCountLabel.gameObject.SetActive(flag);
+			instance.reinforcementCountLabel.gameObject.SetActive(hasOrders);
 		});
 	}
 
@@ -84,16 +84,16 @@ public class ReinforcementDetailsScreen : UIMenu
 		{
 			foreach (BlindBuyItem item in bb.items)
 			{
-				GameObject gameObject = NGUITools.AddChild(this.itemGrid.gameObject, Resources.Load("GUI/popups/shop/blind buy/ReinforcementPopupChanceListItem") as GameObject);
-				ReinforcementChanceListItem component = gameObject.GetComponent<ReinforcementChanceListItem>();
-				UIDragScrollView component2 = gameObject.GetComponent<UIDragScrollView>();
+				GameObject row = NGUITools.AddChild(this.itemGrid.gameObject, Resources.Load("GUI/popups/shop/blind buy/ReinforcementPopupChanceListItem") as GameObject);
+				ReinforcementChanceListItem listItem = row.GetComponent<ReinforcementChanceListItem>();
+				UIDragScrollView dragScrollView = row.GetComponent<UIDragScrollView>();
 				// Chance figures show only when bit 4 of the pool's mask is set.
-				component.SetData(item, bb.weight, SelectedItemChanged, (bb.mask & 4) > 0);
-				component2.scrollView = scrollView;
+				listItem.SetData(item, bb.weight, SelectedItemChanged, (bb.mask & 4) > 0);
+				dragScrollView.scrollView = scrollView;
 				if (selectedItem == null)
 				{
 					selectedItem = item;
-					component.SetSelected(true);
+					listItem.SetSelected(true);
 				}
 			}
 			this.itemGrid.Reposition();
@@ -103,11 +103,11 @@ public class ReinforcementDetailsScreen : UIMenu
 		}
 	}
 
-	private void SelectedItemChanged(BlindBuyItem bb)
+	private void SelectedItemChanged(BlindBuyItem item)
 	{
-		selectedItem = bb;
+		selectedItem = item;
 		HangarUnit hangarUnit = new HangarUnit();
-		hangarUnit.upgradesSet = bb.upgrades;
+		hangarUnit.upgradesSet = item.upgrades;
 		hangarUnit.unit = Query.instance.GetDefaultUnit(selectedItem.tank);
 		hangarUnit.shell_num = hangarUnit.unit.ammoSize;
 		hangarUnit.power = hangarUnit.unit.cost;

@@ -26,7 +26,7 @@ public class ShopReinforcementContainerRenderer : MonoBehaviour
 	public Color premiumPressTankColor;
 
 	private Action onBuy;
-	private Tanks.BlindBuy bbuy;
+	private Tanks.BlindBuy blindBuy;
 
 	public void Show(bool show)
 	{
@@ -41,7 +41,7 @@ public class ShopReinforcementContainerRenderer : MonoBehaviour
 		if (bb == null)
 			return;
 
-		bbuy = bb;
+		blindBuy = bb;
 		this.onBuy = onBuy;
 		int count = Query.instance.GetBlindBuyOrdersCount(bb.ident);
 		// Holding orders turns the button into "USE" and gives it premium styling even when the
@@ -66,9 +66,9 @@ public class ShopReinforcementContainerRenderer : MonoBehaviour
 
 		foreach (Tanks.BlindBuyItem item in bb.items)
 		{
-			var obj = NGUITools.AddChild(grid.gameObject, itemPrefab);
-			ReinforcementChanceListItem listItem = obj.GetComponent<ReinforcementChanceListItem>();
-			listItem.SetData(item, bb.weight, null, (bb.mask & 4) > 0 ? true : false);
+			var row = NGUITools.AddChild(grid.gameObject, itemPrefab);
+			ReinforcementChanceListItem listItem = row.GetComponent<ReinforcementChanceListItem>();
+			listItem.SetData(item, bb.weight, null, (bb.mask & 4) > 0);
 		}
 
 		// The grid is laid out after all rows are added, then the scroll view is reset to its
@@ -113,8 +113,8 @@ public class ShopReinforcementContainerRenderer : MonoBehaviour
 
 	public void OnInfoClick()
 	{
-		// bbuy stays null until SetData has received non-null data.
-		ReinforcementDetailsScreen.Show(bbuy, onBuy);
+		// blindBuy stays null until SetData has received non-null data.
+		ReinforcementDetailsScreen.Show(blindBuy, onBuy);
 	}
 
 }
