@@ -60,8 +60,8 @@ public class ShopStats : MonoBehaviour
 	public void SetAmmo(Tanks.ShellShop shell)
 	{
 		// Each shell row ends with padding and a dash.
-		labelDamage.text = $"{shell.mindamage}-{shell.maxdamage}{SPACES}{"-"}";
-		labelPircieng.text = $"{shell.koef_piercing}-{shell.armor_piercing}{SPACES}{"-"}";
-		labelRange.text = $"{TankStats.GetRange(unit, shell, 0f)}{SPACES}{"-"}";
+		labelDamage.text = $"{shell.mindamage}-{shell.maxdamage}{SPACES}-";
+		labelPircieng.text = $"{shell.koef_piercing}-{shell.armor_piercing}{SPACES}-";
+		labelRange.text = $"{TankStats.GetRange(unit, shell, 0f)}{SPACES}-";
 	}
 }
