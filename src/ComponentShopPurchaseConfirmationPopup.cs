@@ -37,8 +37,8 @@ public class ComponentShopPurchaseConfirmationPopup : UIMenu
 
 	public static void Show(UserMarket item, Action onBuy)
 	{
-		GameObject original = UIMenu.Create<UIRoot, ComponentShopPurchaseConfirmationPopup>("GUI/popups/shop/component shop/ComponentShopPurchaseConfirmationPopup", Vector4.zero);
-		ComponentShopPurchaseConfirmationPopup instance = original.GetComponent<ComponentShopPurchaseConfirmationPopup>();
+		GameObject menu = UIMenu.Create<UIRoot, ComponentShopPurchaseConfirmationPopup>("GUI/popups/shop/component shop/ComponentShopPurchaseConfirmationPopup", Vector4.zero);
+		ComponentShopPurchaseConfirmationPopup instance = menu.GetComponent<ComponentShopPurchaseConfirmationPopup>();
 		instance.Init(delegate
 		{
 			instance.UpdateData(item, onBuy);

@@ -15,16 +15,16 @@ public class PremiumQuestsOfferPopup : UIMenu {
     private System.Action<UserQuest> onSelection;
 
     public static void Show(List<UserQuest> dailyQuests, System.Action<UserQuest> onSelection) {
-        GameObject gameObject = Create<UIRoot, PremiumQuestsOfferPopup>("GUI/popups/dailyQuests/QuestListOffer");
-        PremiumQuestsOfferPopup instance = gameObject.GetComponent<PremiumQuestsOfferPopup>();
+        GameObject menu = Create<UIRoot, PremiumQuestsOfferPopup>("GUI/popups/dailyQuests/QuestListOffer");
+        PremiumQuestsOfferPopup instance = menu.GetComponent<PremiumQuestsOfferPopup>();
         instance.onSelection = onSelection;
-        instance.Init((System.Action)delegate {
-            int num = 0;
+        instance.Init(delegate {
+            int slot = 0;
             for (int i = 0; i < dailyQuests.Count; i++) {
                 // Only quests whose timeComplete is -1 are offered. Any such quests after the
                 // third are skipped, and slots without a quest keep their prefab state.
                 if (dailyQuests[i].timeComplete == -1.0) {
-                    switch (num) {
+                    switch (slot) {
                         case 0:
                             instance.item1.SetData(dailyQuests[i], instance.onItemClick, null);
                             break;
@@ -35,7 +35,7 @@ public class PremiumQuestsOfferPopup : UIMenu {
                             instance.item3.SetData(dailyQuests[i], instance.onItemClick, null);
                             break;
                     }
-                    num++;
+                    slot++;
                 }
             }
         });

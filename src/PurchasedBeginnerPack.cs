@@ -24,7 +24,7 @@ public class PurchasedBeginnerPack : MonoBehaviour
             return;
 
         // Gold shown is base plus bonus; for example 500 goods and 100 bonus give 600.
-        int goldSum = (int)beginnerOffer.goodsNum + (int)beginnerOffer.goodsBonus;
+        int goldSum = beginnerOffer.goodsNum + beginnerOffer.goodsBonus;
         AddItemRecord(UserItem.Type.None, 0, 1, goldSum, "gold_offer_01", Localization.Get("beginnerPack.money"));
         AddItemRecord(UserItem.Type.None, 0, 1, 1, "construction_icon_01", Localization.Get("beginnerPack.queue"));
         // BeginnerItems is a flat list of pairs laid out as id, count, id, count, so its length is

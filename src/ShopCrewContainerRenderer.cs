@@ -34,13 +34,13 @@ public class ShopCrewContainerRenderer : MonoBehaviour
 
         // The title and button background both use the active colour, chosen by isDefault.
         labelTitle.color = isDefault ? btnDefaultActiveColor : btnGoldActiveColor;
-        var colorNo = isDefault ? btnDefaultActiveColor : btnGoldActiveColor;
+        var activeColor = isDefault ? btnDefaultActiveColor : btnGoldActiveColor;
         // The UIButton default colour must match the sprite colour, or the button returns to a
         // different tint when hover ends.
-        btnBg.GetComponent<UIButton>().defaultColor = colorNo;
-        btnBg.GetComponent<UISprite>().color = colorNo;
-        btnBg.color = colorNo;
-        btnFrame.color = colorNo;
+        btnBg.GetComponent<UIButton>().defaultColor = activeColor;
+        btnBg.GetComponent<UISprite>().color = activeColor;
+        btnBg.color = activeColor;
+        btnFrame.color = activeColor;
 
         // Hover and press tints change with the currency, so the button keeps the right colour
         // family in every state.

@@ -9,10 +9,10 @@ public class ShopCrewOffer : UIMenu
 
 	public static void Show(Action onAgree, Tanks.UnitSide side)
 	{
-		GameObject gameObject = Create<UIRoot, ShopCrewOffer>("GUI/popups/shop/CrewPurchaseOfferScreen", null);
-		ShopCrewOffer component = gameObject.GetComponent<ShopCrewOffer>();
-		component.onAgree = onAgree;
-		component.Init(component.SetData);
+		GameObject menu = Create<UIRoot, ShopCrewOffer>("GUI/popups/shop/CrewPurchaseOfferScreen", null);
+		ShopCrewOffer offer = menu.GetComponent<ShopCrewOffer>();
+		offer.onAgree = onAgree;
+		offer.Init(offer.SetData);
 	}
 
 	private void SetData()

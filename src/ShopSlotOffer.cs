@@ -12,10 +12,10 @@ public class ShopSlotOffer : UIMenu
 
 	public static void Show(SlotPrice slotPrice, Action actionYes, Action actionNo = null)
 	{
-		GameObject gameObject = Create<UIRoot, ShopSlotOffer>("GUI/popups/shop/SlotPurchaseOffer", null);
-		ShopSlotOffer component = gameObject.GetComponent<ShopSlotOffer>();
-		component.actionYes = actionYes;
-		component.actionNo = actionNo;
+		GameObject menu = Create<UIRoot, ShopSlotOffer>("GUI/popups/shop/SlotPurchaseOffer", null);
+		ShopSlotOffer offer = menu.GetComponent<ShopSlotOffer>();
+		offer.actionYes = actionYes;
+		offer.actionNo = actionNo;
 		// Lists gold and money, joined by a comma only when both are above 0.
 		string text = string.Empty;
 		if (slotPrice.gold > 0f)
@@ -27,9 +27,9 @@ public class ShopSlotOffer : UIMenu
 			text += ((text.Length > 0) ? ", " : string.Empty);
 			text += string.Format(Localization.Get("MONEY_PARAM"), string.Empty, slotPrice.money, string.Empty);
 		}
-		component.label.text = string.Format(Localization.Get("unlockSlot.labelBottom"), text);
+		offer.label.text = string.Format(Localization.Get("unlockSlot.labelBottom"), text);
 		// Passing null to Init means no data step is deferred; the label is already set above.
-		component.Init(null);
+		offer.Init(null);
 	}
 
 	public void onCancelClick()

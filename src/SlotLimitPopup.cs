@@ -12,10 +12,10 @@ public class SlotLimitPopup : UIMenu
 
 	public static void Show(Action onBtnCkickVisitHangar, Action onClose = null)
 	{
-		SlotLimitPopup component = UIMenu.Create<UIRoot, SlotLimitPopup>("GUI/popups/shop/SlotLimitReached", Vector4.zero).GetComponent<SlotLimitPopup>();
-		component.onBtnCkickVisitHangar = onBtnCkickVisitHangar;
-		component.onClose = onClose;
-		component.Init(null);
+		SlotLimitPopup popup = UIMenu.Create<UIRoot, SlotLimitPopup>("GUI/popups/shop/SlotLimitReached", Vector4.zero).GetComponent<SlotLimitPopup>();
+		popup.onBtnCkickVisitHangar = onBtnCkickVisitHangar;
+		popup.onClose = onClose;
+		popup.Init(null);
 	}
 
 	public void OnBtnClickVisitHangar()
