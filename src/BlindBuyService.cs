@@ -190,13 +190,13 @@ public class BlindBuyService : AbstractService
       return 0;
     if (blindBuyAttempts == null)
       return crewBlindBuy.money;
-    int num = blindBuyAttempts.todayAttemptsByMoneyForCrew;
+    int attempts = blindBuyAttempts.todayAttemptsByMoneyForCrew;
     // The count resets to 0 on a new day only for money-priced items whose mask bit 16 is clear.
     // With that bit set, growth carries over across days.
     if (crewBlindBuy.money > 0 && (crewBlindBuy.mask & 16) == 0 && Utility.TimeUtility.IsNewDay(blindBuyAttempts.crewBuyByMoneyStamp))
-      num = 0;
-    int val2 = (int) ((double) crewBlindBuy.money * Math.Pow((double) (num + 1), (double) Settings.Get<JSONObject>(Def.CrewCostPowerGrowthDaily).n));
+      attempts = 0;
+    int grownPrice = (int) (crewBlindBuy.money * Math.Pow(attempts + 1, Settings.Get<JSONObject>(Def.CrewCostPowerGrowthDaily).n));
     // The price never drops below the base money price, even with a negative exponent.
-    return Math.Max(crewBlindBuy.money, val2);
+    return Math.Max(crewBlindBuy.money, grownPrice);
   }
 }

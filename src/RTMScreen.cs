@@ -73,9 +73,9 @@ public class RTMScreen : MonoBehaviour
       this.enemyCapturedContainer.SetActive (true);
       this.baseDestroyerAReload.SetActive (!dominationMode);
       this.baseDestroyerBReload.SetActive (!dominationMode);
-      UIWidget component = this.controlPointsPanel.GetComponent<UIWidget> ();
-      component.leftAnchor.absolute = !dominationMode ? -151 : -111;
-      component.rightAnchor.absolute = !dominationMode ? 158 : 119;
+      UIWidget panelWidget = this.controlPointsPanel.GetComponent<UIWidget> ();
+      panelWidget.leftAnchor.absolute = !dominationMode ? -151 : -111;
+      panelWidget.rightAnchor.absolute = !dominationMode ? 158 : 119;
     } else
       this.controlPointsPanel.SetActive (false);
     // Only these single-player battle types show an objective; other types hide the panel.
@@ -391,9 +391,9 @@ public class RTMScreen : MonoBehaviour
       return;
     for (int index = 0; index < myTanks.Count; ++index) {
       Tank tank = myTanks [index];
-      string str = "tank" + string.Format ("{0:000}", index);
+      string tankName = "tank" + string.Format ("{0:000}", index);
       GameObject gameObject = NGUITools.AddChild (this.tankGrid.gameObject, this.tankPrefab);
-      gameObject.name = str;
+      gameObject.name = tankName;
       gameObject.GetComponent<RTMTankRenderer> ().SetTank (tank, null, index + 1);
     }
     this.tankGrid.Reposition ();
@@ -474,16 +474,16 @@ public class RTMScreen : MonoBehaviour
     // Keeps only the newest three messages and drops the oldest first.
     if (this.messages.Count > MAX_MESSAGES_VISIBLE)
       this.messages.RemoveAt (0);
-    string str = string.Empty;
+    string text = string.Empty;
     for (int index = 0; index < this.messages.Count; ++index)
-      str = str + this.messages [index] + (index < this.messages.Count - 1 ? "\n" : string.Empty);
-    this.messagesLabel.text = str;
+      text = text + this.messages [index] + (index < this.messages.Count - 1 ? "\n" : string.Empty);
+    this.messagesLabel.text = text;
     this.messagesPanel.SetActive (true);
     // The panel grows with the number of lines, one font size plus line spacing per line, measured
     // from its top anchor.
-    int num = (this.messagesLabel.fontSize + this.messagesLabel.spacingY) * this.messages.Count;
-    UIWidget component = this.messagesPanel.GetComponent<UIWidget> ();
-    component.bottomAnchor.absolute = component.topAnchor.absolute + this.messagesLabel.topAnchor.absolute - num;
+    int messagesHeight = (this.messagesLabel.fontSize + this.messagesLabel.spacingY) * this.messages.Count;
+    UIWidget panelWidget = this.messagesPanel.GetComponent<UIWidget> ();
+    panelWidget.bottomAnchor.absolute = panelWidget.topAnchor.absolute + this.messagesLabel.topAnchor.absolute - messagesHeight;
     // Restarts the hide animation so every new message gets the full display time.
     this.animation.Stop ();
     this.animation.Play ("RTMHideMessages");
@@ -491,15 +491,15 @@ public class RTMScreen : MonoBehaviour
 
   public void ControlPointsCountChanged ()
   {
-    int v1 = RTMModel.sideAPoints;
-    int v2 = RTMModel.sideBPoints;
+    int myPoints = RTMModel.sideAPoints;
+    int enemyPoints = RTMModel.sideBPoints;
     // Values are swapped so the "my" label always shows the local player's side.
     if (Heap.side == _PlayerSide.SideB) {
-      v1 = RTMModel.sideBPoints;
-      v2 = RTMModel.sideAPoints;
+      myPoints = RTMModel.sideBPoints;
+      enemyPoints = RTMModel.sideAPoints;
     }
-    this.myPointsLabel.text = v1.ToString ();
-    this.enemyPointsLabel.text = v2.ToString ();
+    this.myPointsLabel.text = myPoints.ToString ();
+    this.enemyPointsLabel.text = enemyPoints.ToString ();
     this.controlPointsPanel.SetActive (true);
   }
 
@@ -514,7 +514,7 @@ public class RTMScreen : MonoBehaviour
     UIUtility.ClearUIGridOrTable (this.powerUpGrid.transform);
     // The model's power-up list is refilled in the same order as the grid children.
     RTMModel.powerUps.Clear ();
-    int num = 0;
+    int index = 0;
     foreach (UserItem selected in Heap.selectedPowerUps) {
       UserItem item = new UserItem ();
       item.id = selected.id;
@@ -522,13 +522,13 @@ public class RTMScreen : MonoBehaviour
       item.itemId = selected.itemId;
       // Each power-up is copied with its amount capped at 4; the copy is what the renderer gets.
       item.amount = Mathf.Min (selected.amount, 4);
-      string str = "powerup" + string.Format ("{0:000}", num++);
+      string powerUpName = "powerup" + string.Format ("{0:000}", index++);
       GameObject gameObject = NGUITools.AddChild (this.powerUpGrid.gameObject, this.powerUpPrefab);
-      gameObject.name = str;
+      gameObject.name = powerUpName;
       gameObject.AddComponent<TutorialElement> ().id = "powerUp_" + item.itemId;
-      RTMPowerUpRenderer component = gameObject.GetComponent<RTMPowerUpRenderer> ();
-      RTMModel.powerUps.Add (component);
-      component.Set (item);
+      RTMPowerUpRenderer powerUpRenderer = gameObject.GetComponent<RTMPowerUpRenderer> ();
+      RTMModel.powerUps.Add (powerUpRenderer);
+      powerUpRenderer.Set (item);
     }
     RTMModel.CheckPowerUps ();
     this.powerUpGrid.Reposition ();
@@ -538,11 +538,11 @@ public class RTMScreen : MonoBehaviour
   {
     RTMModel.Base2BasePointsCalculate ();
     RTMScreen.instance.ControlPointsCountChanged ();
-    int v1 = RTMModel.basesBySideADestroyed;
-    int v2 = RTMModel.basesBySideBDestroyed;
+    int myBasesDestroyed = RTMModel.basesBySideADestroyed;
+    int enemyBasesDestroyed = RTMModel.basesBySideBDestroyed;
     if (Heap.side == _PlayerSide.SideB) {
-      v1 = RTMModel.basesBySideBDestroyed;
-      v2 = RTMModel.basesBySideADestroyed;
+      myBasesDestroyed = RTMModel.basesBySideBDestroyed;
+      enemyBasesDestroyed = RTMModel.basesBySideADestroyed;
     }
   }
 
@@ -567,12 +567,12 @@ public class RTMScreen : MonoBehaviour
   public void UpdateBaseDestroyerReloadBar (_PlayerSide side, double reloadTime, double totalTime)
   {
     // The bar and label for the local player's side are chosen apart from the other side's.
-    Transform transform = Heap.side != side ? this.baseDestroyerBReloadBar : this.baseDestroyerAReloadBar;
+    Transform reloadBar = Heap.side != side ? this.baseDestroyerBReloadBar : this.baseDestroyerAReloadBar;
     UILabel uiLabel = Heap.side != side ? this.enemyCapturedLabel : this.myCapturedLabel;
     // Only the Y scale changes, clamped to 0..1, so the reload value is shown as a fraction of the
     // bar's height.
     this.baseReloadBar.y = Mathf.Clamp ((float)reloadTime, 0.0f, 1f);
-    transform.localScale = this.baseReloadBar;
+    reloadBar.localScale = this.baseReloadBar;
     uiLabel.text = ((int)totalTime).ToString ();
   }
 
